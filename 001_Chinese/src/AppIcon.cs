@@ -1,0 +1,12 @@
+namespace Chinese
+{
+    /// <summary>
+    /// Alternative launcher icon variants.
+    /// </summary>
+    public enum AppIcon
+    {
+        Normal,
+        Dark,
+        Light
+    }
+}

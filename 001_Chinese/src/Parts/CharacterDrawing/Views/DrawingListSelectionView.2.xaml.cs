@@ -1,0 +1,12 @@
+using P42.Utils;
+using Plugin.Connectivity;
+using Plugin.InAppBilling;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Chinese.Parts.CharacterDrawing.Views
+{
+    public partial class DrawingListSelectionView : CustomContentView
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.Security.Cryptography;
+using Chinese.Parts.Classes;
+using Forms9Patch;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+
+namespace Chinese.Parts.CharacterDrawing.Views
+{
+	public partial class DrawingListSelectionView : CustomContentView
+	{	
+	}
+}

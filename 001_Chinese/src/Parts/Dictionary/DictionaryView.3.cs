@@ -1,0 +1,6 @@
+namespace Chinese.Parts.Dictionary
+{
+    public partial class DictionaryView : CustomContentView
+    {
+    }
+}

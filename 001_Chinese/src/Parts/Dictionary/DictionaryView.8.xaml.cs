@@ -1,0 +1,26 @@
+using Chinese.Controls;
+using Chinese.Parts.Classes;
+using Chinese.Parts.Converters;
+using ChineseCommon.Classes;
+using ChineseProxy.Dictionary;
+using System.Collections.Generic;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Chinese.Parts.Dictionary
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DictionaryView : CustomContentView
+    {
+        #region Properties
+
+        /// <summary>
+        /// Static, so every DictionaryView instance shares this one value; changing it affects all
+        /// of them at once.
+        /// </summary>
+        static double _ButtonSize = _ButtonSize = 36;
+
+        #endregion Properties
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using SkiaSharp;
+using Newtonsoft.Json;
+using Syncfusion.SfListView.XForms;
+using Chinese.Parts.Reference.Classes;
+using System.Linq;
+using Rg.Plugins.Popup.Services;
+
+namespace Chinese.Parts.Parameters
+{
+    public partial class ParametersView : CustomContentView
+    {
+        /// <summary>
+        /// Shared by every instance because it is static. -1 is the starting value, taken here to
+        /// mean no scroll position has been kept yet.
+        /// </summary>
+        public static double ScrollY { get; set; } = -1;
+
+        private void __InitComponentRuntime()
+        {
+            Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::Chinese.Parts.Parameters.ParametersView));
+            gridView = this.FindByName<global::Xamarin.Forms.Grid>("gridView");
+            tableView = this.FindByName<global::Chinese.Parts.CustomListView>("tableView");
+            ActivityIndicator = this.FindByName<global::Xamarin.Forms.ActivityIndicator>("ActivityIndicator");
+            MainSeparator = this.FindByName<global::Chinese.Parts.SeparatorView>("MainSeparator");
+            SeparatorDivider = this.FindByName<global::Chinese.Parts.VerticalSeparatorView>("SeparatorDivider");
+        }
+
+        /// <summary>
+        /// The filter does not normalize strSearch itself. It only lowers and strips accents from
+        /// the item text, so the caller must pass the search already trimmed, lowercased and
+        /// without accents.
+        /// </summary>
+        private static Predicate<object> CreateSearchFilter(string strSearch)
+        {
+            return w =>
+            {
+                MenuItem item = w as MenuItem;
+                // Entries that are not MenuItem never match.
+                if (item == null)
+                {
+                    return false;
+                }
+
+                // Each field is checked in turn and the first hit returns true. A null field is
+                // skipped rather than failing.
+                if (item.Title != null && Utils.RemoveAccents(item.Title.Trim().ToLower()).Contains(strSearch))
+                {
+                    return true;
+                }
+
+                if (item.GroupName != null && Utils.RemoveAccents(item.GroupName.Trim().ToLower()).Contains(strSearch))
+                {
+                    return true;
+                }
+
+                string search = item.Reference?.Search;
+                return search != null && Utils.RemoveAccents(search.Trim().ToLower()).Contains(strSearch);
+            };
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Android.App;
+using Chinese.Updates;
+using P42.Utils;
+using Plugin.InAppBilling;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Chinese.Parts.Parameters.Views
+{
+    public partial class SubscriptionView : CustomContentView
+    {
+    }
+}

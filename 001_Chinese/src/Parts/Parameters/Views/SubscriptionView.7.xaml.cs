@@ -1,0 +1,22 @@
+using Chinese.Parts.Common;
+using Chinese.Parts.Other;
+using Plugin.InAppBilling;
+using Syncfusion.SfRangeSlider.XForms;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Chinese.Parts.Parameters.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class SubscriptionView : CustomContentView
+    {
+        #region Attributes
+        /// <summary>
+        /// Subscription length in months; starts at twelve so a plan is already selected when the
+        /// screen opens.
+        /// </summary>
+        int nbMonths = 12;
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+
+namespace Chinese.Parts.Reference
+{
+    public partial class ExampleView : CustomContentView
+    {
+    }
+}

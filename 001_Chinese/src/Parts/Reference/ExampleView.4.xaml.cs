@@ -1,0 +1,28 @@
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Chinese.Parts.Classes;
+using Chinese.Parts.Dependencies;
+using Chinese.Parts.Pages;
+using SkiaSharp;
+using Syncfusion.SfProgressBar.XForms;
+using Syncfusion.SfRangeSlider.XForms;
+using Chinese;
+using Forms9Patch;
+
+namespace Chinese.Parts.Reference
+{
+  [XamlCompilation(XamlCompilationOptions.Compile)]
+  [XamlFilePath("/Users/Ixbelio/Programmation/Xamarin/Chinese/Chinese/Parts/Reference/ExampleView.xaml")]
+  public partial class ExampleView : CustomContentView
+  {
+    /// <summary>
+    /// Parameterless, so XAML markup can create this view without passing arguments.
+    /// </summary>
+    public ExampleView ()
+    {
+      // All setup is left to CustomLoad; this constructor sets no state of its own.
+      CustomLoad ();
+    }
+  }
+}

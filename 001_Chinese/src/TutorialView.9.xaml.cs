@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Chinese
+{
+	public partial class TutorialView : CustomContentView
+	{
+	}
+}
