@@ -10,6 +10,9 @@ namespace Chinese.Proxy
 {
     public class Connection
     {
+        // The service's base address: a setting, so that runs and tests can point it elsewhere.
+        public static string BaseAddress { get; set; } = "https://www.service.example/wcf/";
+
         public async Task<JContainer> PostAsync(string controller, string action, JObject parameters)
         {
             // Forwards with controller moved last, so this overload and the one below differ only
@@ -24,7 +27,7 @@ namespace Chinese.Proxy
             {
                 // A fresh Guid on every call makes each address unique, so no cache can hand back
                 // an earlier reply.
-                string requesturi = "https://www.service.example/wcf/" + controller + "/" + action+ "&once=" + Guid.NewGuid().ToString() ;
+                string requesturi = BaseAddress + controller + "/" + action+ "&once=" + Guid.NewGuid().ToString() ;
 
                 // CreateHttp runs on a worker thread so building the request never blocks the
                 // caller.
