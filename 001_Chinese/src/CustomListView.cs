@@ -9,7 +9,6 @@ using Syncfusion.ListView.XForms.Control;
 using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using CL = Chinese.Localize;
 using Syncfusion.DataSource.Extensions;
 using Xamarin.Forms.Internals;
 using Chinese;

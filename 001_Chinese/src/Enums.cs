@@ -47,4 +47,100 @@ namespace Chinese
         Characters = 2,
         WritingSheet = 3,
     }
+
+    /// <summary>
+    /// Languages of the interface. The settings screen's language tabs follow this order, and
+    /// English, the first, is what an unset value means.
+    /// </summary>
+    public enum Languages
+    {
+        English = 0,
+        French = 1,
+        Automatic = 2,
+    }
+
+    public enum Theme
+    {
+        Undefined = 0,
+        Light = 1,
+        Dark = 2,
+    }
+
+    public enum Subscriptions
+    {
+        Free = 0,
+        Monthly = 1,
+        SixMonthly = 2,
+        Yearly = 3,
+    }
+
+    public enum TutorialParts
+    {
+        Welcome = 0,
+        IntroductionWriting = 1,
+        StudyLists = 2,
+        StudyListView = 3,
+        DictionarySearch = 4,
+        DictionaryTranslations = 5,
+    }
+
+    public enum ReturnKeyTypes
+    {
+        Default = 0,
+        Done = 1,
+        Go = 2,
+        Next = 3,
+        Search = 4,
+        Send = 5,
+    }
+
+    /// <summary>
+    /// Reference tables. None (0) is no table; a grammar view groups the numbered classifier and
+    /// pronoun tables under Classifiers and Pronouns.
+    /// </summary>
+    public enum ReferenceType
+    {
+        None = 0,
+        Pinyin = 1,
+        HSK = 2,
+        Examples = 3,
+        Numbers = 4,
+        Classifiers = 5,
+        Classifiers1 = 6,
+        Classifiers2 = 7,
+        Classifiers3 = 8,
+        Classifiers4 = 9,
+        Classifiers5 = 10,
+        Classifiers6 = 11,
+        Locatifs = 12,
+        DirectionalVerbs = 13,
+        Pronouns = 14,
+        PronounsPersonal = 15,
+        PronounsPossessive = 16,
+        PronounsClassical = 17,
+        PronounsDemonstrative = 18,
+        PronounsInterrogative = 19,
+        PronounsIndefinite = 20,
+        GrammaticalWords = 21,
+        Adverbs = 22,
+    }
+
+    /// <summary>
+    /// Which studies a writing or revision session takes.
+    /// </summary>
+    public enum StudyElement
+    {
+        All = 0,
+        Current = 1,
+        Today = 2,
+        List = 3,
+    }
+
+    /// <summary>
+    /// Kind of practice; the value is the level step a right or wrong answer moves a study by.
+    /// </summary>
+    public enum Mode
+    {
+        Draw = 1,
+    }
 }

@@ -5,8 +5,11 @@ namespace Chinese
 {
     public partial class MenuItemPickerView : ContentView
     {
-        private sealed partial class cm
+        private sealed partial class TapTemplateLoader
         {
+            internal object[] parentValues;
+            internal MenuItemPickerView root;
+
             /// <summary>
             /// Builds one card per entry; the returned Grid's BindingContext is the entry, and
             /// every binding below resolves against it.

@@ -17,6 +17,15 @@ namespace Chinese
 		readonly string[] syllableToneNumber, syllableAccented;
 		bool isPinyin;
 
+		// The layout built by InitializeComponent.
+		Grid GridMain, GridUnihan, GridPinyin, GridButtons;
+		ScrollView ScrollViewList;
+		StackLayout StackLayout, StackLayoutPinyin;
+		RowDefinition RowDefinition;
+		Button buttonAllSyllables, okButton, cancelButton;
+		VerticalSeparatorView ButtonSeparator;
+		ActivityIndicator ActivityIndicator;
+
 		public MenuItemPickerView(List<MenuItem> list, Action<MenuItem> okAction, Action cancelAction,
 		                          bool tap = false, bool small = false, bool bigFont = false, bool chinese = false) {
 			InitializeComponent();
@@ -231,6 +240,106 @@ namespace Chinese
 
 		}
 
-	}
+	
+		/// <summary>
+		/// Row of the toggle-and-confirm mode: a radio button per item, its description, its
+		/// icon, and a transparent button over the icon.
+		/// </summary>
+		sealed class RadioButtonTemplateLoader
+		{
+			internal object[] parentValues;
+			internal MenuItemPickerView root;
+
+			internal object LoadDataTemplate()
+			{
+				var itemGrid = new Grid { HorizontalOptions = LayoutOptions.FillAndExpand };
+				itemGrid.SetDynamicResource(VisualElement.BackgroundColorProperty, "modalBackgroundColor");
+				var tapGestureRecognizer = new TapGestureRecognizer();
+				tapGestureRecognizer.Tapped += root.TapGestureRecognizer_OnTapped;
+				tapGestureRecognizer.SetBinding(BindableObject.BindingContextProperty, new Binding("."));
+				itemGrid.GestureRecognizers.Add(tapGestureRecognizer);
+
+				var itemFrame = new CustomListViewItemFrame { IsClippedToBounds = true, Padding = 0, HorizontalOptions = LayoutOptions.FillAndExpand };
+				itemFrame.SetBinding(Xamarin.Forms.PancakeView.PancakeView.CornerRadiusProperty, new Binding("CornerRadius", BindingMode.OneWay));
+				var frameGrid = new Grid { RowSpacing = 0, IsClippedToBounds = true };
+				frameGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+				frameGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+
+				var rowGrid = new Grid { RowSpacing = 0, ColumnSpacing = 0, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = new Thickness(0, 5, 0, 5) };
+				rowGrid.SetDynamicResource(VisualElement.BackgroundColorProperty, "modalBackgroundColor");
+				rowGrid.ColumnDefinitions.Add(new ColumnDefinition());
+				rowGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+				var radioButton = new Syncfusion.XForms.Buttons.SfRadioButton { Padding = 0, VerticalOptions = LayoutOptions.Center, LineBreakMode = LineBreakMode.WordWrap, Margin = new Thickness(8, 0, 0, 0) };
+				radioButton.SetDynamicResource(Syncfusion.XForms.Buttons.SfRadioButton.CheckedColorProperty, "accentTextColor");
+				radioButton.SetDynamicResource(Syncfusion.XForms.Buttons.SfRadioButton.UncheckedColorProperty, "accentTextColor");
+				radioButton.GroupKey = (Syncfusion.XForms.Buttons.SfRadioGroupKey)root.Resources["menuItems"];
+				radioButton.SetBinding(Syncfusion.XForms.Buttons.SfRadioButton.TextProperty, "Title");
+				radioButton.SetDynamicResource(Syncfusion.XForms.Buttons.SfRadioButton.TextColorProperty, "defaultTextColor");
+				radioButton.SetBinding(Syncfusion.XForms.Buttons.SfRadioButton.FontSizeProperty, "FontSize");
+				radioButton.SetBinding(Syncfusion.XForms.Buttons.SfRadioButton.FontFamilyProperty, "FontFamily");
+				radioButton.SetBinding(VisualElement.IsVisibleProperty, "IsSwitchVisible");
+				radioButton.SetBinding(VisualElement.IsEnabledProperty, "IsEnabled");
+				radioButton.SetBinding(Syncfusion.XForms.Buttons.SfRadioButton.IsCheckedProperty, "IsToggled");
+
+				var description = new Label { Padding = 0, FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), LineBreakMode = LineBreakMode.TailTruncation, VerticalOptions = LayoutOptions.Center, Margin = new Thickness(24, 0, 0, 0) };
+				description.SetDynamicResource(Label.TextColorProperty, "lightTextColor");
+				description.SetBinding(VisualElement.IsVisibleProperty, "IsVisibleDescription");
+				description.SetBinding(Label.TextProperty, "Description");
+				rowGrid.Children.Add(new StackLayout { Orientation = StackOrientation.Vertical, Spacing = 0, VerticalOptions = LayoutOptions.Center, Children = { radioButton, description } });
+
+				var icon = new CustomImage { Margin = 0, VerticalOptions = LayoutOptions.Center };
+				icon.SetBinding(Image.SourceProperty, "Icon");
+				icon.SetBinding(CustomImage.TintColorProperty, "IconColor");
+				icon.SetBinding(VisualElement.IsVisibleProperty, "IsIconVisible");
+				var iconFrame = new Frame { Margin = new Thickness(8, 0, 8, 0), VerticalOptions = LayoutOptions.Center, Padding = 4, HasShadow = false, IsClippedToBounds = true, CornerRadius = 8, Content = icon };
+				iconFrame.SetBinding(VisualElement.IsVisibleProperty, "IsIconVisible");
+				iconFrame.SetBinding(VisualElement.BackgroundColorProperty, "IconBackgroundColor");
+				iconFrame.SetDynamicResource(Frame.BorderColorProperty, "separatorColor");
+				Grid.SetColumn(iconFrame, 1);
+				rowGrid.Children.Add(iconFrame);
+
+				var buttonItem = new Button { Background = Brush.Transparent };
+				buttonItem.Clicked += root.Button_Clicked;
+				buttonItem.SetBinding(Button.CommandParameterProperty, new Binding("."));
+				Grid.SetColumn(buttonItem, 1);
+				rowGrid.Children.Add(buttonItem);
+				frameGrid.Children.Add(rowGrid);
+
+				var separator = new SeparatorView();
+				separator.SetBinding(VisualElement.IsVisibleProperty, "IsBottomSeparatorVisible");
+				Grid.SetRow(separator, 1);
+				frameGrid.Children.Add(separator);
+
+				itemFrame.Content = frameGrid;
+				itemGrid.Children.Add(itemFrame);
+				return itemGrid;
+			}
+		}
+
+		/// <summary>
+		/// Row of the pinyin mode: one syllable with its tone; a tap plays it.
+		/// </summary>
+		sealed class PinyinTemplateLoader
+		{
+			internal object[] parentValues;
+			internal MenuItemPickerView root;
+
+			internal object LoadDataTemplate()
+			{
+				var itemGrid = new Grid { Padding = new Thickness(10, 5) };
+				var tapGestureRecognizer = new TapGestureRecognizer();
+				tapGestureRecognizer.Tapped += root.TapGestureRecognizer_OnTapped;
+				tapGestureRecognizer.SetBinding(BindableObject.BindingContextProperty, new Binding("."));
+				itemGrid.GestureRecognizers.Add(tapGestureRecognizer);
+
+				var label = new Label { HorizontalOptions = LayoutOptions.Center, FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)) };
+				label.SetBinding(Label.TextProperty, "Title");
+				label.SetDynamicResource(Label.TextColorProperty, "accentTextColor");
+				itemGrid.Children.Add(label);
+				return itemGrid;
+			}
+		}
+}
 
 }

@@ -9,7 +9,6 @@ using P42.Utils;
 using Chinese.Interfaces;
 using Plugin.InAppBilling;
 using Chinese.Parts.Parameters.Views;
-using Localization;
 
 using Device = Xamarin.Forms.Device;
 using Forms9Patch;
@@ -143,7 +142,7 @@ namespace Chinese
                 IsAnimationEnabled = true,
                 Content = new GroupView {
                     Icon = lockedFeature ? "unlock" : "subscription",
-                    Title = Label.BuySubscription,
+                    Title = Localization.Label.BuySubscription,
                     NoMargin = true,
                     InnerMargin = new Thickness(1),
                     View = subscriptions,
@@ -172,18 +171,18 @@ namespace Chinese
                         {
                             Subscription subscription = new Subscription {
                                 InAppBillingProduct = item,
-                                TrialLabel = Label.SubscriptionTrial,
+                                TrialLabel = Localization.Label.SubscriptionTrial,
                             };
                             if (products[item.ProductId] == Subscriptions.Monthly)
                             {
                                 subscription.SubscriptionType = Subscriptions.Monthly;
-                                subscription.RecurringLabel = Label.SubscriptionMonth;
+                                subscription.RecurringLabel = Localization.Label.SubscriptionMonth;
                             }
                             else if (products[item.ProductId] == Subscriptions.SixMonthly)
                             {
                                 subscription.SubscriptionType = Subscriptions.SixMonthly;
-                                subscription.RecurringLabel = Label.Subscription6Month;
-                                subscription.PopularLabel = Label.SubscriptionPopular;
+                                subscription.RecurringLabel = Localization.Label.Subscription6Month;
+                                subscription.PopularLabel = Localization.Label.SubscriptionPopular;
                                 subscription.IsVisiblePopularLabel = true;
                                 subscription.PercentageLabel = "-30%";
                                 subscription.IsVisiblePercentageLabel = true;
@@ -191,7 +190,7 @@ namespace Chinese
                             else if (products[item.ProductId] == Subscriptions.Yearly)
                             {
                                 subscription.SubscriptionType = Subscriptions.Yearly;
-                                subscription.RecurringLabel = Label.SubscriptionYear;
+                                subscription.RecurringLabel = Localization.Label.SubscriptionYear;
                                 subscription.PercentageLabel = "-40%";
                                 subscription.IsVisiblePercentageLabel = true;
                             }

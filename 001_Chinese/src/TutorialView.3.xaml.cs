@@ -122,7 +122,7 @@ namespace Chinese
             descriptionsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Descriptions");
             // The template factory runs once for each item in Descriptions, building a fresh view
             // for every entry.
-            BindableLayout.SetItemTemplate(descriptionsLayout, new DataTemplate(LoadDescriptionTemplate));
+            BindableLayout.SetItemTemplate(descriptionsLayout, CreatePartTemplate());
             descriptionsGroup.SetValue(GroupView.ViewProperty, descriptionsLayout);
             contentGrid.Children.Add(descriptionsGroup);
 
@@ -133,7 +133,7 @@ namespace Chinese
             // Margin comes from the model, so spacing around the big parts can vary per tutorial.
             bigPartsLayout.SetBinding(View.MarginProperty, "BigPartsMargin");
             bigPartsLayout.SetBinding(VisualElement.IsVisibleProperty, "IsVisibleBigParts");
-            BindableLayout.SetItemTemplate(bigPartsLayout, new DataTemplate(LoadBigPartTemplate));
+            BindableLayout.SetItemTemplate(bigPartsLayout, new DataTemplate(new aj.al().LoadDataTemplate));
             contentGrid.Children.Add(bigPartsLayout);
 
             // Parts card
@@ -149,7 +149,7 @@ namespace Chinese
                 Margin = new Thickness(5)
             };
             partsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Parts");
-            BindableLayout.SetItemTemplate(partsLayout, new DataTemplate(LoadPartTemplate));
+            BindableLayout.SetItemTemplate(partsLayout, new DataTemplate(new TutorialTemplates.PartTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
             partsGroup.SetValue(GroupView.ViewProperty, partsLayout);
             contentGrid.Children.Add(partsGroup);
 
@@ -205,7 +205,7 @@ namespace Chinese
             swipePartsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "SwipeParts");
             // Bound to the same flag as the whole swipe card, so the steps hide together with it.
             swipePartsLayout.SetBinding(VisualElement.IsVisibleProperty, "IsVisibleSwipe");
-            BindableLayout.SetItemTemplate(swipePartsLayout, new DataTemplate(LoadSwipePartTemplate));
+            BindableLayout.SetItemTemplate(swipePartsLayout, new DataTemplate(new TutorialTemplates.PartTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
             swipeGrid.Children.Add(swipePartsLayout);
 
             swipeGroup.SetValue(GroupView.ViewProperty, swipeGrid);

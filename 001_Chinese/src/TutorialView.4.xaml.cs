@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TutorialView : CustomContentView
 	{
 		public TutorialView ()

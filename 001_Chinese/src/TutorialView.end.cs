@@ -8,6 +8,8 @@ namespace Chinese
         {
             internal sealed partial class PartTemplate
             {
+                internal object[] parentValues;
+
                 internal object LoadDataTemplate()
                 {
                     var root = new Grid();

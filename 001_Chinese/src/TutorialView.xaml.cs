@@ -10,6 +10,23 @@ namespace Chinese
 	{
 		private List<Tutorial> tutorials;
 
+		// The layout built by InitializeComponent.
+		Grid GridContent, GridMain, GridButtons;
+		CarouselView CarouselView;
+		ShadowFrame ShadowFrameBottom;
+		IndicatorView IndicatorView;
+		Button ButtonPrevious, ButtonClose;
+
+		/// <summary>
+		/// Builds one carousel page per tutorial.
+		/// </summary>
+		sealed class TutorialPageTemplate
+		{
+			internal TutorialView root;
+
+			internal object LoadDataTemplate() => root.LoadTutorialTemplate();
+		}
+
 		public TutorialView(CustomNavigationPage navigationPage, MainContentPage contentPage, List<Tutorial> tutorialList)
 		{
 			InitializeComponent();

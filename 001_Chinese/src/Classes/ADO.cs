@@ -10,7 +10,6 @@ using Chinese.Parts;
 using Chinese.Parts.CharacterDrawing;
 using Chinese.Parts.CharacterDrawing.Writer;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Controls;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using SQLite;

@@ -2,7 +2,6 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using Chinese.Resources;
 
 namespace Chinese.Classes
 {

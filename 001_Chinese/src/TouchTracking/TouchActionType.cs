@@ -1,0 +1,12 @@
+namespace TouchTracking
+{
+    public enum TouchActionType
+    {
+        Entered,
+        Pressed,
+        Moved,
+        Released,
+        Exited,
+        Cancelled
+    }
+}
