@@ -1,6 +1,5 @@
 using System;
 using System.Timers;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Diagnostics;
 using Chinese.Sql;
@@ -14,7 +13,6 @@ using Chinese.Catalog;
 using Chinese.Tests;
 using Forms9Patch;
 using System.Linq;
-using Plugin.Connectivity;
 
 namespace Chinese {
     public partial class App : Xamarin.Forms.Application {

@@ -1,5 +1,4 @@
 using System.IO;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Chinese

@@ -1,10 +1,8 @@
-using Android.Views;
 using Chinese.Parts.Classes;
 using Chinese.Proxy;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Chinese

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -1,7 +1,6 @@
 using Syncfusion.GridCommon.ScrollAxis;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Chinese

@@ -1,11 +1,5 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Views.InputMethods;
-using Android.Widget;
 using Syncfusion.ListView.XForms;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 
 namespace Chinese
 {

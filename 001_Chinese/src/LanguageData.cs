@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using SkiaSharp;
 using Xamarin.Forms;
-using Xamarin.Essentials;
 
 namespace Chinese
 {

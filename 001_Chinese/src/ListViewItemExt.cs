@@ -1,9 +1,5 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 
 namespace Chinese
 {

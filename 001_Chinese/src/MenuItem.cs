@@ -8,13 +8,9 @@ using System.ComponentModel;
 using Chinese.Interfaces;
 using Chinese.Parts.Panels;
 using SkiaSharp.Extended.Iconify;
-using Xamarin.Essentials;
 using Chinese.Parts.Reference.Classes;
 using Chinese.Parts.Panels.Classes;
 using Chinese.Parts.Classes;
-using AppCenter = Microsoft.AppCenter.AppCenter;
-using Analytics = Microsoft.AppCenter.Analytics.Analytics;
-using Crashes = Microsoft.AppCenter.Crashes.Crashes;
 
 namespace Chinese
 {

@@ -3,8 +3,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PancakeView;
 using static Chinese.iFasterAPI;
 using static Chinese.Theme;
-using Plugin.FilePicker.Abstractions;
-using Plugin.FilePicker;
 using Syncfusion.SfPdfViewer.XForms;
 using FormsGestures;
 

@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using Xamarin.Essentials;
 using Chinese.Resources;
 
 namespace Chinese.Classes

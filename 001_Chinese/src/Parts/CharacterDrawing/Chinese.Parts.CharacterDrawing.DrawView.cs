@@ -13,8 +13,6 @@ using Plugin.Connectivity;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Syncfusion.DataSource.Extensions;
-using Android.Database.Sqlite;
-using Android.App;
 
 namespace Chinese.Parts.CharacterDrawing
 {

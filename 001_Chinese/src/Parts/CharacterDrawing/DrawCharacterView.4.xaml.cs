@@ -8,7 +8,6 @@ using Chinese.Parts.CharacterDrawing.Views;
 using Plugin.Vibrate;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 

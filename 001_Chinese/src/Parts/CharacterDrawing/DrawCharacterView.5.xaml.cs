@@ -10,7 +10,6 @@ using Chinese.Nouns;
 using Chinese;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Views;
-using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Syncfusion.SfRangeSlider.XForms;
 using Xamarin.Forms.Xaml;

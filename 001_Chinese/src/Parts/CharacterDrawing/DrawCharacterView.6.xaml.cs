@@ -3,7 +3,6 @@ using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Plugin.Vibrate;
 
 namespace Chinese.Parts.CharacterDrawing
 {

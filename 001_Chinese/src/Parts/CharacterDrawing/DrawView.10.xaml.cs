@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 using SkiaSharp;
 
 namespace Chinese.Parts.CharacterDrawing

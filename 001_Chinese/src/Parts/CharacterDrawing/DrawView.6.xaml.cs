@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
-using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfDataGrid.XForms;
 using P42.Utils;

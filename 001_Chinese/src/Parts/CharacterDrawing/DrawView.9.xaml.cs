@@ -1,7 +1,6 @@
 using Chinese.Proxy;
 using Forms9Patch;
 using Plugin.CrossPlatformTintedImage.Abstractions;
-using Plugin.InAppBilling;
 using SkiaSharp.Extended.Iconify;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.SfListView.XForms;
@@ -14,17 +13,13 @@ using Syncfusion.XForms.DataForm;
 using Chinese.Parts.Classes;
 using System.Timers;
 using SkiaSharp;
-using Plugin.Vibrate;
 using FormsGestures;
 using Plugin.Geolocator;
-using Xamarin.Essentials;
 using System.Windows;
 using Newtonsoft.Json;
 using P42.Utils;
 using Syncfusion.SfChart.XForms;
 using Syncfusion.XForms.RangeSlider;
-using Microsoft.AppCenter.Crashes;
-using Plugin.StoreReview;
 using Rg.Plugins.Popup.Services;
 
 namespace Chinese.Parts.CharacterDrawing

@@ -13,7 +13,6 @@ using Chinese.Drawables;
 using Chinese.Parts.Classes;
 using Forms9Patch.Droid;
 using Syncfusion.Pdf.Exporting;
-using Xamarin.Essentials;
 using Rg.Plugins.Popup.Extensions;
 using static Chinese.SearchBarExtended;
 

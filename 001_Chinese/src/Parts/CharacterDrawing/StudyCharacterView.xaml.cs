@@ -9,12 +9,9 @@ using Chinese.Parts.Classes;
 using Chinese.Popups;
 using Chinese.Interfaces;
 using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using P42.Utils;
-using Plugin.Vibrate;
 using SkiaSharp;
 using Syncfusion.XForms.ProgressBar;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,6 @@
 using Chinese.Parts.Classes;
-using Java.Lang;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Internals;

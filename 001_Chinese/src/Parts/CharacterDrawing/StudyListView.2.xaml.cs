@@ -8,7 +8,6 @@ using Chinese.Parts.Convertors;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using P42.Utils;
-using Plugin.Connectivity;
 using Syncfusion.DataSource;
 using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;

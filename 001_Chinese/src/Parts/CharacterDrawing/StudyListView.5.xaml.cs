@@ -4,7 +4,6 @@ using System.Linq;
 using Chinese.Parts.Classes;
 using Syncfusion.DataSource;
 using Syncfusion.ListView.XForms;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SwipeDirection = Syncfusion.ListView.XForms.SwipeDirection;

@@ -2,7 +2,6 @@ using Chinese.Parts.Classes;
 using Syncfusion.ListView.XForms;
 using System;
 using System.Linq;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.ProgressBar;
 using Chinese.Parts.Classes;

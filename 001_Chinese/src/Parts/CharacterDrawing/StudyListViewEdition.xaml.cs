@@ -1,6 +1,5 @@
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
-using Microsoft.AppCenter.Analytics;
 using System;
 using System.Text;
 using Xamarin.Forms.Internals;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Chinese.Interfaces;
 using System.Linq;

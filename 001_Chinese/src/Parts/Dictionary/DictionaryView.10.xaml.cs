@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin;
-using Plugin.Vibrate;
 
 namespace Chinese.Parts.Dictionary
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
-using Plugin.StoreReview;
 using P42.Utils;
 
 using Chinese.Dictionaries;

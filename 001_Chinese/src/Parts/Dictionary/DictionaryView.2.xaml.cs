@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using Chinese.Classes;
-using Plugin.Vibrate;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using Syncfusion.DataSource;

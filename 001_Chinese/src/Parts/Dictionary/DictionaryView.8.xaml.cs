@@ -4,7 +4,6 @@ using Chinese.Parts.Converters;
 using ChineseCommon.Classes;
 using ChineseProxy.Dictionary;
 using System.Collections.Generic;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Chinese.Resources;
 using Xamarin.Forms;
-using Xamarin.Essentials;
 using Chinese.Phone;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Chinese.Parts.Localization;
 using System.ComponentModel;
 using Chinese.Proxy;
-using Xamarin.Essentials;
 using System.Collections.ObjectModel;
 using Syncfusion.XForms.Buttons;
 using Chinese.Parts.Classes;

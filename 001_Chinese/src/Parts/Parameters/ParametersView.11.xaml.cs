@@ -4,7 +4,6 @@ using Syncfusion.SfListView.XForms;
 using Xamarin.Forms.Internals;
 using System.Collections.Generic;
 using Chinese;
-using Xamarin.Essentials;
 
 namespace Chinese.Parts.Parameters
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Syncfusion.XForms.Buttons;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using P42.Utils;
-using Microsoft.AppCenter.Analytics;
 
 namespace Chinese.Parts.Parameters
 {

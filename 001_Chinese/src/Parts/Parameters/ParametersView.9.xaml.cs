@@ -2,7 +2,6 @@ using Chinese;
 using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Plugin.InAppBilling;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace Chinese.Parts.Parameters 

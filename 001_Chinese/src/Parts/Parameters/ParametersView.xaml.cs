@@ -10,11 +10,9 @@ using Chinese.Resources;
 using FormsGestures;
 using Microsoft.AppCenter.Analytics;
 using Plugin.Connectivity;
-using Plugin.Connectivity.Abstractions;
 using Syncfusion.Data.Extensions;
 using Syncfusion.DataSource;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Chinese.Parts.Parameters

@@ -9,8 +9,6 @@ using Xamarin.Forms.Xaml;
 
 
 
-using Plugin.CurrentActivity;
-using Plugin.InAppBilling;
 
 
 

@@ -1,4 +1,3 @@
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;

@@ -11,7 +11,6 @@ using Chinese.Parts.Classes;
 using Chinese.Parts.Reference.Classes;
 using Forms9Patch;
 using Syncfusion.SfDataGrid.XForms;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using static Chinese.Utils;
 using TextAlignment = Xamarin.Forms.TextAlignment;

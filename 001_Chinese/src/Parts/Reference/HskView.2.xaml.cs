@@ -9,7 +9,6 @@ using SkiaSharp;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Extensions;
 using Chinese.Parts.Popup;
-using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;
 

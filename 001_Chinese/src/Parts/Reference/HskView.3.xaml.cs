@@ -9,7 +9,6 @@ using Chinese.Parts.Reader;
 
 using SQLite;
 
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 using static Chinese.Common.Attributes;

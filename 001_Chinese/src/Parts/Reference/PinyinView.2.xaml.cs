@@ -2,19 +2,12 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Reflection.Emit;
-using static Xamarin.Essentials.Permissions;
-using static Xamarin.Essentials.Permissions.Vibrate;
 using Rg.Plugins.Popup.Services;
 
 using System.Resources;
 
-using Plugin.Vibrate;
 using ChineseProxy;
-using Microsoft.AppCenter.Crashes;
-using Microsoft.AppCenter.Analytics;
-using Xamarin.Essentials;
 using Forms9Patch;
-using Plugin.InAppBilling;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.Buttons;
 

@@ -5,7 +5,6 @@ using Chinese.Parts.Dashboard;
 using Forms9Patch;
 using Microsoft.AppCenter.Analytics;
 using Syncfusion.XForms.Buttons;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

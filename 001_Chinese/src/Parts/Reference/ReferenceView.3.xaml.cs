@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Chinese.Proxy;
 using Syncfusion.SfListView.XForms;
-using Xamarin.Essentials;
 
 namespace Chinese.Parts.Reference
 {

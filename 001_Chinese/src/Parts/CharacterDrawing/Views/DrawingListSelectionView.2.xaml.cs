@@ -1,6 +1,4 @@
 using P42.Utils;
-using Plugin.Connectivity;
-using Plugin.InAppBilling;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using P42.Utils;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

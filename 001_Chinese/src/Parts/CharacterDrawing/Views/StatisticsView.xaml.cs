@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using P42.Utils;
-using Xamarin.Essentials;
 
 
 namespace Chinese.Parts.CharacterDrawing.Views

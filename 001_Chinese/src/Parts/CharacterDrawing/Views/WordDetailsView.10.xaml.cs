@@ -1,14 +1,12 @@
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 using Chinese.Parts.Classes;
 
 using Label = Xamarin.Forms.Label;
 using Grid = Xamarin.Forms.Grid;
 
 using Syncfusion.XForms.ProgressBar;
-using Microsoft.AppCenter.Analytics;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {

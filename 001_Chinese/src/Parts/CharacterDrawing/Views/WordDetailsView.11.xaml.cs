@@ -1,5 +1,4 @@
 using Forms9Patch;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using Chinese.Parts.Classes;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 using Chinese.Parts.CharacterDrawing.ViewModels;
 using Chinese.Parts.DrawingClasses;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

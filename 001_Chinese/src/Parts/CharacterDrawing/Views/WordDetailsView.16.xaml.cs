@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 using Xamarin.Forms.PlatformConfiguration;
 using Forms9Patch;
 using Newtonsoft.Json;

@@ -22,7 +22,6 @@ using Chinese.Parts.StudyProgresses.Controls;
 using Chinese.Parts.Views.Popups;
 using Microsoft.AppCenter.Analytics;
 using SkiaSharp.Extended;
-using Xamarin.Essentials;
 using SQLite;
 using Chinese.Classes.InlineModels;
 using ADO = Chinese.Classes.ADO;

@@ -15,7 +15,6 @@ using SkiaSharp.Views.Forms;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Writer;
 using static Chinese.Parts.Classes.DictionaryEntry;
-using static Xamarin.Essentials.Permissions;
 using Syncfusion.SfRangeSlider.XForms;
 using Syncfusion.DataSource;
 using Syncfusion.ListView.XForms;

@@ -6,7 +6,6 @@ using Syncfusion.ListView.XForms.Control.Helpers;
 using Forms9Patch;
 using Newtonsoft.Json;
 using Chinese.Parts.Classes;
-using Xamarin.Essentials;
 using SkiaSharp;
 using static Chinese.Classes.Sizes;
 using SQLite;

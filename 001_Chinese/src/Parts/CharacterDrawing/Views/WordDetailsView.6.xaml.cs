@@ -11,7 +11,6 @@ using Forms9Patch;
 using P42.Utils;
 using SQLite;
 using Syncfusion.SfDataGrid.XForms;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Chinese.Classes.ADO;

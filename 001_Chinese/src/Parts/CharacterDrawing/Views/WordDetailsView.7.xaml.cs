@@ -18,14 +18,12 @@ using System.Threading.Tasks;
 using Syncfusion.SfBusyIndicator.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 
 #if __ANDROID__
 using Android.Graphics.Drawables;
 using Android.Views;
 using System.Timers;
 #else
-using Microsoft.AppCenter.Crashes;
 using UIKit;
 #endif
 

@@ -1,4 +1,3 @@
-using Plugin.InAppBilling;
 using Syncfusion.DataSource.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -5,13 +5,8 @@ using Newtonsoft.Json;
 using System.Windows.Input;
 using Syncfusion.XForms.ProgressBar;
 using Newtonsoft.Json.Linq;
-using Plugin.FilePicker.Abstractions;
 using Plugin.FilePicker;
 using System.Threading.Tasks;
-using AppCenter = Microsoft.AppCenter.AppCenter;
-using Microsoft.AppCenter;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Essentials;
 using System.Text;
 

@@ -1,4 +1,3 @@
-using Android.Provider;
 using Chinese.Interfaces;
 using Chinese.Parts.Classes;
 using Forms9Patch;
@@ -10,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

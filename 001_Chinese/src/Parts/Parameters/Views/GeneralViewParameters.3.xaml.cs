@@ -8,7 +8,6 @@ using Syncfusion.XForms.Buttons;
 using static Chinese.Classes.Book;
 
 using static Chinese.Classes.Settings;
-using Plugin.FilePicker.Abstractions;
 
 namespace Chinese.Parts.Parameters.Views
 {

@@ -8,7 +8,6 @@ using CustomControls;
 using FormsGestures;
 using SkiaSharp;
 using Syncfusion.XForms.Buttons;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.History.Views;

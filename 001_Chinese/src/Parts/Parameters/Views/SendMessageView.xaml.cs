@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Syncfusion.XForms.Buttons;
 using Newtonsoft.Json.Linq;
 using System.Collections.ObjectModel;
-using Xamarin.Essentials;
 using Chinese.Interfaces;
 using Version.Plugin;
 using Plugin.Connectivity;

@@ -4,7 +4,6 @@ using Chinese.Interfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.InAppBilling;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Localization = Chinese.Parts.Localization;
