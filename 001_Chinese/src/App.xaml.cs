@@ -1,6 +1,5 @@
 using System;
 using System.Timers;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Diagnostics;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using Chinese.Parts.CharacterDrawing;
 using Chinese.Proxy;
 using Forms9Patch;
 using System.Linq;
-using Plugin.Connectivity;
 
 namespace Chinese {
     public partial class App : Xamarin.Forms.Application {

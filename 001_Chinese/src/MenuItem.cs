@@ -7,12 +7,8 @@ using Xamarin.Forms;
 using System.ComponentModel;
 using Chinese.Interfaces;
 using SkiaSharp.Extended.Iconify;
-using Xamarin.Essentials;
 using Chinese.Parts.Reference.Classes;
 using Chinese.Parts.Classes;
-using AppCenter = Microsoft.AppCenter.AppCenter;
-using Analytics = Microsoft.AppCenter.Analytics.Analytics;
-using Crashes = Microsoft.AppCenter.Crashes.Crashes;
 
 namespace Chinese
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using Xamarin.Essentials;
 
 namespace Chinese.Classes
 {
