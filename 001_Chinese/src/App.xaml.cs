@@ -12,7 +12,6 @@ using Chinese.Proxy;
 using Chinese.Classes.InAppBilling;
 using Chinese.Catalog;
 using Chinese.Tests;
-using Forms9Patch;
 using System.Linq;
 using Plugin.Connectivity;
 

@@ -1,6 +1,5 @@
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
-using Xamarin.Forms.PancakeView;
 
 namespace Chinese
 {

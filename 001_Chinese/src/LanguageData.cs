@@ -1,5 +1,4 @@
 using Xamarin.Forms.Xaml;
-using SkiaSharp.Views.Forms;
 using System;
 using System.Collections.Generic;
 using SkiaSharp;

@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using System.ComponentModel;
 using Chinese.Interfaces;
 using Chinese.Parts.Panels;
-using SkiaSharp.Extended.Iconify;
 using Xamarin.Essentials;
 using Chinese.Parts.Reference.Classes;
 using Chinese.Parts.Panels.Classes;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Xamarin.Forms;
-using P42.Utils;
 using Chinese.Interfaces;
 using Plugin.InAppBilling;
 using Chinese.Parts.Parameters.Views;

@@ -1,12 +1,10 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.PancakeView;
 using static Chinese.iFasterAPI;
 using static Chinese.Theme;
 using Plugin.FilePicker.Abstractions;
 using Plugin.FilePicker;
 using Syncfusion.SfPdfViewer.XForms;
-using FormsGestures;
 
 namespace Chinese
 {

@@ -20,7 +20,6 @@ using static Chinese.Parts.CharacterDrawing.DrawingView;
 using static Chinese.Parts.Classes.WordDetailsView;
 
 using System.Threading;
-using FormsGestures;
 using Chinese.Comp.Droid;
 using Plugin.Vibrate;
 using Exception = System.Exception;

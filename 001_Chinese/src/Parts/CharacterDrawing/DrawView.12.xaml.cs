@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

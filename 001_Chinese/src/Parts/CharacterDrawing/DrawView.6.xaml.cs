@@ -1,13 +1,10 @@
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfDataGrid.XForms;
-using P42.Utils;
 using Chinese.Parts.Classes;
-using FormsGestures;
 
 namespace Chinese.Parts.CharacterDrawing
 {

@@ -1,8 +1,5 @@
 using Chinese.Proxy;
-using Forms9Patch;
-using Plugin.CrossPlatformTintedImage.Abstractions;
 using Plugin.InAppBilling;
-using SkiaSharp.Extended.Iconify;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.SfListView.XForms;
 using Syncfusion.XForms.ProgressBar;
@@ -15,17 +12,14 @@ using Chinese.Parts.Classes;
 using System.Timers;
 using SkiaSharp;
 using Plugin.Vibrate;
-using FormsGestures;
 using Plugin.Geolocator;
 using Xamarin.Essentials;
 using System.Windows;
 using Newtonsoft.Json;
-using P42.Utils;
 using Syncfusion.SfChart.XForms;
 using Syncfusion.XForms.RangeSlider;
 using Microsoft.AppCenter.Crashes;
 using Plugin.StoreReview;
-using Rg.Plugins.Popup.Services;
 
 namespace Chinese.Parts.CharacterDrawing
 {

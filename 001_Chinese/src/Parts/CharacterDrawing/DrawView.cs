@@ -11,10 +11,8 @@ using static Chinese.HomePage;
 using SkiaSharp;
 using Chinese.Drawables;
 using Chinese.Parts.Classes;
-using Forms9Patch.Droid;
 using Syncfusion.Pdf.Exporting;
 using Xamarin.Essentials;
-using Rg.Plugins.Popup.Extensions;
 using static Chinese.SearchBarExtended;
 
 namespace Chinese.Parts.CharacterDrawing

@@ -8,7 +8,6 @@ using Badge.Plugin;
 using Microsoft.AppCenter.Analytics;
 using Chinese.Parts.Classes;
 using Extensions;
-using Rg.Plugins.Popup.Services;
 using SQLite;
 using Syncfusion.DataSource;
 using Syncfusion.DataSource.Extensions;

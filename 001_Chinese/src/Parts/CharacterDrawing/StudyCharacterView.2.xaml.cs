@@ -4,7 +4,6 @@ using Chinese.Parts.Classes;
 using Chinese.Parts.Menu;
 using Chinese.Parts.Translate;
 using Plugin.Vibrate;
-using SkiaSharp.Views.Forms;
 using SQLite;
 using StyleSheet.Color;
 using Syncfusion.XForms.ProgressBar;

@@ -10,7 +10,6 @@ using Chinese.Popups;
 using Chinese.Interfaces;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using P42.Utils;
 using Plugin.Vibrate;
 using SkiaSharp;
 using Syncfusion.XForms.ProgressBar;

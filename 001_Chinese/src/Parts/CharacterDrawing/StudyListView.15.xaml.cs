@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using P42.Utils;
 
 namespace Chinese.Parts.CharacterDrawing
 {

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using Xamarin.Forms;
-using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Internals;
 

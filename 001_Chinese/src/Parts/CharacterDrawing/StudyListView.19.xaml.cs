@@ -1,10 +1,6 @@
 using Chinese.Parts.Classes;
-using Rg.Plugins.Popup.Services;
 using System.Xml.Serialization;
-using SkiaSharp.Extended.Iconify;
 using Syncfusion.Buttons.XForms;
-using Forms9Patch;
-using SkiaSharp.Views.Forms;
 using SkiaSharp;
 using Syncfusion.XForms.Data;
 using System.Net.WebSockets;

@@ -7,7 +7,6 @@ using Chinese.Parts.CharacterDrawing.Views;
 using Chinese.Parts.Convertors;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
-using P42.Utils;
 using Plugin.Connectivity;
 using Syncfusion.DataSource;
 using Syncfusion.DataSource.Extensions;

@@ -1,12 +1,9 @@
 using Chinese.Classes;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Views;
-using FormsGestures;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using P42.Utils;
-using P42.Utils.WebServices;
 using SkiaSharp;
 using SQLite;
 using Syncfusion.DataSource;

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using Chinese.Parts.Classes;
-using FormsGestures;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;
 using System;

@@ -1,6 +1,5 @@
 using Chinese.Parts.Classes;
 using Xamarin.Forms;
-using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 namespace Chinese.Parts.CharacterDrawing
 {

@@ -1,4 +1,3 @@
-using FormsGestures;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;

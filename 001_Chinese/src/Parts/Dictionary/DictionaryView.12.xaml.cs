@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Plugin.StoreReview;
-using P42.Utils;
 
 using Chinese.Dictionaries;
 using Chinese.Parts.Classes;

@@ -7,7 +7,6 @@ using Chinese.Interfaces.Platform;
 using Chinese.Parts.CharChart;
 using Chinese.Parts.Search;
 using Chinese.Services;
-using Forms9Patch;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Char = Chinese.Interfaces.Char;

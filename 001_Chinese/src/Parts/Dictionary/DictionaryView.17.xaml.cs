@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using P42.Utils;
 using Xamarin.Forms;
 
 namespace Chinese.Parts.Dictionary

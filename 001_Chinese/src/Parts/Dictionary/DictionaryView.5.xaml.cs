@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;

@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using Chinese.Phone;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
-using P42.Utils;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;
 

@@ -6,8 +6,6 @@ using Chinese.Constants;
 using Chinese.Interfaces;
 using Chinese.Parts.Parameters.Views;
 using Plugin.Connectivity;
-using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Pages;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;

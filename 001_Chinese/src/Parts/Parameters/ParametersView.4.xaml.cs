@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Syncfusion.SfListView.XForms;
 using Chinese.Parts.Reference.Classes;
 using System.Linq;
-using Rg.Plugins.Popup.Services;
 
 namespace Chinese.Parts.Parameters
 {

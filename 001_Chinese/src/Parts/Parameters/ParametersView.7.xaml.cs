@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using P42.Utils;
 using Microsoft.AppCenter.Analytics;
 
 namespace Chinese.Parts.Parameters

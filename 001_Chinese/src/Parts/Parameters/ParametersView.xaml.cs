@@ -7,7 +7,6 @@ using Chinese.Interfaces;
 using Chinese.Parts.Home;
 using Chinese.Parts.Parameters.Views;
 using Chinese.Resources;
-using FormsGestures;
 using Microsoft.AppCenter.Analytics;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;

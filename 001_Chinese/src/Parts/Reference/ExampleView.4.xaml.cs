@@ -8,7 +8,6 @@ using SkiaSharp;
 using Syncfusion.SfProgressBar.XForms;
 using Syncfusion.SfRangeSlider.XForms;
 using Chinese;
-using Forms9Patch;
 
 namespace Chinese.Parts.Reference
 {

@@ -4,11 +4,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 
-using P42.Utils;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Forms9Patch;
 using Rg.Plugins.Popup.Services;
 using Chinese.Parts.Classes;
 using Chinese.Content;

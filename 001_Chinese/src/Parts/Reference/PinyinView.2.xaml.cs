@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using System.Reflection.Emit;
 using static Xamarin.Essentials.Permissions;
 using static Xamarin.Essentials.Permissions.Vibrate;
-using Rg.Plugins.Popup.Services;
 
 using System.Resources;
 
@@ -13,7 +12,6 @@ using ChineseProxy;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Essentials;
-using Forms9Patch;
 using Plugin.InAppBilling;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.Buttons;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
 using Chinese.Parts.Classes;
-using FormsGestures;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 

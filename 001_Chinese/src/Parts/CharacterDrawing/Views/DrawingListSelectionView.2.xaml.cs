@@ -1,4 +1,3 @@
-using P42.Utils;
 using Plugin.Connectivity;
 using Plugin.InAppBilling;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using System.Security.Cryptography;
 using Chinese.Parts.Classes;
-using Forms9Patch;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.IO;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Extensions;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Rg.Plugins.Popup.Pages;
 using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

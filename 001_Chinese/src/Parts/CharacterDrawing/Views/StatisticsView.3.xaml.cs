@@ -2,9 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.CardTesting.Views;
 using Syncfusion.ListView.XForms;
-using Forms9Patch;
 using Syncfusion.SfChart.XForms;
-using P42.Utils;
 using Chinese.Parts.CardTesting.ViewModels;
 
 namespace Chinese.Parts.CharacterDrawing.Views

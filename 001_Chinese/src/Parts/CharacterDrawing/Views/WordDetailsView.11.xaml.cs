@@ -1,4 +1,3 @@
-using Forms9Patch;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

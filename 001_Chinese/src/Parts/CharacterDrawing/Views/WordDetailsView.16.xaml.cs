@@ -2,10 +2,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Xamarin.Forms.PlatformConfiguration;
-using Forms9Patch;
 using Newtonsoft.Json;
 using SkiaSharp;
-using Rg.Plugins.Popup.Pages;
 using Chinese.VideoImport;
 
 

@@ -1,7 +1,6 @@
 using Chinese.Parts.CharacterDrawing.Writer;
 using Chinese.Parts.Classes;
 using Chinese.Parts.Reference;
-using Forms9Patch;
 using Microsoft.AppCenter.Analytics;
 using Syncfusion.Data.Extensions;
 using Syncfusion.ListView.XForms;

@@ -1,8 +1,6 @@
 using Chinese;
 using Chinese.Parts.Classes;
 using Syncfusion.XForms.ProgressBar;
-using Forms9Patch;
-using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,9 +1,7 @@
 using System;
 using Xamarin.Forms;
-using SkiaSharp.Views.Forms;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Forms9Patch;
 using Newtonsoft.Json;
 using Chinese.Parts.Classes;
 using Xamarin.Essentials;

@@ -7,7 +7,6 @@ using Chinese.Classes;
 using Chinese.Models;
 using Chinese.Parts.Classes;
 using Chinese.Views;
-using Forms9Patch;
 using P42.Utils;
 using SQLite;
 using Syncfusion.SfDataGrid.XForms;

@@ -1,10 +1,7 @@
 using Chinese.Classes;
 using Chinese.Parts.Classes;
 using Chinese.Parts.Controls;
-using Forms9Patch;
 using SkiaSharp;
-using SkiaSharp.Extended.Iconify;
-using SkiaSharp.Views.Forms;
 using SQLite;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;

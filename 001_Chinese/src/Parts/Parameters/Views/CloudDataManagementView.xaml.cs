@@ -2,7 +2,6 @@ using Android.Provider;
 using Chinese.Interfaces;
 using Chinese.Parts.Classes;
 using Forms9Patch;
-using P42.Utils;
 using SkiaSharp;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.ProgressBar;

@@ -5,7 +5,6 @@ using Chinese.Parts.Card.Views;
 using Chinese.Parts.CustomizedViews;
 using Chinese.Parts.Dictionaries.Views;
 using CustomControls;
-using FormsGestures;
 using SkiaSharp;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Essentials;

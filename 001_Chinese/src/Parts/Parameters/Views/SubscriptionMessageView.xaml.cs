@@ -1,5 +1,4 @@
 using Chinese.Interfaces;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

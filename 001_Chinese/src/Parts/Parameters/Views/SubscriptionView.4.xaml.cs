@@ -1,8 +1,6 @@
 using Android.App;
 using Chinese.Updates;
-using P42.Utils;
 using Plugin.InAppBilling;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -9,8 +9,6 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using Chinese.Interfaces;
 using Chinese.Localization;
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using Label = Chinese.Localization.Label;
