@@ -7,7 +7,6 @@ using Syncfusion.Licensing;
 using Chinese.Parts;
 using Chinese.Parts.CharacterDrawing;
 using Chinese.Proxy;
-using Forms9Patch;
 using System.Linq;
 
 namespace Chinese {

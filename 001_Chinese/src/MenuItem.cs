@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using System.ComponentModel;
 using Chinese.Interfaces;
-using SkiaSharp.Extended.Iconify;
 using Chinese.Parts.Reference.Classes;
 using Chinese.Parts.Classes;
 

@@ -1,7 +1,4 @@
 using Chinese.Proxy;
-using Forms9Patch;
-using Plugin.CrossPlatformTintedImage.Abstractions;
-using SkiaSharp.Extended.Iconify;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.SfListView.XForms;
 using Syncfusion.XForms.ProgressBar;
@@ -13,14 +10,11 @@ using Syncfusion.XForms.DataForm;
 using Chinese.Parts.Classes;
 using System.Timers;
 using SkiaSharp;
-using FormsGestures;
 using Plugin.Geolocator;
 using System.Windows;
 using Newtonsoft.Json;
-using P42.Utils;
 using Syncfusion.SfChart.XForms;
 using Syncfusion.XForms.RangeSlider;
-using Rg.Plugins.Popup.Services;
 
 namespace Chinese.Parts.CharacterDrawing
 {

@@ -11,9 +11,7 @@ using static Chinese.HomePage;
 using SkiaSharp;
 using Chinese.Drawables;
 using Chinese.Parts.Classes;
-using Forms9Patch.Droid;
 using Syncfusion.Pdf.Exporting;
-using Rg.Plugins.Popup.Extensions;
 using static Chinese.SearchBarExtended;
 
 namespace Chinese.Parts.CharacterDrawing

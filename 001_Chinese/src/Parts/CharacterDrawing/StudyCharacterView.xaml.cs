@@ -9,7 +9,6 @@ using Chinese.Parts.Classes;
 using Chinese.Popups;
 using Chinese.Interfaces;
 using Microsoft.AppCenter.Analytics;
-using P42.Utils;
 using SkiaSharp;
 using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;

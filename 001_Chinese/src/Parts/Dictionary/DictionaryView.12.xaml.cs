@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using P42.Utils;
 
 using Chinese.Dictionaries;
 using Chinese.Parts.Classes;

@@ -3,8 +3,6 @@ using Chinese.Resources;
 using Xamarin.Forms;
 using Chinese.Phone;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
-using P42.Utils;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
-using P42.Utils;
 
 namespace Chinese.Parts.Parameters
 {

@@ -2,12 +2,10 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Reflection.Emit;
-using Rg.Plugins.Popup.Services;
 
 using System.Resources;
 
 using ChineseProxy;
-using Forms9Patch;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.Buttons;
 

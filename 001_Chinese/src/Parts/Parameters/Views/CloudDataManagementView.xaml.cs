@@ -1,7 +1,6 @@
 using Chinese.Interfaces;
 using Chinese.Parts.Classes;
 using Forms9Patch;
-using P42.Utils;
 using SkiaSharp;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.ProgressBar;

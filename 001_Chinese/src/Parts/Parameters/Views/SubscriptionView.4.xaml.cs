@@ -1,6 +1,4 @@
 using Chinese.Updates;
-using P42.Utils;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
