@@ -5,7 +5,6 @@ using static Chinese.iFasterAPI;
 using static Chinese.Theme;
 using Plugin.FilePicker.Abstractions;
 using Plugin.FilePicker;
-using Syncfusion.SfPdfViewer.XForms;
 using FormsGestures;
 
 namespace Chinese

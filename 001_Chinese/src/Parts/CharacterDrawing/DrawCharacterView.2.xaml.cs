@@ -8,7 +8,6 @@ using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Services;
 using Android.Media;
 using SkiaSharp;
-using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Chinese.Classes;

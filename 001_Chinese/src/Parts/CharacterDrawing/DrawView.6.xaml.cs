@@ -4,7 +4,6 @@ using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfDataGrid.XForms;
 using P42.Utils;
 using Chinese.Parts.Classes;
 using FormsGestures;

@@ -2,7 +2,6 @@ using Chinese.Classes;
 using Chinese.Parts.CharacterDrawing;
 using Chinese.Parts.Classes;
 using Syncfusion.DataSource;
-using Syncfusion.SfDataGrid.XForms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

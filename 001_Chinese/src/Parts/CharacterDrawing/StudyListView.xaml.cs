@@ -9,7 +9,6 @@ using Forms9Patch;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.SfNumericUpDown.XForms;
 using Chinese.Parts.Classes;

@@ -1,5 +1,4 @@
 using Chinese;
-using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.InAppBilling;

@@ -10,7 +10,6 @@ using Plugin.CurrentActivity;
 using Syncfusion.Data.Extensions;
 using Plugin.FilePicker;
 using Plugin.StoreReview;
-using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

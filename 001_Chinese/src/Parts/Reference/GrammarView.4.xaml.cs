@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfDataGrid.XForms;
 using Chinese.Parts.Reference.Classes;
 using Syncfusion.Data.Extensions;
 

@@ -7,12 +7,10 @@ using Rg.Plugins.Popup.Extensions;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using System.Collections.Generic;
-using Syncfusion.SfPdfViewer.XForms;
 using System.Reflection;
 using Syncfusion.Pdf.Grid;
 using Syncfusion.Drawing;
 using Chinese.Parts.Classes;
-using Syncfusion.Pdf.Security;
 using System.Linq;
 using Color = Syncfusion.Drawing.Color;
 

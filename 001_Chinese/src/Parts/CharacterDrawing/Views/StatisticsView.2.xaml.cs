@@ -1,5 +1,4 @@
 using Rg.Plugins.Popup.Pages;
-using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese;

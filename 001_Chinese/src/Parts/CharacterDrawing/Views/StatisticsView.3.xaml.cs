@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 using Chinese.Parts.CardTesting.Views;
 using Syncfusion.ListView.XForms;
 using Forms9Patch;
-using Syncfusion.SfChart.XForms;
 using P42.Utils;
 using Chinese.Parts.CardTesting.ViewModels;
 

@@ -2,7 +2,6 @@ using Chinese.Parts.Classes;
 using Chinese.Parts.Learning;
 using Chinese.Services.Google_Analytics;
 using Chinese.Views;
-using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Helpers.Theme;

@@ -6,7 +6,6 @@ using Microsoft.AppCenter.Analytics;
 using Syncfusion.Data.Extensions;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Syncfusion.Pdf.Parsing;
 using Syncfusion.SfProgressBar.XForms;
 using Syncfusion.SfRangeSlider.XForms;
 using Syncfusion.Licensing;

@@ -10,7 +10,6 @@ using Chinese.Views;
 using Forms9Patch;
 using P42.Utils;
 using SQLite;
-using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

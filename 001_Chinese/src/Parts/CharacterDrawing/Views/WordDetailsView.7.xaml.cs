@@ -8,7 +8,6 @@ using SkiaSharp.Views.Forms;
 using SQLite;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Syncfusion.SfDataGrid.XForms;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using Chinese.Parts.Classes;
 using Chinese.Parts.Common.Types;
-using Syncfusion.SfDataGrid.XForms;
 using SkiaSharp;
-using Syncfusion.SfChart.XForms;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {
