@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Chinese.iFasterAPI;
 using static Chinese.Theme;
-using Syncfusion.SfPdfViewer.XForms;
 
 namespace Chinese
 {

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using SkiaSharp;
-using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Chinese.Classes;

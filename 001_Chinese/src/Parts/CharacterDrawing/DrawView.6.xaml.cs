@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using SkiaSharp;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfDataGrid.XForms;
 using Chinese.Parts.Classes;
 
 namespace Chinese.Parts.CharacterDrawing

@@ -1,5 +1,4 @@
 using Chinese.Proxy;
-using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.SfListView.XForms;
 using Syncfusion.XForms.ProgressBar;
 using Syncfusion.XForms.Buttons;
@@ -13,7 +12,6 @@ using SkiaSharp;
 using Plugin.Geolocator;
 using System.Windows;
 using Newtonsoft.Json;
-using Syncfusion.SfChart.XForms;
 using Syncfusion.XForms.RangeSlider;
 
 namespace Chinese.Parts.CharacterDrawing

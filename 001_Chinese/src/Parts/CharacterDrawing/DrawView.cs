@@ -5,13 +5,11 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfNumericUpDown.XForms;
-using Syncfusion.Pdf.Parsing;
 using Syncfusion.SfListView.XForms;
 using static Chinese.HomePage;
 using SkiaSharp;
 using Chinese.Drawables;
 using Chinese.Parts.Classes;
-using Syncfusion.Pdf.Exporting;
 using static Chinese.SearchBarExtended;
 
 namespace Chinese.Parts.CharacterDrawing

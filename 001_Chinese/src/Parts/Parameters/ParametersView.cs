@@ -6,7 +6,6 @@ using Chinese.Interfaces;
 using Chinese.SettingsManager;
 using Newtonsoft.Json;
 using Syncfusion.Data.Extensions;
-using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -6,12 +6,10 @@ using Xamarin.Forms.Xaml;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using System.Collections.Generic;
-using Syncfusion.SfPdfViewer.XForms;
 using System.Reflection;
 using Syncfusion.Pdf.Grid;
 using Syncfusion.Drawing;
 using Chinese.Parts.Classes;
-using Syncfusion.Pdf.Security;
 using System.Linq;
 using Color = Syncfusion.Drawing.Color;
 

@@ -9,7 +9,6 @@ using Chinese.Parts.Classes;
 using Chinese.Views;
 using P42.Utils;
 using SQLite;
-using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Chinese.Classes.ADO;

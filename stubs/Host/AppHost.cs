@@ -1,0 +1,181 @@
+// Stand-in for the app's host, the Android platform with Xamarin.Forms' renderers
+// (src/Droid/MainActivity.cs): it sets up Xamarin.Forms' platform services, registers this
+// machine's device services, creates the app and runs its lifecycle. There is no renderer: pages
+// are laid out at a phone's size and driven through their own handlers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Chinese.Interfaces;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Chinese.Host
+{
+    public sealed class AppHost
+    {
+        /// <summary>
+        /// The screen in device-independent units.
+        /// </summary>
+        public static readonly Size ScreenSize = new Size(411, 891);
+
+        public static AppHost Current { get; private set; }
+
+        public string DataFolder { get; private set; }
+        public MainThread MainThread { get; } = new MainThread();
+        public PlatformServices Platform { get; private set; }
+        public PlatformSpecific Device { get; private set; }
+        public Database Database { get; private set; }
+        public TextToSpeech Speech { get; } = new TextToSpeech();
+        public AudioPlayer Audio { get; } = new AudioPlayer();
+        public SaveFilePicker FilePicker { get; private set; }
+        public Application App { get; private set; }
+
+        /// <summary>
+        /// Alerts and action sheets the app showed, as "title: message" lines.
+        /// </summary>
+        public List<string> Dialogs { get; } = new List<string>();
+
+        /// <summary>
+        /// What the user answers to the next dialogs: a button's text for an action sheet, the
+        /// accept or cancel text for an alert. With nothing queued the user cancels.
+        /// </summary>
+        public Queue<string> Answers { get; } = new Queue<string>();
+
+        /// <summary>
+        /// Sets up the platform for a data folder. The folder is the app's private folder: the
+        /// database, the settings store and the files the app writes go there.
+        /// </summary>
+        public static AppHost Create(string dataFolder)
+        {
+            var host = new AppHost();
+            host.Init(dataFolder);
+            return Current = host;
+        }
+
+        private void Init(string dataFolder)
+        {
+            DataFolder = dataFolder;
+            Directory.CreateDirectory(dataFolder);
+            // The app reads the personal folder for its own files, as on the phone.
+            Environment.SetEnvironmentVariable("HOME", dataFolder);
+
+            Platform = new PlatformServices(MainThread, dataFolder);
+            Device = new PlatformSpecific(dataFolder);
+            Database = new Database(dataFolder);
+            FilePicker = new SaveFilePicker(dataFolder);
+
+            Xamarin.Forms.Device.PlatformServices = Platform;
+            Xamarin.Forms.Device.Info = new HostDeviceInfo();
+            Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
+
+            DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResourcesProvider());
+            DependencyService.RegisterSingleton<IDeserializer>(new PropertiesDeserializer(dataFolder));
+            DependencyService.RegisterSingleton<IDatabase>(Database);
+            DependencyService.RegisterSingleton<IPlatformSpecific>(Device);
+            DependencyService.RegisterSingleton<ICultureInfo>(new CultureInfoService());
+            DependencyService.RegisterSingleton<ITextToSpeech>(Speech);
+            DependencyService.RegisterSingleton<IAudioPlayer>(Audio);
+            DependencyService.RegisterSingleton<ISaveFilePicker>(FilePicker);
+
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) =>
+            {
+                Dialogs.Add(args.Title + ": " + args.Message);
+                var answer = Answers.Count > 0 ? Answers.Dequeue() : args.Cancel ?? args.Accept;
+                args.SetResult(answer == args.Accept);
+            });
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) =>
+            {
+                Dialogs.Add(args.Title + ": " + string.Join(" | ", args.Buttons ?? Enumerable.Empty<string>()));
+                args.SetResult(Answers.Count > 0 ? Answers.Dequeue() : args.Cancel);
+            });
+        }
+
+        /// <summary>
+        /// What MainActivity does: creates the app, starts it and lays out its page.
+        /// </summary>
+        public void Start(Func<Application> createApp)
+        {
+            MainThread.Invoke(() =>
+            {
+                App = createApp();
+                App.SendStart();
+            });
+            WaitIdle();
+            Layout();
+        }
+
+        public void Sleep()
+        {
+            MainThread.Run(() => App.SendSleepAsync());
+            WaitIdle();
+        }
+
+        public void Resume()
+        {
+            MainThread.Invoke(() => App.SendResume());
+            WaitIdle();
+        }
+
+        /// <summary>
+        /// Lays out the main page and the pages shown over it at the screen's size, as the
+        /// renderers do when a page appears.
+        /// </summary>
+        public void Layout()
+        {
+            MainThread.Invoke(() =>
+            {
+                var bounds = new Rectangle(Point.Zero, ScreenSize);
+                var page = App?.MainPage;
+                if (page == null)
+                {
+                    return;
+                }
+                page.Layout(bounds);
+                foreach (var modal in page.Navigation.ModalStack)
+                {
+                    modal.Layout(bounds);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Waits until the main thread has nothing left to do for a moment.
+        /// </summary>
+        public void WaitIdle(int quietMilliseconds = 100, int timeoutMilliseconds = 20000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
+            var quietSince = DateTime.UtcNow;
+            while (DateTime.UtcNow < end)
+            {
+                if (!MainThread.IsIdle)
+                {
+                    quietSince = DateTime.UtcNow;
+                }
+                else if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= quietMilliseconds)
+                {
+                    return;
+                }
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Waits until a condition, read on the main thread, holds.
+        /// </summary>
+        public bool WaitFor(Func<bool> condition, int timeoutMilliseconds = 20000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
+            while (DateTime.UtcNow < end)
+            {
+                if (MainThread.Invoke(condition))
+                {
+                    return true;
+                }
+                Thread.Sleep(20);
+            }
+            return false;
+        }
+    }
+}
