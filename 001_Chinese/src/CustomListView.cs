@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Syncfusion.ListView.XForms;
-using Syncfusion.ListView.XForms.Control;
 using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,4 +1,3 @@
-using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 

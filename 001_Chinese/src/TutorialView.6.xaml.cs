@@ -1,4 +1,3 @@
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 
 namespace Chinese

@@ -14,7 +14,6 @@ using Chinese.Parts.Controls;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using SQLite;
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Character = Chinese.Parts.CharacterDrawing.Writer.Character;
 using DictionaryEntry = Chinese.Parts.Classes.DictionaryEntry;

@@ -12,7 +12,6 @@ using Syncfusion.DataSource;
 using Plugin.Connectivity;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using Syncfusion.DataSource.Extensions;
 using Android.Database.Sqlite;
 using Android.App;
 

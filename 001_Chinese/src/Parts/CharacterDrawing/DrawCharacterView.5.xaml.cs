@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
-using Syncfusion.Data.Extensions;
 using System.Threading.Tasks;
 using Chinese.Views;
 using Chinese.Nouns;
@@ -12,7 +11,6 @@ using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Views;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using Syncfusion.SfRangeSlider.XForms;
 using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.CharacterDrawing

@@ -11,7 +11,6 @@ using Chinese.Parts.Classes;
 using Microsoft.AppCenter.Analytics;
 using Syncfusion.Data.Extensions;
 using Syncfusion.SfDataGrid.XForms;
-using Syncfusion.XForms.ComboBox;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,9 +4,7 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfNumericUpDown.XForms;
 using Syncfusion.Pdf.Parsing;
-using Syncfusion.SfListView.XForms;
 using static Chinese.HomePage;
 using SkiaSharp;
 using Chinese.Drawables;

@@ -11,7 +11,6 @@ using Extensions;
 using Rg.Plugins.Popup.Services;
 using SQLite;
 using Syncfusion.DataSource;
-using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using TapGestureRecognizer = Chinese.Parts.Classes.TapGestureRecognizer;

@@ -7,7 +7,6 @@ using Plugin.Vibrate;
 using SkiaSharp.Views.Forms;
 using SQLite;
 using StyleSheet.Color;
-using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;

@@ -13,7 +13,6 @@ using Microsoft.AppCenter.Crashes;
 using P42.Utils;
 using Plugin.Vibrate;
 using SkiaSharp;
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

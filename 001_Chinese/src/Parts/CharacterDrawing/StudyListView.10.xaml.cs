@@ -1,4 +1,3 @@
-using Syncfusion.XForms.ListView;
 using Syncfusion.XForms.ProgressBar;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;

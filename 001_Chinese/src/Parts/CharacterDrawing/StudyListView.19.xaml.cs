@@ -2,11 +2,9 @@ using Chinese.Parts.Classes;
 using Rg.Plugins.Popup.Services;
 using System.Xml.Serialization;
 using SkiaSharp.Extended.Iconify;
-using Syncfusion.Buttons.XForms;
 using Forms9Patch;
 using SkiaSharp.Views.Forms;
 using SkiaSharp;
-using Syncfusion.XForms.Data;
 using System.Net.WebSockets;
 
 

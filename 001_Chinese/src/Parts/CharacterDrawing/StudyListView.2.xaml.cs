@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using P42.Utils;
 using Plugin.Connectivity;
 using Syncfusion.DataSource;
-using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;

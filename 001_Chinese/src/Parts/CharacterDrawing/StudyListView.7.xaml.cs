@@ -1,5 +1,4 @@
 using Chinese.Parts.Classes;
-using Syncfusion.ListView.XForms;
 using System;
 using System.Linq;
 using Xamarin.Essentials;

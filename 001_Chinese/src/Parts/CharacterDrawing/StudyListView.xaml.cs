@@ -11,7 +11,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.Buttons;
-using Syncfusion.SfNumericUpDown.XForms;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Views;
 

@@ -1,4 +1,3 @@
-using Syncfusion.ListView.XForms;
 using System.Collections.Generic;
 using Xamarin.Forms;
 

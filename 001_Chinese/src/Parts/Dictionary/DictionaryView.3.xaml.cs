@@ -1,5 +1,3 @@
-using Syncfusion.DataSource;
-using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using System;
 using System.Collections.Generic;

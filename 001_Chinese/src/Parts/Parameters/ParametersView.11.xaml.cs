@@ -1,6 +1,4 @@
 using Xamarin.Forms;
-using Syncfusion.XForms.Buttons;
-using Syncfusion.SfListView.XForms;
 using Xamarin.Forms.Internals;
 using System.Collections.Generic;
 using Chinese;

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SkiaSharp;
 using Newtonsoft.Json;
-using Syncfusion.SfListView.XForms;
 using Chinese.Parts.Reference.Classes;
 using System.Linq;
 using Rg.Plugins.Popup.Services;

@@ -5,8 +5,6 @@ using Chinese.Parts.Classes;
 using Chinese.Parts.Dependencies;
 using Chinese.Parts.Pages;
 using SkiaSharp;
-using Syncfusion.SfProgressBar.XForms;
-using Syncfusion.SfRangeSlider.XForms;
 using Chinese;
 using Forms9Patch;
 

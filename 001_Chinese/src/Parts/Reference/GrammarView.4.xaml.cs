@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfDataGrid.XForms;
 using Chinese.Parts.Reference.Classes;
-using Syncfusion.Data.Extensions;
 
 namespace Chinese.Parts.Reference
 {

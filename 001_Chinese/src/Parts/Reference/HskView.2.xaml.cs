@@ -4,7 +4,6 @@ using System.Linq;
 using Chinese.Parts.Reference;
 using Chinese.Proxy;
 using Syncfusion.ListView.XForms;
-using Syncfusion.ListView.XForms.Helpers;
 using SkiaSharp;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Extensions;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Chinese.Proxy;
-using Syncfusion.SfListView.XForms;
 using Xamarin.Essentials;
 
 namespace Chinese.Parts.Reference

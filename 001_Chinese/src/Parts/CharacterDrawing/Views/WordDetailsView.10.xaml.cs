@@ -7,7 +7,6 @@ using Chinese.Parts.Classes;
 using Label = Xamarin.Forms.Label;
 using Grid = Xamarin.Forms.Grid;
 
-using Syncfusion.XForms.ProgressBar;
 using Microsoft.AppCenter.Analytics;
 
 namespace Chinese.Parts.CharacterDrawing.Views

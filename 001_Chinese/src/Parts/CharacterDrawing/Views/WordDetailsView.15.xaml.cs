@@ -4,8 +4,6 @@ using Chinese;
 using Plugin.Connectivity;
 using SkiaSharp;
 using SkiaSharp.Extended.Svg;
-using Syncfusion.XForms.ProgressBar;
-using Syncfusion.XForms.EffectsView;
 using Rg.Plugins.Popup.Extensions;
 using SkiaSharp.Views.Forms;
 using Rg.Plugins.Popup.Services;
@@ -31,10 +29,8 @@ using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Drawing.Diagrams;
 using Pen = Syncfusion.Pdf.Graphics.PdfPen;
 using Brushes = Syncfusion.Pdf.Graphics.PdfBrushes;
-using Syncfusion.RangeSlider.XForms;
 using Forms9Patch;
 using Rectangle = Xamarin.Forms.Rectangle;
-using Syncfusion.XForms.TabView;
 
 
 namespace Chinese.Parts.CharacterDrawing.Views

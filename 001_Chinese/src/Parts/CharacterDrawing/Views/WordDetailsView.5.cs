@@ -1,6 +1,5 @@
 using Chinese;
 using Chinese.Parts.Classes;
-using Syncfusion.XForms.ProgressBar;
 using Forms9Patch;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;

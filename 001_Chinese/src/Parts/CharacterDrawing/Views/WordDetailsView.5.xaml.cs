@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using SkiaSharp.Views.Forms;
-using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using Forms9Patch;
 using Newtonsoft.Json;

@@ -13,7 +13,6 @@ using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Studying;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Syncfusion.Licensing;
 using Syncfusion.SfRangeSlider.XForms;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Essentials;

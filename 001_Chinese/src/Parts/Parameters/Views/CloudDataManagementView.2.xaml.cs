@@ -1,5 +1,4 @@
 using Plugin.InAppBilling;
-using Syncfusion.DataSource.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

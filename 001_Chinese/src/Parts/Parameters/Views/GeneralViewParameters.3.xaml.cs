@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Syncfusion.XForms.Pickers;
 using Syncfusion.XForms.Buttons;
 using static Chinese.Classes.Book;
 

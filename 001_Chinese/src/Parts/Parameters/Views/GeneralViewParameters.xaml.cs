@@ -7,7 +7,6 @@ using Chinese.Parts.Dictionaries.Views;
 using CustomControls;
 using FormsGestures;
 using SkiaSharp;
-using Syncfusion.XForms.Buttons;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using AppCenterAcrossPlatform;
 using P42.Utils;
-using Syncfusion.XForms.ComboBox;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using Chinese.Parts.Common;
 using Chinese.Parts.Other;
 using Plugin.InAppBilling;
-using Syncfusion.SfRangeSlider.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
