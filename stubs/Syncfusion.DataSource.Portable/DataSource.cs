@@ -153,7 +153,20 @@ namespace Syncfusion.DataSource
 
         private void OnItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            Refresh();
+            // Only a change that can move the record (or hide it) shapes the data again.
+            var name = e.PropertyName;
+            if (string.IsNullOrEmpty(name)
+                || Filter != null
+                || SortDescriptors.Any(x => IsOnPath(x.PropertyName, name))
+                || GroupDescriptors.Any(x => x.KeySelector != null || IsOnPath(x.PropertyName, name)))
+            {
+                Refresh();
+            }
+        }
+
+        private static bool IsOnPath(string path, string propertyName)
+        {
+            return path != null && (path == propertyName || path.StartsWith(propertyName + ".", StringComparison.Ordinal));
         }
 
         private void WatchItems()
