@@ -1,4 +1,3 @@
-using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 
 namespace Chinese

@@ -40,7 +40,7 @@ namespace Chinese.Host
             {
                 return SystemTheme;
             }
-            return Theme.Light; //TEMP
+            return App.Settings != null && App.Settings.IsDarkTheme ? Theme.Dark : Theme.Light;
         }
 
         // Raw pixels, as on Android; the window fills the screen.

@@ -13,7 +13,6 @@ using Chinese.Parts.Classes;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using SQLite;
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Character = Chinese.Parts.CharacterDrawing.Writer.Character;
 using DictionaryEntry = Chinese.Parts.Classes.DictionaryEntry;

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using SkiaSharp;
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Chinese.Classes;
 using Chinese.Interfaces;
@@ -13,8 +12,6 @@ using Chinese.Parts.Classes;
 using Chinese.Parts.Controls;
 using Chinese.Parts.CharacterDrawing.Views;
 using Plugin.Vibrate;
-using Syncfusion.XForms.Buttons;
-using Syncfusion.XForms.RangeSlider;
 using Device = Xamarin.Forms.Device;
 using Point = SkiaSharp.SKPoint;
 

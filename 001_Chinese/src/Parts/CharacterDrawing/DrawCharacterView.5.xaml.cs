@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
-using Syncfusion.Data.Extensions;
 using System.Threading.Tasks;
 using Chinese.Views;
 using Chinese.Nouns;
@@ -11,7 +10,6 @@ using Chinese;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Views;
 using Microsoft.AppCenter.Crashes;
-using Syncfusion.SfRangeSlider.XForms;
 using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.CharacterDrawing

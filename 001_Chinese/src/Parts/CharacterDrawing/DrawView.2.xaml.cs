@@ -4,8 +4,6 @@ using Chinese.Parts.Enums;
 using Chinese.Parts.Homework;
 using Newtonsoft.Json.Linq;
 using P42.Utils;
-using Syncfusion.ListView.XForms;
-using Syncfusion.XForms.Buttons;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfNumericUpDown.XForms;
-using Syncfusion.SfListView.XForms;
 using static Chinese.HomePage;
 using SkiaSharp;
 using Chinese.Drawables;

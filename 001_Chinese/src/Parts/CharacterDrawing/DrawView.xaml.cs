@@ -10,7 +10,6 @@ using Chinese.Parts.Classes;
 using Extensions;
 using SQLite;
 using Syncfusion.DataSource;
-using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using TapGestureRecognizer = Chinese.Parts.Classes.TapGestureRecognizer;

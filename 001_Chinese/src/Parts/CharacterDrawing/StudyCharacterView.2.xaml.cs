@@ -6,7 +6,6 @@ using Chinese.Parts.Translate;
 using Plugin.Vibrate;
 using SQLite;
 using StyleSheet.Color;
-using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;

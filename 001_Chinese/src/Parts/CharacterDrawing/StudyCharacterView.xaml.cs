@@ -10,7 +10,6 @@ using Chinese.Popups;
 using Chinese.Interfaces;
 using Microsoft.AppCenter.Analytics;
 using SkiaSharp;
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,6 @@
 using Chinese.Parts.Classes;
 using System.Xml.Serialization;
-using Syncfusion.Buttons.XForms;
 using SkiaSharp;
-using Syncfusion.XForms.Data;
 using System.Net.WebSockets;
 
 

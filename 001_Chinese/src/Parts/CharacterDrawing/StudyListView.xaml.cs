@@ -10,7 +10,6 @@ using Forms9Patch;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.XForms.Buttons;
-using Syncfusion.SfNumericUpDown.XForms;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Views;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Reference.Classes;
-using Syncfusion.Data.Extensions;
 
 namespace Chinese.Parts.Reference
 {

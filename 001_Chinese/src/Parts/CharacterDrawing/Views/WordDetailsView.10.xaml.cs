@@ -6,7 +6,6 @@ using Chinese.Parts.Classes;
 using Label = Xamarin.Forms.Label;
 using Grid = Xamarin.Forms.Grid;
 
-using Syncfusion.XForms.ProgressBar;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {

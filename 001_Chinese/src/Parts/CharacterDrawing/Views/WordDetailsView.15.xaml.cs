@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese;
 using SkiaSharp;
-using Syncfusion.XForms.ProgressBar;
-using Syncfusion.XForms.EffectsView;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Controls;
 using System.Runtime.CompilerServices;
@@ -17,9 +15,7 @@ using Chinese;
 using DocumentFormat.OpenXml.Wordprocessing;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Drawing.Diagrams;
-using Syncfusion.RangeSlider.XForms;
 using Rectangle = Xamarin.Forms.Rectangle;
-using Syncfusion.XForms.TabView;
 
 
 namespace Chinese.Parts.CharacterDrawing.Views

@@ -1,6 +1,5 @@
 using Chinese;
 using Chinese.Parts.Classes;
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using Newtonsoft.Json;
 using Chinese.Parts.Classes;

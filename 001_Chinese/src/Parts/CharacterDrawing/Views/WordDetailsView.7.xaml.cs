@@ -3,7 +3,6 @@ using Chinese.Parts.Classes;
 using Chinese.Parts.Controls;
 using SkiaSharp;
 using SQLite;
-using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using System;
 using System.Collections.Concurrent;
@@ -11,7 +10,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Syncfusion.SfBusyIndicator.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

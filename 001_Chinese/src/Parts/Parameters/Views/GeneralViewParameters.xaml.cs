@@ -6,7 +6,6 @@ using Chinese.Parts.CustomizedViews;
 using Chinese.Parts.Dictionaries.Views;
 using CustomControls;
 using SkiaSharp;
-using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.History.Views;

@@ -1,6 +1,5 @@
 using Chinese.Parts.Common;
 using Chinese.Parts.Other;
-using Syncfusion.SfRangeSlider.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
