@@ -1,6 +1,7 @@
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
+using SwipeDirection = Syncfusion.ListView.XForms.SwipeDirection;
 
 namespace Chinese
 {

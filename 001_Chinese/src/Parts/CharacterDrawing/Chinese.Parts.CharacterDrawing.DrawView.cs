@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SkiaSharp;
 using Chinese.Parts.Classes;
-using Chinese.Parts.FlashCards;
 using System.Runtime.CompilerServices;
 using Syncfusion.DataSource;
 using Plugin.Connectivity;

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Chinese.Classes;
 using Chinese.Interfaces;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Controls;
 using Chinese.Parts.CharacterDrawing.Views;
 using Plugin.Vibrate;
 using Device = Xamarin.Forms.Device;

@@ -13,18 +13,12 @@ using TouchTracking;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
 using SkiaSharp.Extended;
-using Chinese.Parts.ViewModels;
 
-using static Chinese.Parts.CharacterDrawing.DrawingView;
-using static Chinese.Parts.Classes.WordDetailsView;
 
 using System.Threading;
-using Chinese.Comp.Droid;
 using Plugin.Vibrate;
 using Exception = System.Exception;
 using Application = Xamarin.Forms.Application;
-using Chinese.Comp.Extensions.ViewModels;
-using Chinese.Comp.Model;
 using Chinese.Parts.CharacterDrawing.Views;
 
 namespace Chinese.Parts.CharacterDrawing

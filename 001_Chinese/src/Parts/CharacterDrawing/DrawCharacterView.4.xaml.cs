@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Chinese.Helpers.Dictionary;
 using Chinese.Interfaces;
 using Chinese.Parts.CharacterDrawing.Views;
 using Plugin.Vibrate;

@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System.Threading.Tasks;
-using Chinese.Views;
-using Chinese.Nouns;
 using Chinese;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Views;

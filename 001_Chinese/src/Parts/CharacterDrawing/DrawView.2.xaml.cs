@@ -1,7 +1,5 @@
 using Chinese.Controls;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Enums;
-using Chinese.Parts.Homework;
 using Newtonsoft.Json.Linq;
 using P42.Utils;
 using System;
@@ -11,7 +9,6 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Chinese.Controls.CustomNavigationPage;
 using static Chinese.Utils;
 using Label = Xamarin.Forms.Label;
 using Setter = Xamarin.Forms.Setter;

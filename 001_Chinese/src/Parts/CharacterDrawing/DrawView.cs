@@ -6,13 +6,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Chinese.HomePage;
 using SkiaSharp;
-using Chinese.Drawables;
 using Chinese.Parts.Classes;
-using static Chinese.SearchBarExtended;
 
 namespace Chinese.Parts.CharacterDrawing
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DrawView : CustomContentView
     {
 

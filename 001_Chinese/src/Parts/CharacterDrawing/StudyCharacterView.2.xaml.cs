@@ -1,11 +1,8 @@
 using Chinese.Classes;
 using Chinese.Interfaces;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Menu;
-using Chinese.Parts.Translate;
 using Plugin.Vibrate;
 using SQLite;
-using StyleSheet.Color;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
-using Android.Util;
-using Android.Views.InputMethods;
 using Chinese.Parts.Classes;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using Chinese.Helper;
 using Chinese.Parts.Classes;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.ProgressBar;

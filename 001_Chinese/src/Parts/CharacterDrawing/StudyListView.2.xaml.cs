@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Chinese.Parts.CharacterDrawing.Views;
-using Chinese.Parts.Convertors;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Syncfusion.DataSource;

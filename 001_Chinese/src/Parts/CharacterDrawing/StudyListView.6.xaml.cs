@@ -1,4 +1,3 @@
-using Acr.UserDialogs;
 using Chinese.Parts.Classes;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;

@@ -4,7 +4,6 @@ using Xamarin;
 
 namespace Chinese.Parts.Dictionary
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DictionaryView : CustomContentView
     {
         /// <summary>

@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Chinese.Elements;
-using Chinese.Enums;
 using Chinese.Interfaces;
-using Chinese.Interfaces.Platform;
-using Chinese.Parts.CharChart;
-using Chinese.Parts.Search;
-using Chinese.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Char = Chinese.Interfaces.Char;
 
 namespace Chinese.Parts.Dictionary
 {

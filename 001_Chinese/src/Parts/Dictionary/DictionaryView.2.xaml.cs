@@ -14,12 +14,10 @@ using Chinese.Parts.CharacterDrawing.Views;
 using Chinese.Parts.CharacterDrawing;
 using Microsoft.AppCenter.Analytics;
 using Syncfusion.Data.Extensions;
-using Utils = Chinese.Classes.Utils;
 using SearchLanguage = Chinese.Classes.ADO.SearchLanguage;
 
 namespace Chinese.Parts.Dictionary
 {
-	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class DictionaryView : CustomContentView
 	{
 		private async void Handle_TextChanged (object sender, TextChangedEventArgs e)

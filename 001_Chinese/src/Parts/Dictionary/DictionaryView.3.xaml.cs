@@ -1,9 +1,8 @@
 using Syncfusion.ListView.XForms.Control.Helpers;
 using System;
 using System.Collections.Generic;
-using Chinese.Classes.ADO;
+using static Chinese.Classes.ADO;
 using Chinese.Parts.Classes;
-using Chinese.Parts.MyView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 #pragma warning disable CS8618
 
-using Chinese.Views;
 using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

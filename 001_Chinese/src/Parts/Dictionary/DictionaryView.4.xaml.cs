@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
 using Chinese.Parts.Classes;
-using Chinese.Parts.CustomControls;
-using Chinese.Parts.Enumerations;
 using Syncfusion.DataSource;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -9,11 +7,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Chinese.Classes.ADO;
+using static Chinese.Classes.ADO;
 
 namespace Chinese.Parts.Dictionary
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DictionaryView : CustomContentView
     {
         /// <summary>

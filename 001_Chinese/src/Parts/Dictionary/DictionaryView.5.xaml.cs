@@ -8,7 +8,6 @@ using Syncfusion.XForms.ProgressBar;
 
 namespace Chinese.Parts.Dictionary
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DictionaryView : CustomContentView
     {
         public DictionaryView()

@@ -1,15 +1,11 @@
 using Chinese.Controls;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Converters;
-using ChineseCommon.Classes;
-using ChineseProxy.Dictionary;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Dictionary
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DictionaryView : CustomContentView
     {
         #region Properties

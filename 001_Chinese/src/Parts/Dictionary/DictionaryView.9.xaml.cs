@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Chinese.Resources;
 using Xamarin.Forms;
-using Chinese.Phone;
 using SkiaSharp;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;

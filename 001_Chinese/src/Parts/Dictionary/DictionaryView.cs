@@ -1,5 +1,5 @@
 using Chinese.Classes;
-using Chinese.Classes.ADO;
+using static Chinese.Classes.ADO;
 using Chinese.Parts.CharacterDrawing;
 using Chinese.Parts.CharacterDrawing.Views;
 using Chinese.Parts.CharacterDrawing.Writer;
@@ -26,7 +26,6 @@ using SwipeStartedEventArgs = Syncfusion.ListView.XForms.SwipeStartedEventArgs;
 
 namespace Chinese.Parts.Dictionary
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DictionaryView : CustomContentView
     {
         #region Événements

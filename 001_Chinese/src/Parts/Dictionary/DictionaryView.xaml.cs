@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Chinese.Parts.Localization;
 using System.ComponentModel;
 using Chinese.Proxy;
 using System.Collections.ObjectModel;
@@ -14,11 +13,8 @@ using System.Runtime.CompilerServices;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using Xamarin.Forms.Internals;
 using SkiaSharp;
-using Chinese.Parts.Radical;
-using Chinese.Parts.Vocabulary;
 using Newtonsoft.Json;
 using Syncfusion.DataSource;
-using static Chinese.Parts.Utils;
 
 namespace Chinese.Parts.Dictionary
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Chinese.Constants;
 using Chinese.Interfaces;
 using Chinese.Parts.Parameters.Views;
 using Plugin.Connectivity;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Parameters
 {
-    [XamlFilePath("/Users/developer/Programmation/Xamarin/Chinese/Chinese/Parts/Parameters/ParametersView.xaml")]
     public partial class ParametersView : CustomContentView {
         private sealed partial class MenuItemTemplate {
             /// <summary>

@@ -1,4 +1,3 @@
-using Chinese.Generic;
 using Xamarin.Forms;
 
 namespace Chinese.Parts.Parameters

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Chinese.ClassesExpend;
 using Chinese.Interfaces;
-using Chinese.SettingsManager;
 using Newtonsoft.Json;
 using Syncfusion.Data.Extensions;
 using Xamarin.Essentials;

@@ -1,15 +1,11 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Dependencies;
-using Chinese.Parts.Pages;
 using SkiaSharp;
 using Chinese;
 
 namespace Chinese.Parts.Reference
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
-  [XamlFilePath("/Users/Ixbelio/Programmation/Xamarin/Chinese/Chinese/Parts/Reference/ExampleView.xaml")]
   public partial class ExampleView : CustomContentView
   {
     /// <summary>

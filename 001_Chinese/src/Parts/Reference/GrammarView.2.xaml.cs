@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Chinese.Classes.ADO;
+using static Chinese.Classes.ADO;
 using Chinese.Parts.CharacterDrawing;
 using Chinese.Parts.CharacterDrawing.Views;
 using Chinese.Parts.Classes;

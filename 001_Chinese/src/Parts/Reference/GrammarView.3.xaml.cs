@@ -1,7 +1,5 @@
 using System;
-using LocalProxy;
 using Microsoft.AppCenter.Crashes;
-using PanCardViewSyncfusion;
 using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

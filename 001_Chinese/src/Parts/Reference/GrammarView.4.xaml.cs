@@ -7,7 +7,6 @@ using Chinese.Parts.Reference.Classes;
 
 namespace Chinese.Parts.Reference
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GrammarView : CustomContentView
     {
         #region -     ----- CONSTRUCTORS -----     

@@ -7,7 +7,6 @@ using Syncfusion.ListView.XForms;
 using SkiaSharp;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Extensions;
-using Chinese.Parts.Popup;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;
 

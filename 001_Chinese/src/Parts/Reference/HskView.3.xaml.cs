@@ -5,14 +5,11 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
-using Chinese.Parts.Reader;
 
 using SQLite;
 
 using Xamarin.Forms;
 
-using static Chinese.Common.Attributes;
-using static Chinese.Common.Enums;
 
 namespace Chinese.Parts.Reference
 {

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using Chinese.Parts.Classes;
-using Chinese.Content;
 
 namespace Chinese.Parts.Reference
     {

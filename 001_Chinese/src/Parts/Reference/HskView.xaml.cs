@@ -7,11 +7,9 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Chinese.Classes.Utils;
 
 namespace Chinese.Parts.Reference
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HskView : CustomContentView
     {
         bool loadedOnce = false;

@@ -5,11 +5,9 @@ using System.Reflection.Emit;
 
 using System.Resources;
 
-using ChineseProxy;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.Buttons;
 
-using AppContext = ChineseProxy.AppContext;
 using Grid = Xamarin.Forms.Grid;
 
 namespace Chinese.Parts.Reference

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Chinese.Interfaces;
-using Chinese.Parts.Dashboard;
 using Forms9Patch;
 using Microsoft.AppCenter.Analytics;
 using Syncfusion.XForms.Buttons;
@@ -10,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Reference
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class PinyinView : CustomContentView
   {
     public PinyinView(CustomNavigationPage np, MainContentPage cp)

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 
 namespace Chinese.Parts.Reference
 {
-	[XamlFilePath("Parts/Reference/ReferenceView.xaml")]
 	public partial class ReferenceView : CustomContentView
 	{
 		private DataTemplate CreateKeyHeaderTemplate()

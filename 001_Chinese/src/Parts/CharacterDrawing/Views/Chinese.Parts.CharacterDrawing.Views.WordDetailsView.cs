@@ -17,7 +17,6 @@ using Syncfusion.DataSource;
 
 using Chinese.Classes;
 using Chinese.Interfaces;
-using Chinese.Views;
 using Chinese.Parts.Classes;
 
 namespace Chinese.Parts.CharacterDrawing.Views

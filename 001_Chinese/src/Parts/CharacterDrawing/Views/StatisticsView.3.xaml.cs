@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Chinese.Parts.CardTesting.Views;
 using Syncfusion.ListView.XForms;
-using Chinese.Parts.CardTesting.ViewModels;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class WordDetailsView : MainContentPage
   {
   }

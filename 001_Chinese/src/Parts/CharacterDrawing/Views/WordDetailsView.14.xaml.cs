@@ -1,5 +1,3 @@
-using Chinese.Parts.CharacterDrawing.ViewModels;
-using Chinese.Parts.DrawingClasses;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

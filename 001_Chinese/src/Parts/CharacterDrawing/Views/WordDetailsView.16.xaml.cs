@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
 using Newtonsoft.Json;
 using SkiaSharp;
-using Chinese.VideoImport;
 
 
 namespace Chinese.Parts.CharacterDrawing.Views

@@ -1,7 +1,5 @@
 using Xamarin.Forms;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Common;
-using Chinese.Parts.Search.Views;
 using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace Chinese.Parts.CharacterDrawing.Views

@@ -10,20 +10,9 @@ using P42.Utils;
 using System.Text.RegularExpressions;
 using System.Collections.ObjectModel;
 using Chinese.Parts.Classes;
-using Chinese.Parts.CharacterDrawing.Controls;
-using Chinese.Parts.CharacterDrawing.Inline_Models;
-using Chinese.Parts.Controls.Buttons;
-using Chinese.Parts.Controls.CustomLabels;
-using Chinese.Parts.Controls.Helpers;
-using Chinese.Parts.Popups.CardsPopups;
-using Chinese.Parts.Popups.SettingsPopups;
-using Chinese.Parts.StudyProgresses.Controls;
-using Chinese.Parts.Views.Popups;
 using Microsoft.AppCenter.Analytics;
 using SQLite;
-using Chinese.Classes.InlineModels;
 using ADO = Chinese.Classes.ADO;
-using CharacterStrokeView = Chinese.Parts.CharacterDrawing.Controls.CharacterStrokeView;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {

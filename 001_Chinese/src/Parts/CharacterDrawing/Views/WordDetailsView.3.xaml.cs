@@ -15,6 +15,7 @@ using SkiaSharp.Views.Forms;
 using Chinese.Parts.Classes;
 using Chinese.Parts.CharacterDrawing.Writer;
 using static Chinese.Parts.Classes.DictionaryEntry;
+using DictionaryEntry = Chinese.Parts.Classes.DictionaryEntry;
 using Syncfusion.SfRangeSlider.XForms;
 using Syncfusion.DataSource;
 using Syncfusion.ListView.XForms;
@@ -156,73 +157,6 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				ActivityIndicator.IsRunning = false;
 			}
 
-		}
-
-		async Task LoadExamples()
-		{
-			// Examples are loaded once per page; the flag is set before the await so that a second
-			// tap during loading does not start a second query.
-			if (!loadedExamples)
-			{
-				loadedExamples = true;
-				ActivityIndicator.IsRunning = true;
-				viewExamples = new ObservableCollection<DictionaryEntry>();
-				var connection = Chinese.Classes.ADO.GetConnection();
-				await Task.Run(() =>
-				{
-					var entries = App.ADO.GetExamples(DictionaryId, StudyId, ListId, Level, "",
-						ForceSimple, App.ChapterTo > 0 ? App.ChapterTo : App.Settings.LastChapterTo,
-						DictionaryMode.Mixed, true, "", false, false, true, -1, connection);
-
-					var newEntries = new List<DictionaryEntry>();
-					// In simple mode, rows that share a WORD_ID are merged into one entry, with
-					// each text field joined by a blank line, so one example shows all of its
-					// variants together.
-					if (entries?.Count > 0)
-						if (ForceSimple)
-						{
-							var index = 0;
-							for (var i = 0; i < entries.Count; i++)
-							{
-								if (entries[i] == null) continue;
-								var e = entries[i];
-								index = newEntries.FindIndex((x) => x.WORD_ID == e.WORD_ID);
-								if (index < 0)
-									newEntries.Add(e);
-								else
-								{
-									newEntries[index].WORD = newEntries[index].WORD + "\r\n\r\n" + e.WORD;
-									newEntries[index].SIMPLIFIED = newEntries[index].SIMPLIFIED + "\r\n\r\n" + e.SIMPLIFIED;
-									newEntries[index].TRADITIONAL = newEntries[index].TRADITIONAL + "\r\n\r\n" + e.TRADITIONAL;
-									newEntries[index].PINYIN1 = newEntries[index].PINYIN1 + "\r\n\r\n" + e.PINYIN1;
-									newEntries[index].PINYIN2 = newEntries[index].PINYIN2 + "\r\n\r\n" + e.PINYIN2;
-									newEntries[index].ENGLISH = newEntries[index].ENGLISH + "\r\n\r\n" + e.ENGLISH;
-									newEntries[index].FRENCH = newEntries[index].FRENCH + "\r\n\r\n" + e.FRENCH;
-									newEntries[index].SPANISH = newEntries[index].SPANISH + "\r\n\r\n" + e.SPANISH;
-									newEntries[index].PORTUGUESE = newEntries[index].PORTUGUESE + "\r\n\r\n" + e.PORTUGUESE;
-									newEntries[index].RUSSIAN = newEntries[index].RUSSIAN + "\r\n\r\n" + e.RUSSIAN;
-									newEntries[index].INDONESIAN = newEntries[index].INDONESIAN + "\r\n\r\n" + e.INDONESIAN;
-									newEntries[index].VIETNAMESE = newEntries[index].VIETNAMESE + "\r\n\r\n" + e.VIETNAMESE;
-									newEntries[index].GERMAN = newEntries[index].GERMAN + "\r\n\r\n" + e.GERMAN;
-									newEntries[index].ITALIAN = newEntries[index].ITALIAN + "\r\n\r\n" + e.ITALIAN;
-									newEntries[index].JAPANESE = newEntries[index].JAPANESE + "\r\n\r\n" + e.JAPANESE;
-									newEntries[index].KOREAN = newEntries[index].KOREAN + "\r\n\r\n" + e.KOREAN;
-								}
-							}
-						}
-						else
-							newEntries = entries;
-
-					viewExamples.AddRange(newEntries);
-				});
-
-				Device.BeginInvokeOnMainThread(() =>
-				{
-					listViewExamples.ItemsSource = viewExamples;
-					listViewExamples.UpdateView();
-					ActivityIndicator.IsRunning = false;
-				});
-			}
 		}
 
 		async void ListView_ItemTapped(System.Object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)

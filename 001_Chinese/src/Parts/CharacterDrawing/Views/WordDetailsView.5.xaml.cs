@@ -4,11 +4,8 @@ using Syncfusion.ListView.XForms.Control.Helpers;
 using Newtonsoft.Json;
 using Chinese.Parts.Classes;
 using SkiaSharp;
-using static Chinese.Classes.Sizes;
 using SQLite;
 using Chinese.Classes;
-using Chinese.Parts.Classes.Annotations.Spans;
-using Chinese.Parts.Classes.Annotations;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {

@@ -4,22 +4,17 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Chinese.Classes;
-using Chinese.Models;
 using Chinese.Parts.Classes;
-using Chinese.Views;
 using P42.Utils;
 using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Chinese.Classes.ADO;
-using static Chinese.Parts.DrawingCharacter;
-using static Chinese.Parts.DrawingCharacter.StudyInput;
 using static Chinese.Parts.Dictionary.DictionaryView;
 using static Chinese.Utils;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class WordDetailsView : MainContentPage
 	{
 		/// <summary>

@@ -1,6 +1,5 @@
 using Chinese.Classes;
 using Chinese.Parts.Classes;
-using Chinese.Parts.Controls;
 using SkiaSharp;
 using SQLite;
 using Syncfusion.ListView.XForms.Control.Helpers;
@@ -18,12 +17,10 @@ using Android.Graphics.Drawables;
 using Android.Views;
 using System.Timers;
 #else
-using UIKit;
 #endif
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class WordDetailsView : MainContentPage
 	{
 		#region "LoadComponents"

@@ -1,5 +1,4 @@
 using Chinese.Parts.Classes;
-using Chinese.Parts.Common.Types;
 using SkiaSharp;
 
 namespace Chinese.Parts.CharacterDrawing.Views

@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Parameters.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CloudDataManagementView : CustomContentView
     {
         private async void btv(string data)

@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Parameters.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CloudDataManagementView : CustomContentView
     {
         ModalPopup cloudPopup;

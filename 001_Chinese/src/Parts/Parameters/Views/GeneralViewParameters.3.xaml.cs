@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Syncfusion.XForms.Buttons;
-using static Chinese.Classes.Book;
 
 using static Chinese.Classes.Settings;
 

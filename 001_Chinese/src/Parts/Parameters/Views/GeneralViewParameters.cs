@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Parameters.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GeneralViewParameters : ContentView
     {
         /// <summary>

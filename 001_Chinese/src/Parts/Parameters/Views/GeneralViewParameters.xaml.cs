@@ -1,14 +1,6 @@
-using Chinese.Cards;
-using Chinese.Dictionaries;
-using Chinese.Parts.General.Views;
-using Chinese.Parts.Card.Views;
-using Chinese.Parts.CustomizedViews;
-using Chinese.Parts.Dictionaries.Views;
-using CustomControls;
 using SkiaSharp;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Chinese.Parts.History.Views;
 
 namespace Chinese.Parts.Parameters.Views
 {

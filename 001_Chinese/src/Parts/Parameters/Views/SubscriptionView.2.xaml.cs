@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AppCenterAcrossPlatform;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using Plugin.InAppBilling;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Localization = Chinese.Parts.Localization;
 
 namespace Chinese.Parts.Parameters.Views
 {

@@ -1,4 +1,3 @@
-using Chinese.Updates;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,11 +1,8 @@
-using Chinese.Parts.Common;
-using Chinese.Parts.Other;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Parameters.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SubscriptionView : CustomContentView
     {
         #region Attributes

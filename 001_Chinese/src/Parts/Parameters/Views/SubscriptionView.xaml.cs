@@ -8,14 +8,11 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using Chinese.Interfaces;
-using Chinese.Localization;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
-using Label = Chinese.Localization.Label;
 
 namespace Chinese.Parts.Parameters.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SubscriptionView : CustomContentView
     {
         public SubscriptionView(CustomNavigationPage parentNavigationPage, MainContentPage parentContentPage)
