@@ -24,5 +24,13 @@ namespace Chinese
 		public Action<DeviceOrientation> OrientationChanged;
 		public DeviceOrientation Orientation { get; set; }
 		public Action SetBarTintColor { get; set; }
+
+		/// <summary>
+		/// Beside the detail when the window is wide enough, over it in a narrow split view.
+		/// </summary>
+		public void SplitViewChanged()
+		{
+			MasterBehavior = App.IsSplitView && !App.IsWideSplitView ? MasterBehavior.Popover : MasterBehavior.Split;
+		}
     }
 }

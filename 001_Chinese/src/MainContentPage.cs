@@ -39,6 +39,10 @@ namespace Chinese
 		public List<ToolbarItem> CustomToolbarItems { get; set; } = new List<ToolbarItem>();
 
 		public PopupBase NavigationDrawer { get; set; }
+		/// <summary>
+		/// The tablet split view this page shows in, if any.
+		/// </summary>
+		public CustomMasterDetailPage CustomMDP { get; set; }
 		public CustomNavigationPage ParentNavigationPage { get; set; }
 		public bool HasMenuButton { get; set; }
 		public List<String> Segments { get; set; }
@@ -135,6 +139,19 @@ namespace Chinese
 			// settings controls they never show.
 			if (appTab == AppTab.None || appTab == AppTab.Writing)
 				parametersView = new GeneralViewParameters(appTab);
+		}
+
+		/// <summary>
+		/// The app's action sheet, shown over this page.
+		/// </summary>
+		public Task<string> DisplayCustomActionSheet(string title, string cancel, string destruction, string destructionIcon)
+		{
+			return Utils.DisplayCustomActionSheet(this, title, cancel, destruction, destructionIcon);
+		}
+
+		public Task<string> DisplayCustomActionSheet(string title, string cancel, string destruction, params string[] buttons)
+		{
+			return Utils.DisplayCustomActionSheet(this, title, cancel, destruction, buttons);
 		}
 
 		/// <summary>

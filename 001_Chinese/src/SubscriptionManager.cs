@@ -127,7 +127,7 @@ namespace Chinese
             }
             return false;
         }
-        public void ShowMessage(bool lockedFeature, bool lockedWriting = false, bool paymentPending = false)
+        public void ShowMessage(bool lockedFeature = true, bool lockedWriting = false, bool paymentPending = false)
         {
             var subscriptions = new SubscriptionMessageView(lockedFeature, lockedWriting, paymentPending);
             BubblePopup popup = new BubblePopup(HomePage.Instance, new TimeSpan()) {

@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Chinese.Interfaces;
+using Chinese.Parts.Classes;
 using SQLite;
 using Xamarin.Forms;
 
@@ -160,6 +161,52 @@ namespace Chinese
                 (array[i], array[j]) = (array[j], array[i]);
             }
             return array;
+        }
+
+        /// <summary>
+        /// Takes the words of a session out of the available ones. A session of current elements
+        /// takes the current words and the words added today; with addNewWords, and when the
+        /// settings add words automatically, new words are added until today's count reaches
+        /// the daily count. Settings.AddedDate and AddedWords remember the words added today.
+        /// Other sessions take every available word.
+        /// </summary>
+        public static void LoadWordList(ref List<DrawingStudy> originalWords, ref List<DrawingStudy> availableWords, ref List<DrawingStudy> words, StudyElement elements, bool addNewWords)
+        {
+            if (elements != StudyElement.Current)
+            {
+                words.AddRange(availableWords);
+                availableWords.Clear();
+                return;
+            }
+
+            var today = DateTime.Today.ToShortDateString();
+            if (App.Settings.AddedDate != today)
+            {
+                App.Settings.AddedDate = today;
+                App.Settings.AddedWords = "";
+            }
+            var added = (App.Settings.AddedWords ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+
+            var current = availableWords.Where(x => x.IS_CURRENT || added.Contains(x.STUDY_ID)).ToList();
+            words.AddRange(current);
+            availableWords.RemoveAll(current.Contains);
+
+            if (addNewWords && App.Settings.AddNewWordAutomatically)
+            {
+                foreach (var study in availableWords.Where(x => !x.ADDED).Take(Math.Max(0, App.Settings.DailyNewWordCount - added.Count)).ToList())
+                {
+                    study.ADDED = true;
+                    study.ADDED_DATE = DateTime.Today.Ticks;
+                    study.IS_CURRENT = true;
+                    App.ADO.AddWord(study.STUDY_ID, !study.IS_TRADITIONAL);
+                    availableWords.Remove(study);
+                    words.Add(study);
+                    added.Add(study.STUDY_ID);
+                }
+            }
+
+            App.Settings.AddedWords = string.Join(";", added);
+            App.Settings.Save().Forget();
         }
 
         #endregion

@@ -47,11 +47,31 @@ namespace Chinese.Host
         /// Sets up the platform for a data folder. The folder is the app's private folder: the
         /// database, the settings store and the files the app writes go there.
         /// </summary>
-        public static AppHost Create(string dataFolder)
+        public static AppHost Create(string dataFolder, string serviceUrl = null)
         {
             var host = new AppHost();
             host.Init(dataFolder);
+            // The app's web service: the server stand-in on this machine unless a run names one.
+            Chinese.Proxy.Connection.BaseAddress = string.IsNullOrEmpty(serviceUrl) ? "http://127.0.0.1:5080/wcf/" : serviceUrl;
             return Current = host;
+        }
+
+        /// <summary>
+        /// The view a tab shows: the content of the page at the top of its navigation.
+        /// </summary>
+        public static View ViewOf(Page page)
+        {
+            switch (page)
+            {
+                case MasterDetailPage split:
+                    return ViewOf(split.Detail);
+                case NavigationPage navigation:
+                    return ViewOf(navigation.CurrentPage);
+                case ContentPage content:
+                    return content.Content;
+                default:
+                    return null;
+            }
         }
 
         private void Init(string dataFolder)
@@ -100,6 +120,10 @@ namespace Chinese.Host
             MainThread.Invoke(() =>
             {
                 App = createApp();
+                // Renderers mark each view as backed by the platform, which lets it measure and
+                // lay out its children.
+                App.DescendantAdded += (s, e) => EnablePlatform(e.Element);
+                EnablePlatform(App);
                 App.SendStart();
             });
             WaitIdle();
@@ -132,12 +156,26 @@ namespace Chinese.Host
                 {
                     return;
                 }
+                EnablePlatform(page);
                 page.Layout(bounds);
                 foreach (var modal in page.Navigation.ModalStack)
                 {
+                    EnablePlatform(modal);
                     modal.Layout(bounds);
                 }
             });
+        }
+
+        private static void EnablePlatform(Element element)
+        {
+            if (element is VisualElement visual)
+            {
+                visual.IsPlatformEnabled = true;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                EnablePlatform(child);
+            }
         }
 
         /// <summary>

@@ -2,6 +2,7 @@
 // tabs and the view each shows, sends the app to sleep and exits.
 using System;
 using System.IO;
+using Xamarin.Forms;
 
 namespace Chinese.Host
 {
@@ -14,11 +15,17 @@ namespace Chinese.Host
             {
                 dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".chinese");
             }
-            var host = AppHost.Create(dataFolder);
-            host.Start(() => new Xamarin.Forms.Application());
-            Console.WriteLine("Started in " + dataFolder);
+            var host = AppHost.Create(dataFolder, Environment.GetEnvironmentVariable("CHINESE_SERVICE_URL"));
+            host.Start(() => new App());
+            host.MainThread.Invoke(() =>
+            {
+                foreach (var tab in HomePage.Instance.Children)
+                {
+                    Console.WriteLine(tab.Title + ": " + AppHost.ViewOf(tab)?.GetType().Name);
+                }
+            });
             host.Sleep();
-            return 0;
+            return host.MainThread.LastError == null ? 0 : 1;
         }
     }
 }

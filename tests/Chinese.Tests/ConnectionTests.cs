@@ -39,8 +39,10 @@ namespace Chinese.Tests
                     return request.ToString().Split(' ')[1];
                 }
             });
+            var previous = Connection.BaseAddress;
             Connection.BaseAddress = "http://127.0.0.1:" + port + "/wcf/";
             var reply = await new Connection().PostAsync("zenrinia", "sendmessage", new JObject { ["a"] = 1 });
+            Connection.BaseAddress = previous;
             string path = await server;
             listener.Stop();
             return (reply, path);
@@ -76,8 +78,10 @@ namespace Chinese.Tests
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            var previous = Connection.BaseAddress;
             Connection.BaseAddress = "http://127.0.0.1:" + port + "/wcf/";
             var reply = (JObject)await new Connection().PostAsync("getdrawinglists", new JObject());
+            Connection.BaseAddress = previous;
             Assert.Equal(JTokenType.String, reply["error"].Type);
         }
     }

@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using Chinese.Host;
+using Chinese.Server;
+using Xunit;
+
+// Xamarin.Forms keeps one application and one platform per process, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Chinese.Tests
+{
+    /// <summary>
+    /// Starts the app once through the stand-in host, in a temporary data folder, with the server
+    /// stand-in answering its web service.
+    /// </summary>
+    public sealed class AppFixture : IDisposable
+    {
+        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "chinese-tests-" + Guid.NewGuid().ToString("N"));
+        public ServiceHost Server { get; }
+        public AppHost Host { get; }
+
+        public AppFixture()
+        {
+            Server = ServiceHost.Start(Path.Combine(Folder, "server"));
+            Host = AppHost.Create(Path.Combine(Folder, "app"), Server.BaseAddress);
+            Host.Start(() => new App());
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            try
+            {
+                Directory.Delete(Folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppFixture>
+    {
+    }
+}
