@@ -137,6 +137,15 @@ namespace Chinese
     }
 
     /// <summary>
+    /// Kind of a study entry. The first commit names the type without its values; nothing reads it
+    /// beyond keeping the highest when entries are merged.
+    /// </summary>
+    public enum WordType
+    {
+        None = 0,
+    }
+
+    /// <summary>
     /// Kind of practice; the value is the level step a right or wrong answer moves a study by.
     /// </summary>
     public enum Mode

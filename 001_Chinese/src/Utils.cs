@@ -88,6 +88,30 @@ namespace Chinese
         /// </summary>
         public static string ResourcePath() => "Chinese.Resources.";
 
+        /// <summary>
+        /// The content of a font for the PDF export: the system's font of that family (a file name
+        /// counts by its name without extension), or with chinese a system font that draws Chinese
+        /// characters. Null, which the PDF takes as its default font, when there is none.
+        /// </summary>
+        public static Stream GetFontStream(string name, bool chinese = false, bool android = false)
+        {
+            using (SkiaSharp.SKTypeface typeface = chinese ? SkiaSharp.SKFontManager.Default.MatchCharacter('中') : SkiaSharp.SKTypeface.FromFamilyName(Path.GetFileNameWithoutExtension(name)))
+            using (SkiaSharp.SKStreamAsset asset = typeface?.OpenStream())
+            using (SkiaSharp.SKData data = asset == null ? null : SkiaSharp.SKData.Create(asset))
+            {
+                return data == null ? null : new MemoryStream(data.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// A PDF brush of a colour given as "#RRGGBB".
+        /// </summary>
+        public static Syncfusion.Pdf.Graphics.PdfSolidBrush GetPdfSolidBrush(string hex)
+        {
+            Color color = Color.FromHex(hex);
+            return new Syncfusion.Pdf.Graphics.PdfSolidBrush(Syncfusion.Drawing.Color.FromArgb((int)(color.R * 255), (int)(color.G * 255), (int)(color.B * 255)));
+        }
+
         #endregion
 
         #region Colours and glyphs

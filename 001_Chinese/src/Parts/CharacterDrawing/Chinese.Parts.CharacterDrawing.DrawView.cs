@@ -100,7 +100,7 @@ namespace Chinese.Parts.CharacterDrawing
             }
         }
         #endregion
-        public async Task LoadLists(bool refresh = false) {
+        public async Task LoadLists(bool refresh) {
 
             // Built-in lists use fixed negative `LIST_ID`s, from -10000 for All down to -10006 for
             // Favorites, so they cannot collide with stored lists. `NAME_SORT` "A" to "G" keeps
@@ -263,9 +263,8 @@ namespace Chinese.Parts.CharacterDrawing
                         x.IsToggled = App.Settings.StudyFavoriteList;
                         x.IsSwitchVisible = true;
                     }
-                    // A toggle re-groups and refreshes the view, then recomputes the entry total
-                    // before notifying `LIST_OF_ENTRIES`. That order lets bindings read the
-                    // updated count.
+                    // A toggle re-groups and refreshes the view, then stores the list's new study
+                    // state and refreshes the counts.
                     x.Toggled = new Action<bool>(async (toggled) => {
                         listViewLists.DataSource.GroupDescriptors.Clear();
                         if (listViewLists.DataSource.GroupDescriptors.Count == 0) {
@@ -274,8 +273,7 @@ namespace Chinese.Parts.CharacterDrawing
 
                         }
                         await listViewLists.DataSource.RefreshAsync();
-                        await UpdateTotalDrawingEntriesCount();
-                        RaisePropertyChanged("LIST_OF_ENTRIES");
+                        ToggleDrawingListActive(x, toggled);
                     });
 
                 } else {

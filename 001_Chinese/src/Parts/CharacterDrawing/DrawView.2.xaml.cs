@@ -12,6 +12,7 @@ using Xamarin.Forms;
 using static Chinese.Utils;
 using Label = Xamarin.Forms.Label;
 using Setter = Xamarin.Forms.Setter;
+using Device = Xamarin.Forms.Device;
 
 namespace Chinese.Parts.CharacterDrawing
 {
@@ -253,9 +254,9 @@ namespace Chinese.Parts.CharacterDrawing
             listsHeaderData.Button4Enabled = false;
             listViewLists.IsEnabled = false;
             listViewLists.Opacity = 0.8;
-            // The lists are read on a worker thread. The view is rebound on the calling thread
-            // afterwards.
-            await Task.Run(async () => { lists = await GetDrawingLists(DrawingListType.List, null, true); });
+            // The stored lists are read with the built-in lists in front of them. The view is
+            // rebound afterwards.
+            await LoadLists(true);
             // The view gets its own ObservableCollection copy, so later adds and removes on
             // listsView do not change lists.
             listsView = new ObservableCollection<DrawingList>(lists);
@@ -309,7 +310,7 @@ namespace Chinese.Parts.CharacterDrawing
             SetReady();
 
             // Server lists are loaded last, after the local view is ready.
-            await LoadServerLists(false);
+            await UpdateServerLists(false);
         }
 
         /// <summary>
@@ -432,7 +433,7 @@ namespace Chinese.Parts.CharacterDrawing
             }
         }
 
-        public async Task SetListViewEntry(bool selectFirst, DrawingList selection = null, bool forceRefresh = false)
+        public async Task SetListViewEntry(bool selectFirst = false, DrawingList selection = null, bool forceRefresh = false)
         {
             // This only works on a tablet, and only while this tab is the active one.
             if (!Utils.IsTablet() || HomePage.Instance.Index != TabIndex)
@@ -522,7 +523,7 @@ namespace Chinese.Parts.CharacterDrawing
                 }
                 else
                 {
-                    ToolbarItem updateButton = new ToolbarItem(Utils.Device.OnPlatform<string>("restart", "restart", "restart", null), Utils.Device.OS == Utils.TargetPlatform.iOS ? null : "restart", async () => await LoadServerLists(true));
+                    ToolbarItem updateButton = new ToolbarItem(Utils.Device.OnPlatform<string>("restart", "restart", "restart", null), Utils.Device.OS == Utils.TargetPlatform.iOS ? null : "restart", async () => await UpdateServerLists(true));
                     ParentContentPage.ToolbarItems.Add(updateButton);
                 }
             }

@@ -133,14 +133,14 @@ namespace Chinese.Parts.CharacterDrawing
 
             // Free users are blocked once more than 20 sessions are recorded, whether writing or
             // revising.
-            if (App.Settings.Subscription == Subscription.Free && App.Settings.StudySessions > 20)
+            if (App.Settings.Subscription == Subscriptions.Free && App.Settings.StudySessions > 20)
             {
                 App.SubscriptionManager.ShowMessage();
                 return;
             }
 
             // The writing limit applies only to writing sessions.
-            if (study && App.Settings.Subscription == Subscription.Free && App.Settings.FreeWriting >= Utils.FreeWritingMaximum)
+            if (study && App.Settings.Subscription == Subscriptions.Free && App.Settings.FreeWriting >= Utils.FreeWritingMaximum)
             {
                 App.SubscriptionManager.ShowMessage(true);
                 return;
@@ -373,7 +373,7 @@ namespace Chinese.Parts.CharacterDrawing
         {
             // Creating or editing lists is only for subscribers; free users get the subscription
             // message.
-            if (App.Settings.Subscription != Subscription.Free)
+            if (App.Settings.Subscription != Subscriptions.Free)
             {
                 if (drawingList == null)
                 {

@@ -21,7 +21,7 @@ namespace Chinese.Parts.CharacterDrawing
 		/// </summary>
 		private async Task DeleteEditionView(DrawingList drawingList)
 		{
-			if (App.Settings.Subscription != Subscription.None)
+			if (App.Settings.Subscription != Subscriptions.Free)
 			{
 				var delete = Localization.Language[App.Language].DeleteList;
 
@@ -114,7 +114,7 @@ namespace Chinese.Parts.CharacterDrawing
 
 		public async Task ShowStatistics()
 		{
-			if (App.Settings.Subscription != Subscription.None)
+			if (App.Settings.Subscription != Subscriptions.Free)
 			{
 				var mainPage = new MainContentPage(true)
 				{
@@ -141,7 +141,7 @@ namespace Chinese.Parts.CharacterDrawing
 		
 		private async void ButtonRequestList_OnClicked(object sender, EventArgs e)
 		{
-			if (App.Settings.Subscription != Subscription.None)
+			if (App.Settings.Subscription != Subscriptions.Free)
 			{
 				try
 				{

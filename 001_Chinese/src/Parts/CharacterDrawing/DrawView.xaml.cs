@@ -17,7 +17,6 @@ using Thickness = Xamarin.Forms.Thickness;
 
 namespace Chinese.Parts.CharacterDrawing
 {
-    [XamlFilePath("Parts/CharacterDrawing/DrawView.xaml")]
     public partial class DrawView : CustomContentView
     {
         private bool headerVisible = true;
@@ -65,6 +64,8 @@ namespace Chinese.Parts.CharacterDrawing
             listViewLists.DataSource.GroupDescriptors.Add(new GroupDescriptor { PropertyName = "MainGroup" });
             listViewLists.DataSource.GroupDescriptors.Add(new GroupDescriptor { PropertyName = "GroupName" });
             listViewLists.DataSource.SortDescriptors.Add(new SortDescriptor { PropertyName = "NAME_SORT" });
+            // A right swipe uncovers the edit panel.
+            listViewLists.LeftSwipeTemplate = new DataTemplate(LoadSwipeTemplate);
 
             SfListViewHelper.GetScrollView(listViewLists).Scrolled += (s, e) =>
             {
@@ -424,7 +425,7 @@ namespace Chinese.Parts.CharacterDrawing
                 // Server lists are fetched lazily, on the first visit to segment 1.
                 if (listsServer == null)
                 {
-                    await LoadServerLists(true);
+                    await UpdateServerLists(true);
                 }
             }
 
@@ -440,62 +441,6 @@ namespace Chinese.Parts.CharacterDrawing
                 if (listsServer?.Count > 0)
                 {
                     await SetListViewEntry(true, listViewServerLists.SelectedItem as DrawingList, true);
-                }
-            }
-        }
-
-        private async Task LoadServerLists(bool refresh)
-        {
-            // This is reset before the fetch, so listsServer is never null afterwards, even on
-            // error. The segment handler then skips reloading on later switches, including after a
-            // failure.
-            listsServer = new List<DrawingList>();
-            bool error = false;
-            await Task.Run(() =>
-            {
-                try
-                {
-                    // The network call runs off the UI thread. Any exception is logged to App
-                    // Center and turns on the unavailable panel instead of propagating.
-                    listsServer = App.Client.GetListsSummary();
-                }
-                catch (Exception e)
-                {
-                    App.SetAppCenterError(e);
-                    error = true;
-                }
-            });
-            if (error)
-            {
-                GridServerUnavailable.IsVisible = true;
-                listViewServerLists.IsVisible = false;
-            }
-            else
-            {
-                listsServer = GetGroupedAvailableList(listsServer);
-
-                listsViewServer = new ObservableCollection<DrawingList>();
-                foreach (DrawingList l in listsServer)
-                {
-                    listsViewServer.Add(l);
-                }
-                listViewServerLists.ItemsSource = listsViewServer;
-                listViewServerLists.SelectionMode = Syncfusion.ListView.XForms.SelectionMode.SingleDeselect;
-
-                if (listsServer?.Count > 0)
-                {
-                    // Pre-selects the first item of the first group, which relies on grouping
-                    // producing at least one group when the list is non-empty.
-                    listViewServerLists.SelectedItem = listViewServerLists.DataSource.Groups[0].Items[0];
-                    listsServerHeaderData.TodayVisible = true;
-                    listsServerHeaderData.Label2 = string.Format(Localization.Language[App.Language].ServerAvailableListsCount, listsServer.Count);
-                    listsServerHeaderData.TodayValue = listsServer.Count.ToString();
-                    UpdateServerLists();
-                }
-
-                if (refresh)
-                {
-                    listViewServerLists.RefreshView();
                 }
             }
         }

@@ -9,6 +9,8 @@ namespace Chinese.Parts.CharacterDrawing
 	{
 		private sealed partial class qf
 		{
+			internal StudyListView root;
+
 			/// <summary>
 			/// Builds one group header row; every child shares grid row 0, so they stack on top of
 			/// each other in insertion order and later children draw above earlier ones.
@@ -118,12 +120,13 @@ namespace Chinese.Parts.CharacterDrawing
 					IsEnabled = true,
 					IsVisible = true
 				};
-				checkAllButton.Clicked += root.Handle_Clicked;
+				checkAllButton.Clicked += root.ExclusionButtonPressed;
 				// A missing style makes FindResource return null, and setting a null Style leaves
 				// the button without one.
 				checkAllButton.Style = (Style)FindResource("CustomButton");
-				// Each button's binding context is the group, which lets the shared Handle_Clicked
-				// tell which group was clicked; the ClassId values tell check from uncheck.
+				// Each button's binding context is the group, which lets the shared
+				// ExclusionButtonPressed tell which group was clicked; the ClassId values tell check
+				// from uncheck.
 				checkAllButton.SetBinding(BindableObject.BindingContextProperty, new Binding("."));
 				buttonStack.Children.Add(checkAllButton);
 
@@ -136,7 +139,7 @@ namespace Chinese.Parts.CharacterDrawing
 					IsEnabled = true,
 					IsVisible = true
 				};
-				uncheckAllButton.Clicked += root.Handle_Clicked;
+				uncheckAllButton.Clicked += root.ExclusionButtonPressed;
 				uncheckAllButton.Style = (Style)FindResource("CustomButton");
 				uncheckAllButton.SetBinding(BindableObject.BindingContextProperty, new Binding("."));
 				buttonStack.Children.Add(uncheckAllButton);

@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 using Chinese.Parts.CharacterDrawing.Views;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Plugin.Connectivity;
 using Syncfusion.DataSource;
 using Syncfusion.ListView.XForms;
 using Xamarin.Essentials;
@@ -601,6 +603,71 @@ namespace Chinese.Parts.CharacterDrawing
         }
 
         /// <summary>
+        /// Fetches a server list's words (GetDrawings) into new word collections.
+        /// </summary>
+        async Task LoadServerList(string uuid)
+        {
+            words = new List<Classes.DrawingStudy>();
+            wordsView = new ObservableCollection<Classes.DrawingStudy>();
+            await GetDrawings(uuid);
+        }
+
+        async Task GetDrawings(string uuid)
+        {
+            if (!CrossConnectivity.Current.IsConnected)
+            {
+                await ParentContentPage.DisplayAlert(Localization.Language[App.Language].NetworkConnection, Localization.Language[App.Language].NetworkNoConnection, "OK");
+            }
+            else
+            {
+                try
+                {
+                    headerData.SwitchVisible = false;
+
+                    // The request carries both identifiers passed through Utils.XORDecrypt before
+                    // sending.
+                    var j = await App.Connection.PostAsync("getdrawinglist", new JObject(
+                                                    new JProperty("uuid", Utils.XORDecrypt("com.example.chinese")),
+                                                    new JProperty("list_uuid", Utils.XORDecrypt(DrawingList.UUID)))
+                                                    , "chinese");
+
+                    // A response with no "words" array, or an empty one, is treated the same as a
+                    // failure and shows the network error; only a null response (j == null) shows
+                    // no alert.
+                    if (j?["list"]?["words"] != null && j?["list"]?["words"].Children().Count() > 0)
+                    {
+                        try
+                        {
+                            serverWordList = j["list"]["words"]
+                                            .Children()
+                                            .Select(x => x.ToString())
+                                            .ToList();
+
+                            // The list date and description are set only after the words parse, so
+                            // a parse failure leaves the previous values in place.
+                            DrawingList.NEW_DATE = j["list"].Value<long>("date_maj");
+                            DrawingList.DESCRIPTION = j["list"].Value<string>("description");
+
+                            await LoadServerWords(uuid);
+                        }
+                        catch(Exception e)
+                        {
+                            await ParentContentPage.DisplayAlert("ERREUR", Localization.Language[App.Language].NetworkError, "OK");
+                        }
+                    }
+                    else if(j != null)
+                    {
+                        await ParentContentPage.DisplayAlert("ERREUR", Localization.Language[App.Language].NetworkError, "OK");
+                    }
+                }
+                catch (Exception e)
+                {
+                    await ParentContentPage.DisplayAlert("ERREUR", Localization.Language[App.Language].NetworkError, "OK");
+                }
+            }
+        }
+
+        /// <summary>
         /// Fills words from serverWordList, or takes the list's own Words when present. Loading
         /// stops early if currentUuid changes, so a stale load does not overwrite a newer one.
         /// </summary>
@@ -616,7 +683,9 @@ namespace Chinese.Parts.CharacterDrawing
                 {
                     await Task.Run(() =>
                     {
-                        foreach (var line in serverWordList)
+                        // The server sends the words alone: a line's index is its rank, from 1, and it
+                        // has no section or group.
+                        foreach (var line in serverWordList.Select((word, i) => new { Index = (i + 1).ToString(), Word = word, Section = "", GroupName = "" }))
                         {
                             // Checked on each line because the user may switch lists while this
                             // background loop runs.

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.CharacterDrawing
 {
-	[XamlFilePath("Parts/CharacterDrawing/StudyListView.xaml")]
 	public partial class StudyListView : CustomContentView
 	{
 		/// <summary>
@@ -20,7 +19,7 @@ namespace Chinese.Parts.CharacterDrawing
 				// Each built item hooks its own handler, so it reacts whenever the list reuses it
 				// for another entry.
 				frame.BindingContextChanged += Swipe_BindingContextChanged;
-				frame.Direction = SwipeDirection.Right;
+				frame.Direction = Syncfusion.ListView.XForms.SwipeDirection.Right;
 
 				var outerGrid = new Grid();
 				// Dynamic resources follow theme changes after the item is built.

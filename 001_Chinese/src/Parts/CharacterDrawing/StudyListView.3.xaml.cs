@@ -189,14 +189,14 @@ namespace Chinese.Parts.CharacterDrawing
         {
             try
             {
-                if (App.Settings.Subscription == SubscriptionType.Free && App.Settings.StudySessions > 20)
+                if (App.Settings.Subscription == Subscriptions.Free && App.Settings.StudySessions > 20)
                 {
-                    App.SubscriptionManager.ShowMessage(showSubscribe: true);
+                    App.SubscriptionManager.ShowMessage(lockedFeature: true);
                     return;
                 }
-                if (study && App.Settings.Subscription == SubscriptionType.Free && App.Settings.FreeWriting >= Utils.FreeWritingMaximum)
+                if (study && App.Settings.Subscription == Subscriptions.Free && App.Settings.FreeWriting >= Utils.FreeWritingMaximum)
                 {
-                    App.SubscriptionManager.ShowMessage(showSubscribe: true, freeWriting: true);
+                    App.SubscriptionManager.ShowMessage(lockedFeature: true, lockedWriting: true);
                     return;
                 }
                 List<DrawingStudy> list = new List<DrawingStudy>();
@@ -320,7 +320,7 @@ namespace Chinese.Parts.CharacterDrawing
                     return;
                 }
 
-                var cp = new MainContentPage(withBackButton: false, AppTab.None)
+                var cp = new MainContentPage(false, AppTab.None)
                 {
                     SeparatorVisibility = SeparatorVisibility.None,
                     IsSmall = !study,
@@ -383,9 +383,9 @@ namespace Chinese.Parts.CharacterDrawing
         /// </summary>
         private async Task ShowEditionView()
         {
-            if (App.Settings.Subscription != SubscriptionType.Free)
+            if (App.Settings.Subscription != Subscriptions.Free)
             {
-                MainContentPage cp = new MainContentPage(withBackButton: true, AppTab.None)
+                MainContentPage cp = new MainContentPage(true, AppTab.None)
                 {
                     SeparatorVisibility = SeparatorVisibility.None,
                     Title = Localization.Language[App.Language].Edition
@@ -406,7 +406,7 @@ namespace Chinese.Parts.CharacterDrawing
             }
             else
             {
-                App.SubscriptionManager.ShowMessage(showSubscribe: true);
+                App.SubscriptionManager.ShowMessage(lockedFeature: true);
             }
         }
 
@@ -419,7 +419,7 @@ namespace Chinese.Parts.CharacterDrawing
         /// this call then stops at the next check without touching the view, so only the newest
         /// load reaches the UI.
         /// </summary>
-        public async Task LoadWords(string uuid)
+        public async Task LoadWords(string uuid = null)
         {
             if (uuid == null)
                 uuid = currentUuid;
@@ -471,6 +471,7 @@ namespace Chinese.Parts.CharacterDrawing
                             // The merged entry takes the highest WordType among its rows. For
                             // example, rows with types 1 and 3 leave the kept entry at 3.
                             study.WordType = (WordType)Math.Max((int)study.WordType, (int)ds.WordType);
+                            JoinTranslations(study, ds);
                             // A candidate's PinyinAccents replaces the kept one only when it is
                             // longer and the two agree on carrying ';'. A ';' form may replace a
                             // plain one, but a plain form never replaces one with ';'. If the
@@ -484,9 +485,8 @@ namespace Chinese.Parts.CharacterDrawing
                                 study.SetPinyin(ds.PinyinAccents);
                             }
                         });
-                        // A translation in the other language is added only when the current one
-                        // is empty. So the Contains check below always runs on an empty string,
-                        // and the " ; " separator is never added in practice.
+                        // A translation in the other language is added only when the rows gave none
+                        // in the current one.
                         if (string.IsNullOrEmpty(study.Translations))
                         {
                             if (App.Language == Languages.French)

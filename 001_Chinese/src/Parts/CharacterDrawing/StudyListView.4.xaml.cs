@@ -45,7 +45,7 @@ namespace Chinese.Parts.CharacterDrawing
                         // overwrites characters. Each early return first restores the indicator
                         // and the grid, otherwise the screen would stay disabled.
                         if (uuid != currentUuid) { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; return; }
-                        List<DrawingStudy> list = App.ADO.GetDrawingStudies(DrawingList, true, retrieveTranslations: true);
+                        List<DrawingStudy> list = App.ADO.GetDrawingStudies(DrawingList, true, charactersOnly: true);
                         if (uuid != currentUuid) { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; return; }
                         // Rows are grouped by Word because one character can come back as several
                         // rows, one per reading. Each group collapses into a single list entry.
@@ -152,6 +152,19 @@ namespace Chinese.Parts.CharacterDrawing
         /// Recomputes the two header progress bars from the included words. The denominator counts
         /// every word, included or not, at 10 levels each.
         /// </summary>
+        /// <summary>
+        /// Adds the translation of a row, in the current language, to the merged entry, unless the
+        /// entry already holds it.
+        /// </summary>
+        private void JoinTranslations(DrawingStudy study, DrawingStudy ds)
+        {
+            string translation = (App.Language == Languages.French ? ds.FRENCH : ds.ENGLISH)?.Trim();
+            if (!string.IsNullOrEmpty(translation) && !study.Translations.ToLower().Contains(translation.ToLower()))
+            {
+                study.Translations += (!string.IsNullOrEmpty(study.Translations) ? " ; " : "") + translation;
+            }
+        }
+
         public void UpdateCounts()
         {
             try
@@ -218,7 +231,7 @@ namespace Chinese.Parts.CharacterDrawing
                     UpdateCounts();
                     ButtonCheckDoneExclusions.IsEnabled = true;
                     selection.Modified = true;
-                    App.ADO.IncludeWord(selection);
+                    App.ADO.IncludeWord(selection, null);
                 }
             }
         }
@@ -259,6 +272,26 @@ namespace Chinese.Parts.CharacterDrawing
                 Search();
             }
             catch { }
+        }
+
+        private System.Threading.CancellationTokenSource debounce;
+
+        /// <summary>
+        /// Runs the action once no other call has come for 300 ms.
+        /// </summary>
+        private async Task DebounceAsync(Action action)
+        {
+            debounce?.Cancel();
+            debounce = new System.Threading.CancellationTokenSource();
+            try
+            {
+                await Task.Delay(300, debounce.Token);
+            }
+            catch (TaskCanceledException)
+            {
+                return;
+            }
+            action();
         }
 
         private void Search()
@@ -318,29 +351,11 @@ namespace Chinese.Parts.CharacterDrawing
                 sfListView.DataSource.RefreshFilter();
             });
         }
-        private async void Handle_Clicked(object sender, EventArgs e)
-        {
-            if (sender is Button bt && bt.CommandParameter is string id)
-            {
-
-                // The root is shown only if popping to the modal root succeeded. The short delay
-                // lets the pop settle before the next push.
-                if (await ParentNavigationPage.PopToModalRootAsync(true))
-                {
-
-                    await Task.Delay(100);
-
-                    await ShowRoot(id);
-
-                }
-            }
-        }
-
         private async void HandleUpdate_Clicked(object sender, EventArgs e)
         {
             // Updating a list requires a subscription. Without one, the subscription message is
             // shown instead.
-            if (App.Settings.Subscription != SubscriptionTypes.None)
+            if (App.Settings.Subscription != Subscriptions.Free)
             {
                 Analytics.TrackEvent(Localization.Language[Languages.French].Study + " : Mise à jour d'une liste");
                 await UpdateList();

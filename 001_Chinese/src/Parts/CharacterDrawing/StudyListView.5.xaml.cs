@@ -46,10 +46,10 @@ namespace Chinese.Parts.CharacterDrawing
                 }
             }
 
-            // Both settings sort by INCLUDED and differ only in direction. With None the sort is
-            // ascending, and with ExcludedLast it is descending. Any other value adds no INCLUDED
+            // Both settings sort by INCLUDED and differ only in direction. With ExcludedFirst the
+            // sort is ascending, and with ExcludedLast it is descending. Any other value adds no INCLUDED
             // key.
-            if (App.Settings.ExclusionSorting == ExclusionSorting.None)
+            if (App.Settings.ExclusionSorting == ExclusionSorting.ExcludedFirst)
             {
                 listViewWords.DataSource.SortDescriptors.Add(new SortDescriptor()
                 {
@@ -242,7 +242,7 @@ namespace Chinese.Parts.CharacterDrawing
                 await App.Settings.Save();
 
                 wordsView?.Remove(words.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
-                charactersView?.Remove(words.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
+                charactersView?.Remove(characters?.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
 
                 if (HomePage.DrawView != null)
                 {
@@ -271,7 +271,7 @@ namespace Chinese.Parts.CharacterDrawing
                 }
 
                 wordsView?.Remove(words.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
-                charactersView?.Remove(words.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
+                charactersView?.Remove(characters?.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
             }
         }
 

@@ -192,61 +192,6 @@ namespace Chinese.Parts.CharacterDrawing
             }
         }
 
-        async Task GetDrawings(string uuid)
-        {
-            if (!CrossConnectivity.Current.IsConnected)
-            {
-                await ParentContentPage.DisplayAlert(Localization.Language[App.Language].NetworkConnection, Localization.Language[App.Language].NetworkNoConnection, "OK");
-            }
-            else
-            {
-                try
-                {
-                    headerData.SwitchVisible = false;
-
-                    // The request carries both identifiers passed through Utils.XORDecrypt before
-                    // sending.
-                    var j = await App.Connection.PostAsync("getdrawinglist", new JObject(
-                                                    new JProperty("uuid", Utils.XORDecrypt("com.example.chinese")),
-                                                    new JProperty("list_uuid", Utils.XORDecrypt(DrawingList.UUID)))
-                                                    , "chinese");
-
-                    // A response with no "words" array, or an empty one, is treated the same as a
-                    // failure and shows the network error; only a null response (j == null) shows
-                    // no alert.
-                    if (j?["list"]?["words"] != null && j?["list"]?["words"].Children().Count() > 0)
-                    {
-                        try
-                        {
-                            serverWordList = j["list"]["words"]
-                                            .Children()
-                                            .Select(x => x.ToString())
-                                            .ToList();
-
-                            // The list date and description are set only after the words parse, so
-                            // a parse failure leaves the previous values in place.
-                            DrawingList.NEW_DATE = j["list"].Value<long>("date_maj");
-                            DrawingList.DESCRIPTION = j["list"].Value<string>("description");
-
-                            await LoadServerWords(uuid);
-                        }
-                        catch(Exception e)
-                        {
-                            await ParentContentPage.DisplayAlert("ERREUR", Localization.Language[App.Language].NetworkError, "OK");
-                        }
-                    }
-                    else if(j != null)
-                    {
-                        await ParentContentPage.DisplayAlert("ERREUR", Localization.Language[App.Language].NetworkError, "OK");
-                    }
-                }
-                catch (Exception e)
-                {
-                    await ParentContentPage.DisplayAlert("ERREUR", Localization.Language[App.Language].NetworkError, "OK");
-                }
-            }
-        }
-
         async Task LoadServerWords(string uuid, bool refresh = false)
         {
             // Indicators are created lazily the first time a load runs, and are reused on later

@@ -175,7 +175,7 @@ namespace Chinese.Parts.CharacterDrawing
                     // main button, judged by its text.
                     StudyButtonPressed((sender as Button)?.Text == headerData.ButtonLabel);
                 }
-                else if (App.Settings.Subscription != SubscriptionTier.Free)
+                else if (App.Settings.Subscription != Subscriptions.Free)
                 {
                     await DownloadDrawingList();
                 }

@@ -63,6 +63,18 @@ namespace Chinese.Parts.CharacterDrawing
         {
             InitializeComponent();
 
+            // The group headers, items and swipe panel that the code builds.
+            Resources["GroupHeaderTemplate"] = new DataTemplate(LoadDataTemplate);
+            Resources["GroupHeaderCheckTemplate"] = new DataTemplate(() => new qf { root = this }.LoadDataTemplate());
+            var itemTemplate = new DataTemplate(() => new StudyItemTemplate().LoadDataTemplate());
+            Resources["AndroidWordTemplate"] = itemTemplate;
+            Resources["iOSWordTemplate"] = itemTemplate;
+            Resources["AndroidCharacterTemplate"] = itemTemplate;
+            Resources["iOSCharacterTemplate"] = itemTemplate;
+            listViewWords.GroupHeaderTemplate = (DataTemplate)Resources["GroupHeaderTemplate"];
+            listViewCharacters.ItemTemplate = itemTemplate;
+            listViewWords.LeftSwipeTemplate = CreateSwipeTemplate();
+
             ParentNavigationPage = np;
             ParentContentPage = cp;
             DrawingList = list;

@@ -20,6 +20,20 @@ namespace Chinese.Parts.CharacterDrawing
 		StringBuilder words;
 		private StudyListView studyListView;
 
+		/// <summary>
+		/// A new list.
+		/// </summary>
+		public StudyListViewEdition (CustomNavigationPage np, MainContentPage cp) : this(np, cp, null, null, null)
+		{
+		}
+
+		/// <summary>
+		/// A list edited from the lists' home, with its words one per line.
+		/// </summary>
+		public StudyListViewEdition (CustomNavigationPage np, MainContentPage cp, Parts.Classes.DrawingList list, StringBuilder characters) : this(np, cp, list, characters, null)
+		{
+		}
+
 		public StudyListViewEdition (CustomNavigationPage np, MainContentPage cp, Parts.Classes.DrawingList list, StringBuilder characters, StudyListView view)
 		{
 			this.InitializeComponent();
@@ -317,10 +331,10 @@ namespace Chinese.Parts.CharacterDrawing
 									catch { }
 									if (!found)
 									{
-										// Chinese characters are stripped from a token before it
-										// is reported, so only the non-Chinese remainder of an
-										// unmatched token appears in the alert. Tokens made only
-										// of Chinese characters are never listed.
+										// Every character that is not Chinese is stripped from a
+										// token before it is reported, so only the Chinese part of
+										// an unmatched token appears in the alert. Tokens without
+										// Chinese characters (pinyin notes) are never listed.
 										string str = chineseRegex.Replace(s.Replace(" ", ""), string.Empty);
 										if (!string.IsNullOrEmpty(str?.Trim()))
 										{

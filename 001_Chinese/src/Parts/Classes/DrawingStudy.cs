@@ -13,6 +13,33 @@ namespace Chinese.Parts.Classes
     {
 		bool included;
 
+		public DrawingStudy()
+		{
+		}
+
+		/// <summary>
+		/// An entry of a server list: its line number, the word (also its study id), its section
+		/// and its group.
+		/// </summary>
+		public DrawingStudy(int index, string word, string section, string groupName)
+		{
+			Index = index;
+			STUDY_ID = word;
+			WORD = word;
+			SECTION = section;
+			GroupName = groupName;
+		}
+
+		/// <summary>
+		/// Line number of a server list's entry.
+		/// </summary>
+		public int Index { get; set; }
+
+		/// <summary>
+		/// Kind of entry; when the rows of one word are merged, the highest is kept.
+		/// </summary>
+		public WordType WordType { get; set; }
+
 		public string STUDY_ID { get; set; }
 		public string WORD { get; set; } = "";
 		public bool IS_CHARACTER { get; set; }
@@ -789,6 +816,27 @@ namespace Chinese.Parts.Classes
 		public string Translations { get; set; } = "";
 
 		public string Pinyin { get; set; } = "";
+
+		/// <summary>
+		/// The pinyin shown for the entry: Pinyin, which takes the row's PINYIN1 on first read while
+		/// it is empty.
+		/// </summary>
+		public string PinyinAccents
+		{
+			get
+			{
+				if (string.IsNullOrEmpty(Pinyin))
+				{
+					Pinyin = PINYIN1 ?? "";
+				}
+				return Pinyin;
+			}
+		}
+
+		public void SetPinyin(string pinyin)
+		{
+			Pinyin = pinyin;
+		}
 
 		public string LISTS { get; set; } = "";
 

@@ -192,7 +192,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
         {
             // Creating, editing and deleting lists need a paid subscription; free users get the
             // subscription message instead.
-            if (App.Settings.Subscription != AppSubscription.Free)
+            if (App.Settings.Subscription != Subscriptions.Free)
             {
                 if (drawingList == null)
                 {
@@ -436,7 +436,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
         
         private async Task DeleteEditionView(DrawingList drawingList)
         {
-            if (App.Settings.Subscription != AppSubscription.Free)
+            if (App.Settings.Subscription != Subscriptions.Free)
             {
                 var action = Localization.Language[App.Language].DeleteList;
                 if (await Utils.DisplayCustomActionSheet(ParentContentPage, drawingList.NAME, 

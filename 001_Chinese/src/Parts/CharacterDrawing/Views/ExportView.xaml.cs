@@ -270,7 +270,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
             // Free users get the subscription message and the modal closes. Nothing is printed or
             // written.
-            if (App.Settings.Subscription == Subscription.Free)
+            if (App.Settings.Subscription == Subscriptions.Free)
             {
                 App.SubscriptionManager.ShowMessage(true);
                 await Navigation.PopModalAsync(true);

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using Chinese.Parts.Classes;
+using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -8,6 +12,47 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
 	public partial class StatisticsView : CustomContentView
 	{
+        // The chart data of each period, fetched once (a null first list means not fetched yet).
+        (List<HistoryData>, List<HistoryData>, List<HistoryData>) dataCombinedDay;
+        (List<HistoryData>, List<HistoryData>, List<HistoryData>) dataCombinedMonth;
+        (List<HistoryData>, List<HistoryData>, List<HistoryData>) dataCombinedYear;
+
+        readonly List<DrawingList> lists;
+
+        public StatisticsView(CustomNavigationPage np, MainContentPage cp, List<DrawingList> lists)
+        {
+            InitializeComponent();
+            ParentNavigationPage = np;
+            ParentContentPage = cp;
+            this.lists = lists;
+
+            GroupViewCombined.Title = Localization.Language[App.Language].Combined;
+            GroupViewWriting.Title = Localization.Language[App.Language].Write;
+            GroupViewPinyin.Title = Localization.Language[App.Language].Tones;
+            tbElapsedTimeToday.Text = Localization.Language[App.Language].Today;
+            tbElapsedTimeTotal.Text = Localization.Language[App.Language].TimeElapsed;
+            tbNoDataCombined.Text = Localization.Language[App.Language].HistoryNoData;
+            tbNoDataWriting.Text = Localization.Language[App.Language].HistoryNoData;
+            tbNoDataPinyin.Text = Localization.Language[App.Language].HistoryNoData;
+
+            bool french = App.Language == Languages.French;
+            TabView.ItemsSource = new ObservableCollection<SfSegmentItem>
+            {
+                new SfSegmentItem { Text = french ? "Jour" : "Day" },
+                new SfSegmentItem { Text = french ? "Mois" : "Month" },
+                new SfSegmentItem { Text = french ? "Année" : "Year" }
+            };
+
+            SetElapsedTime();
+            // Selecting the first period loads its charts.
+            TabView.SelectedIndex = 0;
+        }
+
+        async void TabView_SelectionChanged(object sender, Syncfusion.XForms.Buttons.SelectionChangedEventArgs e)
+        {
+            await LoadCharts(TabView.SelectedIndex);
+        }
+
         void SetElapsedTime()
         {
             Device.BeginInvokeOnMainThread(() =>
@@ -106,7 +151,9 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 ZoomPanBehaviorPinyin.ZoomToFactor(AxisPinyin, 0, 1);
             });
 
-            if ((dataCombinedDay.Item1?.Count ?? 0) == 0)
+            // The shown period's data decides between the charts and the "no data" text.
+            var shown = selectedIndex == 1 ? dataCombinedMonth : (selectedIndex == 2 ? dataCombinedYear : dataCombinedDay);
+            if ((shown.Item1?.Count ?? 0) == 0)
             {
                 this.tbNoDataCombined.IsVisible = true;
                 this.tbNoDataWriting.IsVisible = true;
