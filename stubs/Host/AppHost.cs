@@ -86,6 +86,11 @@ namespace Chinese.Host
             Database = new Database(dataFolder);
             FilePicker = new SaveFilePicker(dataFolder);
 
+            // The phone's shared storage (exports go to its Download folder) and the file the user
+            // would pick, as host settings.
+            Android.OS.Environment.ExternalStorageFolder = Path.Combine(dataFolder, "storage");
+            Plugin.FilePicker.FilePickerImplementation.PickedFilePath = Environment.GetEnvironmentVariable("CHINESE_PICK_FILE");
+
             Xamarin.Forms.Device.PlatformServices = Platform;
             Xamarin.Forms.Device.Info = new HostDeviceInfo();
             Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
@@ -113,6 +118,11 @@ namespace Chinese.Host
         }
 
         /// <summary>
+        /// The progress the app last handed to its home-screen widgets (progress.json).
+        /// </summary>
+        public string WidgetData { get; private set; }
+
+        /// <summary>
         /// What MainActivity does: creates the app, starts it and lays out its page.
         /// </summary>
         public void Start(Func<Application> createApp)
@@ -120,6 +130,12 @@ namespace Chinese.Host
             MainThread.Invoke(() =>
             {
                 App = createApp();
+                if (App is Chinese.App app)
+                {
+                    app.SaveWidgetData = SaveWidgetData;
+                    SaveWidgetData(null);
+                    AppRating();
+                }
                 // Renderers mark each view as backed by the platform, which lets it measure and
                 // lay out its children.
                 App.DescendantAdded += (s, e) => EnablePlatform(e.Element);
@@ -128,6 +144,37 @@ namespace Chinese.Host
             });
             WaitIdle();
             Layout();
+        }
+
+        /// <summary>
+        /// As MainActivity: new progress replaces progress.json; none reloads the saved one.
+        /// </summary>
+        private void SaveWidgetData(string data)
+        {
+            var path = Path.Combine(DataFolder, "progress.json");
+            if (!string.IsNullOrEmpty(data))
+            {
+                File.WriteAllText(path, data);
+            }
+            else if (File.Exists(path))
+            {
+                data = File.ReadAllText(path);
+            }
+            WidgetData = data;
+        }
+
+        /// <summary>
+        /// As MainActivity: after more than ten starts the counter restarts and a review is
+        /// asked of the store.
+        /// </summary>
+        private void AppRating()
+        {
+            if (Chinese.App.Settings.ReminderAppRating > 10)
+            {
+                Chinese.App.Settings.ReminderAppRating = 0;
+                Chinese.App.Settings.Save().Forget();
+                Device.Requests.Add("review");
+            }
         }
 
         public void Sleep()
