@@ -316,7 +316,7 @@ namespace Chinese {
                         // reminder. Each key's string form is also used as the notification
                         // identifier, so every delay gets its own id.
                         Dictionary<int, string> notifications = new Dictionary<int, string>(){ 
-                            { 12 * 60 * 60, "12h" }, { 24 * 60 * 60, "24h" }, { 48 * 60 * 60 , "48h" }, {7 * 24 * 60 * 60, "1 "+Localization.Language[Language].NotificationWeek},{2592900, "1 "+Localization.Language[Language].NotificationMonth }};
+                            { 12 * 60 * 60, "12h" }, { 24 * 60 * 60, "24h" }, { 48 * 60 * 60 , "48h" }, {7 * 24 * 60 * 60, "1 "+Localization.Language[Language].NotificationWeek},{30 * 24 * 60 * 60, "1 "+Localization.Language[Language].NotificationMonth }};
                         foreach(int seconds in notifications.Keys) {
                             DependencyService.Get<Interfaces.IPlatformSpecific>()?.RegisterNotification(seconds.ToString(), seconds, string.Format(Localization.Label.LastSession + " : " + Localization.Language[Language].NotificationTitle, notifications[seconds]), string.Format(Localization.Language[Language].NotificationMessage, elements, elements > 1 ? Localization.Language[Language].NotificationCharacters : Localization.Language[Language].NotificationCharacter));
                         }

@@ -223,7 +223,7 @@ namespace Chinese
 			};
 
 			if (Utils.Device.OS == Utils.TargetPlatform.iOS && App.IsDarkTheme)
-				parametersTab.SetDynamicResource(NavigationPage.BarTextColorProperty, "defaultText");
+				parametersTab.SetDynamicResource(NavigationPage.BarTextColorProperty, "defaultTextColor");
 
 			ParametersView = new ParametersView(parametersTab, parameters)
 			{
