@@ -1,37 +1,34 @@
-using System;
 using Chinese.Parts.Classes;
 using Xamarin.Forms;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {
     /// <summary>
-    /// Information on one entry of a study list (the list page's left swipe): the word, its pinyin
-    /// and translation, and its writing and tone results.
+    /// The study progress of one word or character: its writing and pinyin levels. Opened from
+    /// the word details' menu and from a study list's rows.
     /// </summary>
     public class ItemInformationView : CustomContentView
     {
         public DrawingStudy DrawingStudy { get; }
 
-        public ItemInformationView(CustomNavigationPage np, MainContentPage cp, DrawingStudy study)
+        public ItemInformationView(CustomNavigationPage np, MainContentPage cp, DrawingStudy drawingStudy, DictionaryEntry entry = null)
         {
             ParentNavigationPage = np;
             ParentContentPage = cp;
-            DrawingStudy = study;
+            DrawingStudy = drawingStudy;
 
-            cp.Title = study.WORD;
-            cp.ToolbarItems.Add(new ToolbarItem(Localization.Language[App.Language].Close, Device.RuntimePlatform == Device.iOS ? null : "close", async () => await Navigation.PopModalAsync(true)));
-
-            var layout = new StackLayout { Padding = new Thickness(20), Spacing = 8 };
-            layout.Children.Add(new Label { Text = study.WORD, FontSize = 40, HorizontalTextAlignment = TextAlignment.Center });
-            layout.Children.Add(new Label { Text = study.PinyinAccents, HorizontalTextAlignment = TextAlignment.Center });
-            layout.Children.Add(new Label { Text = string.IsNullOrEmpty(study.Translations) ? study.Translation : study.Translations, HorizontalTextAlignment = TextAlignment.Center });
-            layout.Children.Add(new Label { Text = $"{Localization.Language[App.Language].Write} : {study.DRAWING_LEVEL}/10 ({study.DRAWN_RIGHT} ✓ / {study.DRAWN_WRONG} ✗)" });
-            layout.Children.Add(new Label { Text = $"{Localization.Language[App.Language].Tones} : {study.PINYIN_LEVEL}/10 ({study.PINYIN_RIGHT} ✓ / {study.PINYIN_WRONG} ✗)" });
-            if (study.LAST_DRAWN > 0)
+            var language = Localization.Language[App.Language];
+            Content = new StackLayout
             {
-                layout.Children.Add(new Label { Text = $"{Localization.Language[App.Language].LastWritten} : {new DateTime(study.LAST_DRAWN).ToShortDateString()}" });
-            }
-            Content = new ScrollView { Content = layout };
+                Padding = new Thickness(20),
+                Children =
+                {
+                    new Label { Text = drawingStudy.WORD, FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)) },
+                    new Label { Text = drawingStudy.Pinyin },
+                    new Label { Text = language.Writing + " : " + drawingStudy.DRAWING_LEVEL * 10 + " %" },
+                    new Label { Text = language.Pinyin + " : " + drawingStudy.PINYIN_LEVEL * 10 + " %" }
+                }
+            };
         }
     }
 }
