@@ -262,6 +262,9 @@ namespace Chinese.Parts.CharacterDrawing
             listsView = new ObservableCollection<DrawingList>(lists);
             listViewLists.ItemsSource = listsView;
             listViewLists.UpdateView();
+            // The built-in lists' counts are worked out from the database; until then they show
+            // the counts saved by the last run.
+            await UpdateCustomDrawingLists(false);
 
             // Unlike UpdateAll, only plain List entries count here, not Favorites.
             if (!lists.Exists(x => x.ListType == DrawingListType.List && x.STUDY))

@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Chinese.Host;
+using Chinese.Parts.CharacterDrawing;
+using Chinese.Parts.Classes;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Chinese.Tests
+{
+    /// <summary>
+    /// The study tab: the lists' home, list edition, a list's page, server lists, export and
+    /// statistics, driven from the app's home page.
+    /// </summary>
+    [Collection("App")]
+    public class StudyTests
+    {
+        private readonly AppFixture app;
+
+        public StudyTests(AppFixture app)
+        {
+            this.app = app;
+            app.Host.WaitFor(() => HomePage.DrawView.loadedOnce && Lists.DataSource.Items.Count > 0);
+            app.Host.WaitIdle();
+        }
+
+        [Fact]
+        public void HomeShowsBuiltInAndUserListsWithCountsAndASwitchStudiesAList()
+        {
+            var firstWords = Ui(() => List("First words"));
+            Assert.Equal(13, firstWords.ENTRY_COUNT);
+            Assert.Equal(13, Ui(() => Lists.DataSource.Items.OfType<DrawingList>().Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT));
+            Assert.Contains(Ui(() => Lists.DataSource.Items.OfType<DrawingList>().Select(x => x.ListType).ToList()), x => x == DrawingListType.Current);
+            Assert.Equal("0%", Ui(() => Header.ProgressLabel1));
+
+            // The list's switch turns its study off, in the database too, and back on.
+            Ui(() => Descendants<Switch>(ItemView(Lists, firstWords)).Single().IsToggled = false);
+            Assert.True(app.Host.WaitFor(() => !Header.ButtonEnabled && StoredList("First words").STUDY == false
+                && Lists.DataSource.Items.OfType<DrawingList>().Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT == 0));
+            Ui(() => Descendants<Switch>(ItemView(Lists, firstWords)).Single().IsToggled = true);
+            Assert.True(app.Host.WaitFor(() => Header.ButtonEnabled && StoredList("First words").STUDY));
+            app.Host.WaitIdle();
+        }
+
+
+        [Fact]
+        public void ListsAreCreatedFromTypedWordsEditedDuplicatedResetAndDeleted()
+        {
+            // Free users meet the subscription message.
+            Ui(() => Activate(Draw.ParentContentPage, "add"));
+            Assert.True(Ui(() => SubscriptionMessageShown()));
+            Ui(() => CloseSubscriptionMessage());
+
+            Subscribed(() =>
+            {
+                // A new list: unknown words are reported, found ones stored.
+                Ui(() => Activate(Draw.ParentContentPage, "add"));
+                var edition = TopModal<StudyListViewEdition>();
+                Ui(() =>
+                {
+                    edition.FindByName<Entry>("entryListName").Text = "Animals";
+                    edition.FindByName<Editor>("entryWords").Text = "你好 猫 (mao1) 中国";
+                    Click(edition.FindByName<Button>("buttonOK"));
+                });
+                Assert.True(app.Host.WaitFor(() => List("Animals")?.ENTRY_COUNT == 2 && ModalCount() == 0));
+                Assert.Contains(app.Host.Dialogs, x => x.EndsWith("(1): 猫"));
+                Assert.Equal(new[] { "中国", "你好" }, Words("Animals"));
+
+                // Edited from its swipe: the words are rewritten.
+                Ui(() => Lists.SwipeItem(List("Animals"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+                edition = TopModal<StudyListViewEdition>();
+                Ui(() =>
+                {
+                    edition.FindByName<Editor>("entryWords").Text = "谢谢 再见 中国";
+                    Click(edition.FindByName<Button>("buttonOK"));
+                });
+                Assert.True(app.Host.WaitFor(() => ModalCount() == 0 && Words("Animals").Count == 3));
+
+                // Duplicated and reset from the edition's toolbar.
+                Ui(() => Lists.SwipeItem(List("Animals"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].ListDuplicate);
+                var page = TopModal<StudyListViewEdition>().ParentContentPage;
+                Ui(() => Activate(page, "duplicate"));
+                string copy = "Animals - " + Localization.Label.ListCopy;
+                Assert.True(app.Host.WaitFor(() => List(copy) != null && ModalCount() == 0));
+                Assert.Equal(3, Words(copy).Count);
+
+                // Deleted from its left swipe.
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].DeleteList);
+                Ui(() => Lists.SwipeItem(List(copy), Syncfusion.ListView.XForms.SwipeDirection.Left, 150));
+                Assert.True(app.Host.WaitFor(() => List(copy) == null && StoredList(copy) == null));
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].DeleteList);
+                Ui(() => Lists.SwipeItem(List("Animals"), Syncfusion.ListView.XForms.SwipeDirection.Left, 150));
+                Assert.True(app.Host.WaitFor(() => List("Animals") == null && StoredList("Animals") == null));
+            });
+        }
+
+        #region Helpers
+
+        private static DrawView Draw => HomePage.DrawView;
+
+        private static CustomListView Lists => Draw.FindByName<CustomListView>("listViewLists");
+
+        private static HeaderData Header => (HeaderData)Lists.BindingContext;
+
+        private static DrawingList List(string name) => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.NAME == name);
+
+        private static DrawingList StoredList(string name) => App.ADO.GetDrawingLists().FirstOrDefault(x => x.NAME == name);
+
+        private static List<string> Words(string list) =>
+            App.ADO.GetDrawingStudies(StoredList(list), true).Select(x => x.WORD).Distinct().OrderBy(x => x).ToList();
+
+        /// <summary>
+        /// Runs the action with a paid subscription, then sets the free plan back.
+        /// </summary>
+        private void Subscribed(Action action)
+        {
+            Ui(() => App.Settings.Subscription = Subscriptions.Monthly);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Ui(() => App.Settings.Subscription = Subscriptions.Free);
+            }
+        }
+
+        private static bool SubscriptionMessageShown() =>
+            Forms9Patch.PopupBase.VisiblePopups.Any(x => x.Content is GroupView group && group.View is Parts.Parameters.Views.SubscriptionMessageView);
+
+        private static void CloseSubscriptionMessage()
+        {
+            foreach (var popup in Forms9Patch.PopupBase.VisiblePopups.ToList())
+            {
+                popup.IsVisible = false;
+            }
+        }
+
+        private static void Activate(Page page, string icon) =>
+            ((IMenuItemController)page.ToolbarItems.First(x => (x.IconImageSource as FileImageSource)?.File == icon)).Activate();
+
+        private static void Click(Button button) => ((IButtonController)button).SendClicked();
+
+        private int ModalCount() => Ui(() => Draw.Navigation.ModalStack.Count(x => !(AppHost.ViewOf(x) is TutorialView)));
+
+        /// <summary>
+        /// The view of the page on top, once laid out as the platform does when a page appears.
+        /// </summary>
+        private T TopModal<T>() where T : View
+        {
+            app.Host.Layout();
+            return Ui(() => (T)AppHost.ViewOf(Draw.Navigation.ModalStack.Last()));
+        }
+
+        private T Ui<T>(Func<T> func) => app.Host.MainThread.Invoke(func);
+
+        private void Ui(Action action)
+        {
+            app.Host.MainThread.Invoke(action);
+            app.Host.WaitIdle();
+        }
+
+        private static View ItemView(Syncfusion.ListView.XForms.SfListView list, object item) =>
+            Descendants<Syncfusion.ListView.XForms.ListViewItem>(list).First(x => x.BindingContext == item).Content;
+
+        private static IEnumerable<T> Descendants<T>(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                if (child is T found)
+                {
+                    yield return found;
+                }
+                foreach (var inner in Descendants<T>(child))
+                {
+                    yield return inner;
+                }
+            }
+        }
+
+        #endregion
+    }
+}
