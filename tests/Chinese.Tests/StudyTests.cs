@@ -96,6 +96,53 @@ namespace Chinese.Tests
             });
         }
 
+
+        [Fact]
+        public void AListsPageShowsWordsAndCharactersSearchesExcludesAndRemovesWords()
+        {
+            var page = OpenList("First words");
+            var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
+            Assert.Equal("13", Ui(() => page.FindByName<Label>("LabelWordCount").Text));
+            Assert.Equal(13, Ui(() => words.DataSource.Items.Count));
+
+            // The characters tab holds each character of the words once.
+            Ui(() => page.FindByName<Syncfusion.XForms.Buttons.SfSegmentedControl>("TabView").SelectedIndex = 1);
+            var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
+            Assert.True(app.Host.WaitFor(() => characters.DataSource.Items.Count > 0));
+            var shown = Ui(() => characters.DataSource.Items.OfType<DrawingStudy>().Select(x => x.WORD).ToList());
+            Assert.All(shown, x => Assert.Equal(1, x.Length));
+            Assert.Equal(shown.Count, shown.Distinct().Count());
+            Assert.Contains("你", shown);
+            Ui(() => page.FindByName<Syncfusion.XForms.Buttons.SfSegmentedControl>("TabView").SelectedIndex = 0);
+
+            // A search matches the translation.
+            Ui(() => page.FindByName<DoneSearchBar>("searchBar").Text = "hello");
+            Assert.True(app.Host.WaitFor(() => words.DataSource.DisplayItems.OfType<DrawingStudy>().Select(x => x.WORD).SequenceEqual(new[] { "你好" })));
+            Ui(() => page.FindByName<DoneSearchBar>("searchBar").Text = "");
+            Assert.True(app.Host.WaitFor(() => words.DataSource.DisplayItems.OfType<DrawingStudy>().Count() == 13));
+
+            // In edit mode a tap excludes a word, in the database too.
+            var study = Ui(() => words.DataSource.Items.OfType<DrawingStudy>().First(x => x.WORD == "老师"));
+            Ui(() => Activate(page.ParentContentPage, "check"));
+            Ui(() => words.TapItem(study));
+            Assert.False(App.ADO.GetDrawingStudiesFromId("老师")[0].INCLUDED);
+            Ui(() => words.TapItem(study));
+            Assert.True(App.ADO.GetDrawingStudiesFromId("老师")[0].INCLUDED);
+            Ui(() => Activate(page.ParentContentPage, "ok"));
+
+            // A right swipe removes a word from the list.
+            app.Host.Answers.Enqueue(Localization.Language[App.Language].RemoveItem);
+            Ui(() => words.SwipeItem(study, Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+            Assert.True(app.Host.WaitFor(() => !Words("First words").Contains("老师") && words.DataSource.Items.Count == 12));
+            App.ADO.AddDrawingStudy(StoredList("First words").LIST_ID, "老师", null);
+
+            // A tap opens the word's details.
+            Ui(() => words.TapItem(words.DataSource.Items.OfType<DrawingStudy>().First()));
+            Assert.True(app.Host.WaitFor(() => Draw.Navigation.ModalStack.LastOrDefault() is NavigationPage top && top.CurrentPage is Parts.CharacterDrawing.Views.WordDetailsView));
+            Ui(() => Draw.Navigation.PopModalAsync(false));
+            Ui(() => Draw.Navigation.PopAsync(false));
+        }
+
         #region Helpers
 
         private static DrawView Draw => HomePage.DrawView;
@@ -107,6 +154,21 @@ namespace Chinese.Tests
         private static DrawingList List(string name) => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.NAME == name);
 
         private static DrawingList StoredList(string name) => App.ADO.GetDrawingLists().FirstOrDefault(x => x.NAME == name);
+
+        /// <summary>
+        /// Taps a list of the home and returns its page, once loaded.
+        /// </summary>
+        private StudyListView OpenList(string name)
+        {
+            Ui(() => Lists.TapItem(List(name)));
+            Assert.True(app.Host.WaitFor(() => AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()) is StudyListView));
+            app.Host.Layout();
+            var page = Ui(() => (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()));
+            // The page appears, as the platform tells it once shown.
+            Ui(() => ((IPageController)page.ParentContentPage).SendAppearing());
+            Assert.True(app.Host.WaitFor(() => !page.FindByName<WaitingIndicator>("ActivityIndicator1").IsVisible && page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count > 0));
+            return page;
+        }
 
         private static List<string> Words(string list) =>
             App.ADO.GetDrawingStudies(StoredList(list), true).Select(x => x.WORD).Distinct().OrderBy(x => x).ToList();

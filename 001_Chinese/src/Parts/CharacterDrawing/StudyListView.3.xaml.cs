@@ -429,7 +429,7 @@ namespace Chinese.Parts.CharacterDrawing
             {
                 try
                 {
-                    List<DrawingStudy> list = App.ADO.GetDrawingStudies(DrawingList);
+                    List<DrawingStudy> list = App.ADO.GetDrawingStudies(DrawingList, true);
                     // Checked again after each slow step. The database read and the merge can
                     // outlast a newer call, and a stale result must not overwrite the fields the
                     // newer call is filling.
