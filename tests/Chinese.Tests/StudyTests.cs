@@ -143,6 +143,99 @@ namespace Chinese.Tests
             Ui(() => Draw.Navigation.PopAsync(false));
         }
 
+
+        [Fact]
+        public void TheServerSegmentListsTheServersListsAndDownloadsOne()
+        {
+            Ui(() => Draw.ParentContentPage.SetSelectedSegment(1));
+            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
+            Assert.True(app.Host.WaitFor(() => server.DataSource.Items.Count == 3));
+            Assert.Equal("3", Ui(() => ((HeaderData)server.BindingContext).TodayValue));
+
+            // A server list's page shows the words the server sends.
+            var greetings = Ui(() => server.DataSource.Items.OfType<DrawingList>().Single(x => x.NAME == "HSK 1 — Greetings"));
+            Assert.False(greetings.IsDownloaded);
+            var page = Ui(() =>
+            {
+                server.TapItem(greetings);
+                return (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last());
+            });
+            Ui(() => ((IPageController)page.ParentContentPage).SendAppearing());
+            var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
+            Assert.True(app.Host.WaitFor(() => words.DataSource.Items.Count == 10));
+            var download = Ui(() => Descendants<Button>(words).Single(x => x.Text == Localization.Language[App.Language].DownloadAudio));
+
+            // Downloading is for subscribers.
+            Ui(() => Click(download));
+            Assert.True(Ui(() => SubscriptionMessageShown()));
+            Ui(() => CloseSubscriptionMessage());
+            Subscribed(() =>
+            {
+                Ui(() => Click(download));
+                var popup = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Last());
+                var dialog = Ui(() => (Parts.CharacterDrawing.Views.DownloadStudyListView)((GroupView)popup.Content).View);
+                Ui(() => Click(dialog.FindByName<Button>("okButton")));
+                Assert.True(app.Host.WaitFor(() => App.ADO.GetDrawingLists().Any(x => x.UUID == greetings.UUID) && List("HSK 1 — Greetings") != null));
+            });
+            var stored = App.ADO.GetDrawingLists().Single(x => x.UUID == greetings.UUID);
+            Assert.Equal(10, App.ADO.GetDrawingStudies(stored, true).Select(x => x.WORD).Distinct().Count());
+            Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(app.Server.Service.DownloadsFile)));
+            Assert.Contains(greetings.UUID, System.IO.File.ReadAllText(app.Server.Service.DownloadsFile));
+
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
+            App.ADO.DeleteDrawingList(stored.LIST_ID);
+            Ui(() => Draw.LoadLists(null));
+        }
+
+
+        [Fact]
+        public void ExportWritesAPdfACsvAndAnEmail()
+        {
+            var page = OpenList("First words");
+            string downloads = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageFolder, "Download");
+
+            // The items as a PDF (one page, pinyin and translations drawn) and as a CSV.
+            var export = OpenExport(page, Localization.Language[App.Language].ExportItems);
+            Subscribed(() =>
+            {
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].ExportPDF);
+                Ui(() => Click(export.FindByName<Button>("exportButton")));
+                Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(System.IO.Path.Combine(downloads, "First words.pdf"))));
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].ExportCSV);
+                Ui(() => Click(export.FindByName<Button>("exportButton")));
+                Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(System.IO.Path.Combine(downloads, "First words.csv"))));
+            });
+            var (pages, texts) = ReadPdf(System.IO.Path.Combine(downloads, "First words.pdf"));
+            Assert.Equal(1, pages);
+            Assert.Contains("nǐ hǎo", texts);
+            Assert.Contains("hello,hi", texts);
+            Assert.Contains("你好;nǐ hǎo;hello,hi;", System.IO.File.ReadAllLines(System.IO.Path.Combine(downloads, "First words.csv")));
+
+            // Free users meet the subscription message, and the export closes.
+            Ui(() => Click(export.FindByName<Button>("exportButton")));
+            Assert.True(Ui(() => SubscriptionMessageShown()));
+            Ui(() => CloseSubscriptionMessage());
+            Assert.True(app.Host.WaitFor(() => ModalCount() == 0));
+
+            // A writing sheet of the list's characters.
+            System.IO.File.Delete(System.IO.Path.Combine(downloads, "First words.pdf"));
+            export = OpenExport(page, Localization.Language[App.Language].ExportWritingSheet);
+            Subscribed(() =>
+            {
+                Ui(() => Click(export.FindByName<Button>("exportButton")));
+                Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(System.IO.Path.Combine(downloads, "First words.pdf"))));
+            });
+            Assert.True(ReadPdf(System.IO.Path.Combine(downloads, "First words.pdf")).Pages >= 1);
+            Ui(() => Draw.Navigation.PopModalAsync(false));
+
+            // An e-mail of the words, one per line.
+            app.Host.Answers.Enqueue(Localization.Language[App.Language].ExportMail);
+            Ui(() => Activate(page.ParentContentPage, "share"));
+            Assert.Contains("\r\n你好", Xamarin.Essentials.Email.Composed.Last().Body);
+            Ui(() => Draw.Navigation.PopAsync(false));
+        }
+
         #region Helpers
 
         private static DrawView Draw => HomePage.DrawView;
@@ -168,6 +261,63 @@ namespace Chinese.Tests
             Ui(() => ((IPageController)page.ParentContentPage).SendAppearing());
             Assert.True(app.Host.WaitFor(() => !page.FindByName<WaitingIndicator>("ActivityIndicator1").IsVisible && page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count > 0));
             return page;
+        }
+
+        private Parts.CharacterDrawing.Views.ExportView OpenExport(StudyListView page, string kind)
+        {
+            app.Host.Answers.Enqueue(kind);
+            Ui(() => Activate(page.ParentContentPage, "share"));
+            var export = TopModal<Parts.CharacterDrawing.Views.ExportView>();
+            Ui(() => ((IPageController)export.ParentContentPage).SendAppearing());
+            Assert.True(app.Host.WaitFor(() => export.FindByName<Syncfusion.SfPdfViewer.XForms.SfPdfViewer>("pdfViewerControl").InputFileStream != null));
+            return export;
+        }
+
+        /// <summary>
+        /// A PDF's page count and the strings it draws. Each string is decoded with every font's
+        /// ToUnicode map (the fonts' codes differ, one of the decodings is the text).
+        /// </summary>
+        private static (int Pages, List<string> Texts) ReadPdf(string file)
+        {
+            byte[] pdf = System.IO.File.ReadAllBytes(file);
+            string raw = System.Text.Encoding.Latin1.GetString(pdf);
+            var streams = new List<string>();
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(raw, "(?<!end)stream\r?\n"))
+            {
+                int start = m.Index + m.Length;
+                try
+                {
+                    using var input = new System.IO.Compression.ZLibStream(new System.IO.MemoryStream(pdf, start, raw.IndexOf("endstream", start, StringComparison.Ordinal) - start), System.IO.Compression.CompressionMode.Decompress);
+                    using var output = new System.IO.MemoryStream();
+                    input.CopyTo(output);
+                    streams.Add(System.Text.Encoding.Latin1.GetString(output.ToArray()));
+                }
+                catch (System.IO.InvalidDataException)
+                {
+                }
+            }
+            var maps = streams.Where(x => x.Contains("begincmap")).Select(cmap =>
+            {
+                var map = new Dictionary<int, char>();
+                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(cmap, "^<(\\w{4})> <(\\w{4})>$", System.Text.RegularExpressions.RegexOptions.Multiline))
+                {
+                    map[Convert.ToInt32(m.Groups[1].Value, 16)] = (char)Convert.ToInt32(m.Groups[2].Value, 16);
+                }
+                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(cmap, "^<(\\w{4})> <(\\w{4})> <(\\w{4})>$", System.Text.RegularExpressions.RegexOptions.Multiline))
+                {
+                    int first = Convert.ToInt32(m.Groups[1].Value, 16);
+                    for (int code = first; code <= Convert.ToInt32(m.Groups[2].Value, 16); code++)
+                    {
+                        map[code] = (char)(Convert.ToInt32(m.Groups[3].Value, 16) + code - first);
+                    }
+                }
+                return map;
+            }).ToList();
+            var texts = streams.SelectMany(x => System.Text.RegularExpressions.Regex.Matches(x, "<(\\w+)> Tj").Select(m => m.Groups[1].Value))
+                .SelectMany(hex => maps.Select(map => new string(Enumerable.Range(0, hex.Length / 4)
+                    .Select(i => map.TryGetValue(Convert.ToInt32(hex.Substring(i * 4, 4), 16), out char c) ? c : '\uFFFD').ToArray())))
+                .ToList();
+            return (System.Text.RegularExpressions.Regex.Matches(raw, "/Type /Page\n").Count, texts);
         }
 
         private static List<string> Words(string list) =>
