@@ -236,6 +236,52 @@ namespace Chinese.Tests
             Ui(() => Draw.Navigation.PopAsync(false));
         }
 
+        [Fact]
+        public void StatisticsFromTheDrawerShowTheHistorysSeries()
+        {
+            var connection = Classes.ADO.GetConnection();
+            connection.Execute("DELETE FROM DRAWING_HISTORY_MONTH");
+            App.ADO.InsertChartData(ChartDataType.Day, new HistoryData { HISTORY_YEAR = 2020, HISTORY_DAY = new DateTime(2020, 1, 1).Ticks, DRAWN_RIGHT = 3, DRAWN_WRONG = 1, PINYIN_RIGHT = 2, HISTORY_TIME = 60 }, connection);
+            App.ADO.InsertChartData(ChartDataType.Day, new HistoryData { HISTORY_YEAR = 2020, HISTORY_DAY = new DateTime(2020, 1, 2).Ticks, DRAWN_RIGHT = 5, DRAWN_WRONG = 2, PINYIN_WRONG = 4, HISTORY_TIME = 90 }, connection);
+            connection.CloseConnection();
+
+            // Free users meet the subscription message.
+            OpenStatisticsFromTheDrawer();
+            Assert.True(Ui(() => SubscriptionMessageShown()));
+            Ui(() => CloseSubscriptionMessage());
+
+            Subscribed(() => OpenStatisticsFromTheDrawer());
+            var statistics = TopModal<Parts.CharacterDrawing.Views.StatisticsView>();
+            var right = Ui(() => statistics.FindByName<Syncfusion.SfChart.XForms.ChartSeries>("SeriesCountWritingRight"));
+            Assert.True(app.Host.WaitFor(() => right.Points.Count >= 2));
+            var day = Ui(() => right.Points.Single(x => (string)x.XValue == "2 Jan.\r\n2020"));
+            Assert.Equal(5, day.YValue);
+            Assert.Contains(Ui(() => statistics.FindByName<Syncfusion.SfChart.XForms.ChartSeries>("SeriesCountPinyinWrong").Points), x => x.YValue == 4);
+            Assert.False(Ui(() => statistics.FindByName<Label>("tbNoDataCombined").IsVisible));
+
+            // Months hold no history: the charts give way to the "no data" text.
+            Ui(() => statistics.FindByName<Syncfusion.XForms.Buttons.SfSegmentedControl>("TabView").SelectedIndex = 1);
+            Assert.True(app.Host.WaitFor(() => statistics.FindByName<Label>("tbNoDataCombined").IsVisible && !statistics.FindByName<View>("chartCombined").IsVisible));
+            Ui(() => Draw.Navigation.PopModalAsync(false));
+        }
+
+        [Fact]
+        public void AListIsRequestedByEmailFromTheServerSegment()
+        {
+            Ui(() => Draw.ParentContentPage.SetSelectedSegment(1));
+            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
+            var request = Ui(() => Descendants<Button>(server).Single(x => x.Text == Localization.Label.RequestList));
+            Ui(() => Click(request));
+            Assert.True(Ui(() => SubscriptionMessageShown()));
+            Ui(() => CloseSubscriptionMessage());
+
+            Subscribed(() => Ui(() => Click(request)));
+            var mail = Xamarin.Essentials.Email.Composed.Last();
+            Assert.Equal("contact@appsupport.example", mail.To.Single());
+            Assert.Contains(Localization.Label.RequestList, mail.Subject);
+            Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
+        }
+
         #region Helpers
 
         private static DrawView Draw => HomePage.DrawView;
@@ -318,6 +364,13 @@ namespace Chinese.Tests
                     .Select(i => map.TryGetValue(Convert.ToInt32(hex.Substring(i * 4, 4), 16), out char c) ? c : '\uFFFD').ToArray())))
                 .ToList();
             return (System.Text.RegularExpressions.Regex.Matches(raw, "/Type /Page\n").Count, texts);
+        }
+
+        private void OpenStatisticsFromTheDrawer()
+        {
+            Ui(() => Activate(Draw.ParentContentPage, "menu"));
+            var drawer = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Select(x => x.Content).OfType<Frame>().Last().Content);
+            Ui(() => Click(drawer.FindByName<Button>("ButtonStatistics")));
         }
 
         private static List<string> Words(string list) =>
