@@ -164,6 +164,12 @@ namespace Chinese
         }
 
         /// <summary>
+        /// The study of a word that has the found entry's reading (PINYIN2), else the first one.
+        /// </summary>
+        public static DrawingStudy GetStudy(List<DrawingStudy> studies, DictionaryEntry entry) =>
+            studies.FirstOrDefault(x => x.PINYIN2 == entry?.PINYIN2) ?? studies.FirstOrDefault();
+
+        /// <summary>
         /// Takes the words of a session out of the available ones. A session of current elements
         /// takes the current words and the words added today; with addNewWords, and when the
         /// settings add words automatically, new words are added until today's count reaches
@@ -247,6 +253,12 @@ namespace Chinese
             }
             return builder.ToString().Normalize(NormalizationForm.FormC);
         }
+
+        /// <summary>
+        /// Whether the text holds the value, ignoring case ("Nǐ hǎo" holds "nǐ").
+        /// </summary>
+        public static bool ContainsCharacters(this string text, string value) =>
+            text != null && !string.IsNullOrEmpty(value) && text.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
 
         public static string CleanStringOfNonDigits(string text) => new string((text ?? "").Where(char.IsDigit).ToArray());
 

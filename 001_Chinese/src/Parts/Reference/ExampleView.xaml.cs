@@ -42,6 +42,8 @@ namespace Chinese.Parts.Reference
             // Update texts
             searchBar.Placeholder = Localization.Language[App.Language].Search;
 
+            listViewExamples.ItemTemplate = CreateEntryTemplate();
+            listViewExamples.GroupHeaderTemplate = new DataTemplate(new GroupHeaderTemplate().LoadDataTemplate);
             listViewExamples.DataSource.GroupDescriptors.Add(new GroupDescriptor() { PropertyName = "GroupName" });
             listViewExamples.ItemGenerator = new ItemGeneratorExt(listViewExamples) { Items = false };
             listViewExamples.ItemAppearing += ListViewExamplesOnItemAppearing;

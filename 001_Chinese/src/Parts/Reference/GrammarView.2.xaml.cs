@@ -15,6 +15,8 @@ using Xamarin.Forms;
 using static Chinese.Utils;
 using TextAlignment = Xamarin.Forms.TextAlignment;
 using Label = Xamarin.Forms.Label;
+using Device = Xamarin.Forms.Device;
+using Grid = Xamarin.Forms.Grid;
 
 namespace Chinese.Parts.Reference
 {
@@ -231,9 +233,9 @@ namespace Chinese.Parts.Reference
 				{
 					if (o is TableRow row)
 					{
-						// A row matches on the raw text or on its Jyutping conversions to
-						// Cantonese pinyin or pinyin.
-						if (row.Value.ContainsCharacters(strSearch) || row.Value.ContainsCharacters(Utils.JyutpingToCantonesePinyin(strSearch)) || row.Value.ContainsCharacters(Utils.JyutpingToPinyin(strSearch)))
+						// A row matches on the raw text or on its tone-number pinyin written with
+						// accents ("ni3" finds "nǐ").
+						if (row.Value.ContainsCharacters(strSearch) || row.Value.ContainsCharacters(Utils.ConvertNumericalPinYinToAccented(strSearch)))
 							return true;
 					}
 

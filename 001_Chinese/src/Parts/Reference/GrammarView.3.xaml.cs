@@ -9,7 +9,24 @@ namespace Chinese.Parts.Reference
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GrammarView : CustomContentView
     {
-        public GrammarView()
+        Grid GridMain;
+        Grid GridGrammar;
+        Grid GridHeaderRow;
+        Grid gridSearch;
+        SfDataGrid dataGrid;
+        ShadowFrame ShadowFrame1;
+        ShadowFrame ShadowFrame2;
+        WaitingIndicator ActivityIndicator;
+        DoneSearchBar searchBar;
+        SeparatorView MainSeparator;
+
+        // The table shown, and its family (Classifiers, Pronouns, GrammaticalWords, or 0 for the
+        // multi-column tables); height of the header strip and of the multi-column rows.
+        ReferenceType referenceType;
+        ReferenceType type;
+        double headerRowHeight = 50;
+
+        public GrammarView(CustomNavigationPage np, MainContentPage cp, ReferenceType referenceType)
         {
             // A failure while building the view is reported to crash tracking and swallowed,
             // leaving the view partly built or empty.
@@ -21,6 +38,14 @@ namespace Chinese.Parts.Reference
             {
                 Crashes.TrackError(e);
             }
+
+            ParentNavigationPage = np;
+            ParentContentPage = cp;
+            this.referenceType = referenceType;
+            searchBar.Placeholder = Localization.Language[App.Language].Search;
+
+            dataGrid.GridTapped += DataGridOnGridTapped;
+            LoadGrammar();
         }
 
         /// <summary>
@@ -62,16 +87,16 @@ namespace Chinese.Parts.Reference
                 Margin = new Thickness(0, -1, 0, 0)
             };
             dataGrid.SetDynamicResource(BackgroundColorProperty, "backgroundColor");
-            dataGrid.SetValue(Layout.IsClippedToBoundsProperty, true);
+            dataGrid.SetValue(Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
             dataGrid.QueryRowHeight += DataGrid_OnQueryRowHeight;
-            dataGrid.Columns.Add(CreateColumn("Column1", ColumnSizer.Star, LoadColumn1CellTemplate));
-            dataGrid.Columns.Add(CreateColumn("Column2", ColumnSizer.Auto, LoadColumn2CellTemplate));
-            dataGrid.Columns.Add(CreateColumn("Column3", ColumnSizer.Auto, LoadColumn3CellTemplate));
-            dataGrid.Columns.Add(CreateColumn("Column4", ColumnSizer.Auto, LoadColumn4CellTemplate));
-            dataGrid.Columns.Add(CreateColumn("Column5", ColumnSizer.Auto, LoadColumn5CellTemplate));
-            dataGrid.Columns.Add(CreateColumn("Column6", ColumnSizer.Auto, LoadColumn6CellTemplate));
-            dataGrid.Columns.Add(CreateColumn("Column7", ColumnSizer.Auto, LoadColumn7CellTemplate));
-            dataGrid.Columns.Add(CreateColumn("Column8", ColumnSizer.Auto, LoadColumn8CellTemplate));
+            dataGrid.Columns.Add(CreateColumn("Column1", ColumnSizer.Star, () => CreateCellTemplate(1).CreateContent()));
+            dataGrid.Columns.Add(CreateColumn("Column2", ColumnSizer.Auto, () => CreateCellTemplate(2).CreateContent()));
+            dataGrid.Columns.Add(CreateColumn("Column3", ColumnSizer.Auto, () => CreateCellTemplate(3).CreateContent()));
+            dataGrid.Columns.Add(CreateColumn("Column4", ColumnSizer.Auto, () => CreateCellTemplate(4).CreateContent()));
+            dataGrid.Columns.Add(CreateColumn("Column5", ColumnSizer.Auto, () => CreateCellTemplate(5).CreateContent()));
+            dataGrid.Columns.Add(CreateColumn("Column6", ColumnSizer.Auto, () => CreateCellTemplate(6).CreateContent()));
+            dataGrid.Columns.Add(CreateColumn("Column7", ColumnSizer.Auto, () => CreateCellTemplate(7).CreateContent()));
+            dataGrid.Columns.Add(CreateColumn("Column8", ColumnSizer.Auto, () => CreateCellTemplate(8).CreateContent()));
             GridGrammar.Children.Add(dataGrid);
             GridMain.Children.Add(GridGrammar);
 
@@ -216,6 +241,24 @@ namespace Chinese.Parts.Reference
                 CellTextSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)),
                 CellTemplate = new DataTemplate(loadCellTemplate)
             };
+        }
+
+        /// <summary>
+        /// Each column reads its own Spans, TextColor, FontFamily, FontSize and TextAlignment
+        /// properties by suffix; OneTime bindings do not pick up later changes to a row.
+        /// </summary>
+        private static DataTemplate CreateCellTemplate(int column)
+        {
+            return new DataTemplate(() =>
+            {
+                var label = new Label { VerticalTextAlignment = TextAlignment.Center };
+                label.SetBinding(Label.FormattedTextProperty, new Binding("Spans" + column, BindingMode.OneTime));
+                label.SetBinding(Label.TextColorProperty, new Binding("TextColor" + column, BindingMode.OneTime));
+                label.SetBinding(Label.FontFamilyProperty, new Binding("FontFamily" + column, BindingMode.OneTime));
+                label.SetBinding(Label.FontSizeProperty, new Binding("FontSize" + column, BindingMode.OneTime));
+                label.SetBinding(Label.HorizontalTextAlignmentProperty, new Binding("TextAlignment" + column, BindingMode.OneTime));
+                return label;
+            });
         }
 
         /// <summary>

@@ -37,24 +37,6 @@ namespace Chinese.Parts.Reference
         #endregion
         #region -     ----- Cell templates -----
 
-        /// <summary>
-        /// Each column reads its own Spans, TextColor, FontFamily, FontSize and TextAlignment
-        /// properties by suffix; OneTime bindings do not pick up later changes to a row.
-        /// </summary>
-        private static DataTemplate CreateCellTemplate(int column)
-        {
-            return new DataTemplate(() =>
-            {
-                var label = new Label { VerticalTextAlignment = TextAlignment.Center };
-                label.SetBinding(Label.FormattedTextProperty, new Binding("Spans" + column, BindingMode.OneTime));
-                label.SetBinding(Label.TextColorProperty, new Binding("TextColor" + column, BindingMode.OneTime));
-                label.SetBinding(Label.FontFamilyProperty, new Binding("FontFamily" + column, BindingMode.OneTime));
-                label.SetBinding(Label.FontSizeProperty, new Binding("FontSize" + column, BindingMode.OneTime));
-                label.SetBinding(Label.HorizontalTextAlignmentProperty, new Binding("TextAlignment" + column, BindingMode.OneTime));
-                return label;
-            });
-        }
-
         #endregion
         #region -     ----- public методы -----
         #endregion

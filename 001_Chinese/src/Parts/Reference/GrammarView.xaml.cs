@@ -167,11 +167,11 @@ namespace Chinese.Parts.Reference
                             column2_2 = tableRow[1];
                         }
 
-						// A translation may carry two languages as "zh|other". Index 0 is used
-						// when the app language is Chinese and index 1 otherwise. An entry
+						// A translation may carry two languages as "English|French". Index 1 is
+						// used when the app language is French and index 0 otherwise. An entry
 						// containing '|' but nothing after it yields an empty string.
 						if (column2_2.Contains('|')) 
-							column2_2 = column2_2.Split('|')[App.Language == Language.Chinese ? 0 : 1];
+							column2_2 = column2_2.Split('|')[App.Language == Languages.French ? 1 : 0];
 
 						var row = new TableRow {
                             Column1 = column1,

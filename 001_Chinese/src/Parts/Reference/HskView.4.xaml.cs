@@ -8,9 +8,151 @@ namespace Chinese.Parts.Reference
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HskView : CustomContentView
     {
+        private DoneSearchBar searchBar;
+        private Grid gridSearch;
+
+        private CustomListView listViewGrammar;
+        private Grid GridGrammar;
+        private Grid GridMain;
+
+        private const string GrammarTemplate = "GrammarTemplate";
+        private const string GroupHeaderTemplate = "GroupHeaderTemplate";
+        private WaitingIndicator ActivityIndicator;
+
         public HskView()
         {
             InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            Resources = new ResourceDictionary();
+            Resources.Add("countConverter", new GroupCountConverter());
+            Resources.Add(GrammarTemplate, new DataTemplate(new EntryTemplate().LoadDataTemplate));
+            Resources.Add(GroupHeaderTemplate, new DataTemplate(new ea { parentValues = new object[] { this } }.LoadDataTemplate));
+
+            SetDynamicResource(BackgroundColorProperty, "backgroundColor");
+            IsClippedToBounds = true;
+
+            GridMain = new Grid
+            {
+                ColumnSpacing = 0,
+                RowSpacing = 0
+            };
+            GridMain.SetDynamicResource(BackgroundColorProperty, "backgroundColor");
+            GridMain.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            GridMain.RowDefinitions.Add(new RowDefinition());
+
+            GridGrammar = new Grid
+            {
+                VerticalOptions = LayoutOptions.Fill,
+                IsClippedToBounds = false,
+                RowSpacing = 0,
+                ColumnSpacing = 0,
+                BackgroundColor = Color.Transparent,
+                Margin = new Thickness(0, 0, 0, 0)
+            };
+            Grid.SetRow(GridGrammar, 1);
+
+            listViewGrammar = new CustomListView();
+            Grid.SetRow(listViewGrammar, 0);
+            listViewGrammar.ItemTemplate = (DataTemplate)Resources[GrammarTemplate];
+            listViewGrammar.GroupHeaderTemplate = (DataTemplate)Resources[GroupHeaderTemplate];
+            listViewGrammar.SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Multiple;
+            listViewGrammar.SetValue(Grid.RowSpacingProperty, 0d);
+            listViewGrammar.VerticalOptions = LayoutOptions.Fill;
+            listViewGrammar.HorizontalOptions = LayoutOptions.FillAndExpand;
+            listViewGrammar.AutoFitMode = Syncfusion.ListView.XForms.AutoFitMode.Height;
+            listViewGrammar.IsStickyGroupHeader = true;
+            listViewGrammar.ItemTapped += ListView_ItemTapped;
+            listViewGrammar.ItemSpacing = new Thickness(0);
+            listViewGrammar.SetDynamicResource(BackgroundColorProperty, "backgroundColor");
+            listViewGrammar.Margin = new Thickness(0, 0, 0, 0);
+            listViewGrammar.AllowGroupExpandCollapse = true;
+            GridGrammar.Children.Add(listViewGrammar);
+            GridMain.Children.Add(GridGrammar);
+
+            ActivityIndicator = new WaitingIndicator
+            {
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Center,
+                IsVisible = true
+            };
+            Grid.SetRow(ActivityIndicator, 0);
+            Grid.SetRowSpan(ActivityIndicator, 2);
+            Grid.SetColumnSpan(ActivityIndicator, 1);
+            ActivityIndicator.SetDynamicResource(WaitingIndicator.ColorProperty, "listViewItemBackgroundColor");
+            GridMain.Children.Add(ActivityIndicator);
+
+            gridSearch = new Grid
+            {
+                Padding = new Thickness(0)
+            };
+            Grid.SetRow(gridSearch, 0);
+            gridSearch.SetDynamicResource(BackgroundColorProperty, "backgroundColor");
+
+            searchBar = new DoneSearchBar
+            {
+                Placeholder = "Recherche...",
+                BackgroundColor = Color.Transparent,
+                Margin = new Thickness(0)
+            };
+            Grid.SetColumn(searchBar, 0);
+            searchBar.SetDynamicResource(SearchBar.PlaceholderColorProperty, "lightTextColor");
+            searchBar.TextChanged += Handle_TextChanged;
+            searchBar.Unfocused += Handle_Unfocused;
+            searchBar.SetDynamicResource(DoneSearchBar.TextTintProperty, "searchBarTextColor");
+            searchBar.SetDynamicResource(SearchBar.TextColorProperty, "searchBarTextColor");
+            searchBar.SetDynamicResource(DoneSearchBar.BarTintProperty, "backgroundColor");
+            gridSearch.Children.Add(searchBar);
+            GridMain.Children.Add(gridSearch);
+
+            switch (Device.RuntimePlatform)
+            {
+                case Device.iOS:
+                    var shadowFrame = new ShadowFrame
+                    {
+                        HasShadow = true,
+                        HeightRequest = 10,
+                        Margin = new Thickness(0, 0, 0, -10),
+                        Padding = new Thickness(0),
+                        VerticalOptions = LayoutOptions.End,
+                        HorizontalOptions = LayoutOptions.Fill
+                    };
+                    Grid.SetRow(shadowFrame, 1);
+                    shadowFrame.SetValue(ShadowFrame.ShadowDistanceYProperty, -5f);
+                    shadowFrame.SetDynamicResource(BackgroundColorProperty, "backgroundColor");
+                    shadowFrame.SetDynamicResource(ShadowFrame.ShadowOpacityProperty, "groupShadowOpacity");
+                    shadowFrame.SetDynamicResource(ShadowFrame.ShadowRadiusProperty, "groupShadowRadius");
+                    shadowFrame.SetDynamicResource(ShadowFrame.ShadowColorProperty, "groupShadowColor");
+                    GridMain.Children.Add(shadowFrame);
+                    break;
+                case Device.Android:
+                    GridMain.Children.Add(new Grid
+                    {
+                        HeightRequest = 0,
+                        VerticalOptions = LayoutOptions.End
+                    });
+                    break;
+            }
+
+            var topSeparator = new SeparatorView
+            {
+                VerticalOptions = LayoutOptions.Start,
+                IsVisible = Device.RuntimePlatform == Device.Android
+            };
+            Grid.SetRow(topSeparator, 0);
+            GridMain.Children.Add(topSeparator);
+
+            var bottomSeparator = new SeparatorView
+            {
+                VerticalOptions = LayoutOptions.End,
+                IsVisible = Device.RuntimePlatform == Device.Android
+            };
+            Grid.SetRow(bottomSeparator, 0);
+            GridMain.Children.Add(bottomSeparator);
+
+            Content = GridMain;
         }
 
         /// <summary>

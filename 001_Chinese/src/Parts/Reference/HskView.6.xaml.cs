@@ -3,6 +3,8 @@ using Xamarin.Forms;
 namespace Chinese.Parts.Reference {
 	public partial class HskView : global::Chinese.CustomContentView {
 		private sealed partial class ea {
+			internal object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				var root = new Grid

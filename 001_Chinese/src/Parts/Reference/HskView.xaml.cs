@@ -1,5 +1,6 @@
 using Chinese.Classes;
 using Chinese.Parts.Classes;
+using Chinese.Parts.Reference.Classes;
 using Syncfusion.ListView.XForms;
 using System;
 using System.Collections.Generic;
@@ -221,26 +222,26 @@ namespace Chinese.Parts.Reference
                 {
                     if (peo is DictionaryEntry dic)
                     {
-                        if (dic.STRUCTURE?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) != -1)
+                        if (dic.STRUCTURE?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) > -1)
                         {
                             return true;
                         }
                         // The query is converted to pinyin before matching, so typing characters
                         // can also find entries by their pinyin.
-                        if (dic.STRUCTURE_PINYIN?.IndexOf(ChineseToPinyin.Pinyin(strSearch, false, false, true, false), StringComparison.InvariantCultureIgnoreCase) != -1)
+                        if (dic.STRUCTURE_PINYIN?.IndexOf(ChineseToPinyin.Pinyin(strSearch, false, false, true, false), StringComparison.InvariantCultureIgnoreCase) > -1)
                         {
                             return true;
                         }
-                        if (dic.STRUCTURE_ENGLISH?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) != -1)
+                        if (dic.STRUCTURE_ENGLISH?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) > -1)
                         {
                             return true;
                         }
-                        if (dic.STRUCTURE_FRENCH?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) != -1)
+                        if (dic.STRUCTURE_FRENCH?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) > -1)
                         {
                             return true;
                         }
 
-                        if (dic.STRUCTURE?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) != -1)
+                        if (dic.STRUCTURE?.IndexOf(strSearch, StringComparison.InvariantCultureIgnoreCase) > -1)
                         {
                             return true;
                         }

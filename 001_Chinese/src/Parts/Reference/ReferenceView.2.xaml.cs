@@ -7,6 +7,13 @@ namespace Chinese.Parts.Reference
 {
 	public partial class ReferenceView : CustomContentView
 	{
+		Grid GridMain;
+		Grid GridReference;
+		CustomListView listViewReference;
+		SeparatorView MainSeparator;
+		WaitingIndicator ActivityIndicator;
+		VerticalSeparatorView SeparatorDivider;
+
 		/// <summary>
 		/// Builds the view tree in code. Names are registered and fields assigned before the
 		/// templates are created, because the header template loader receives listViewReference,
@@ -63,17 +70,13 @@ namespace Chinese.Parts.Reference
 			this.SeparatorDivider = SeparatorDivider;
 
 			var itemTemplate = new DataTemplate ();
-			((IDataTemplate)itemTemplate).LoadTemplate = new ItemTemplateLoader {
+			((IDataTemplate)itemTemplate).LoadTemplate = new da {
 				parentValues = new object [] { itemTemplate, resources, this },
 				root = this,
 			}.LoadDataTemplate;
-			var groupHeaderTemplate = new DataTemplate ();
-			((IDataTemplate)groupHeaderTemplate).LoadTemplate = new GroupHeaderTemplateLoader {
-				parentValues = new object [] { groupHeaderTemplate, resources, this },
-				root = this,
-			}.LoadDataTemplate;
+			var groupHeaderTemplate = CreateKeyHeaderTemplate ();
 			var headerTemplate = new DataTemplate ();
-			((IDataTemplate)headerTemplate).LoadTemplate = new HeaderTemplateLoader {
+			((IDataTemplate)headerTemplate).LoadTemplate = new dd {
 				parentValues = new object [] { headerTemplate, listViewReference, GridReference, GridMain, this },
 				root = this,
 			}.LoadDataTemplate;

@@ -13,6 +13,9 @@ namespace Chinese.Parts.Reference
 	{
 		private sealed partial class da
 		{
+			internal object[] parentValues;
+			internal ReferenceView root;
+
 			/// <summary>
 			/// Builds one menu row bound to a MenuItem. The root grid holds a single OnPlatform
 			/// child that carries two layouts, one for iOS and one for Android. Only the current

@@ -3,6 +3,9 @@ using Xamarin.Forms;
 namespace Chinese.Parts.Reference {
 	public partial class ReferenceView : CustomContentView {
 		private sealed partial class dd {
+			internal object[] parentValues;
+			internal ReferenceView root;
+
 			/// <summary>
 			/// Builds a fresh header each time the template is applied; the bindings use the list
 			/// as source, so header colour and placeholder follow whatever BindingContext the list

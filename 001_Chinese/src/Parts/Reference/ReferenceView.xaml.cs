@@ -267,8 +267,8 @@ namespace Chinese.Parts.Reference
                 AnalyticsTitle = Localization.Language[Languages.French].DirectionalVerbs,
                 CanLock = true
             });
-            // Pronouns indexes do not follow list order: classical (3) is listed last, after
-            // indefinite (6).
+            // Pronouns indexes do not follow list order: classical (2) is listed last, after
+            // indefinite (5).
             viewReference.Add(new MenuItem(Localization.Language[App.Language].Pronouns, Localization.Language[App.Language].PronounsPersonal, "pronouns1", false, "")
             {
                 ReferenceType = ReferenceType.PronounsPersonal,
@@ -277,7 +277,7 @@ namespace Chinese.Parts.Reference
                 Icon = "pronounpersonal",
                 IconColor = Color.White,
                 IconBackgroundColor = Color.CornflowerBlue,
-                Reference = new Parts.Reference.Classes.Pronouns(1),
+                Reference = new Parts.Reference.Classes.Pronouns(0),
                 AnalyticsTitle = Localization.Language[Languages.French].PronounsPersonal,
                 CanLock = true
             });
@@ -289,7 +289,7 @@ namespace Chinese.Parts.Reference
                 Icon = "pronounpossessive",
                 IconColor = Color.White,
                 IconBackgroundColor = Color.CornflowerBlue,
-                Reference = new Parts.Reference.Classes.Pronouns(2),
+                Reference = new Parts.Reference.Classes.Pronouns(1),
                 AnalyticsTitle = Localization.Language[Languages.French].PronounsPossessive,
                 CanLock = true
             });
@@ -301,7 +301,7 @@ namespace Chinese.Parts.Reference
                 Icon = "pronoundemonstrative",
                 IconColor = Color.White,
                 IconBackgroundColor = Color.CornflowerBlue,
-                Reference = new Parts.Reference.Classes.Pronouns(4),
+                Reference = new Parts.Reference.Classes.Pronouns(3),
                 AnalyticsTitle = Localization.Language[Languages.French].PronounsDemonstrative,
                 CanLock = true
             });
@@ -313,7 +313,7 @@ namespace Chinese.Parts.Reference
                 Icon = "pronouninterrogative",
                 IconColor = Color.White,
                 IconBackgroundColor = Color.CornflowerBlue,
-                Reference = new Parts.Reference.Classes.Pronouns(5),
+                Reference = new Parts.Reference.Classes.Pronouns(4),
                 AnalyticsTitle = Localization.Language[Languages.French].PronounsInterrogative,
                 CanLock = true
             });
@@ -325,7 +325,7 @@ namespace Chinese.Parts.Reference
                 Icon = "pronounsindefinite",
                 IconColor = Color.White,
                 IconBackgroundColor = Color.CornflowerBlue,
-                Reference = new Parts.Reference.Classes.Pronouns(6),
+                Reference = new Parts.Reference.Classes.Pronouns(5),
                 AnalyticsTitle = Localization.Language[Languages.French].PronounsIndefinite,
                 CanLock = true
             });
@@ -337,7 +337,7 @@ namespace Chinese.Parts.Reference
                 Icon = "pronounclassical",
                 IconColor = Color.White,
                 IconBackgroundColor = Color.CornflowerBlue,
-                Reference = new Parts.Reference.Classes.Pronouns(3),
+                Reference = new Parts.Reference.Classes.Pronouns(2),
                 AnalyticsTitle = Localization.Language[Languages.French].PronounsClassical,
                 CanLock = true
             });
@@ -349,7 +349,7 @@ namespace Chinese.Parts.Reference
                 Icon = "iconadverbs",
                 IconColor = Color.White,
                 IconBackgroundColor = Color.LightSkyBlue,
-                Reference = new Parts.Reference.Classes.Pronouns(1),
+                Reference = new Parts.Reference.Classes.Adverbs(0),
                 AnalyticsTitle = Localization.Language[Languages.French].Adverbs,
                 CanLock = true
             });
@@ -364,7 +364,7 @@ namespace Chinese.Parts.Reference
                 // below the item count (18), or the indexer throws; it is written from IndexOf in
                 // ShowList, so reordering or removing items here changes which topic a saved index
                 // restores.
-                var selection = viewReference[App.Settings.Subscription == SubscriptionType.Free ? 0 : App.Settings.LastReferenceIndex];
+                var selection = viewReference[App.Settings.Subscription == Subscriptions.Free ? 0 : App.Settings.LastReferenceIndex];
                 listViewReference.SelectedItem = selection;
                 selection.BackgroundColor = Utils.SelectionColor;
 

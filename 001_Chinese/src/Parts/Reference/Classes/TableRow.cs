@@ -4,8 +4,8 @@ namespace Chinese.Parts.Reference.Classes
 {
     /// <summary>
     /// Plain data holder for one reference-table row: a header plus eight columns that each repeat
-    /// the same six settings. Each column's text, colour and font size are set when the object is
-    /// built, so the app resources must already be loaded.
+    /// the same six settings, and a ninth text-only column. Each column's text, colour and font
+    /// size are set when the object is built, so the app resources must already be loaded.
     /// </summary>
     public class TableRow
     {
@@ -73,5 +73,14 @@ namespace Chinese.Parts.Reference.Classes
         public string FontFamily8 { get; set; } = "";
         public double FontSize8 { get; set; } = Device.GetNamedSize(NamedSize.Default, typeof(Label));
         public TextAlignment TextAlignment8 { get; set; }
+        /// <summary>
+        /// Ninth final of the pinyin chart with nine finals (table III); text only.
+        /// </summary>
+        public string Column9 { get; set; } = "";
+
+        /// <summary>
+        /// The row's texts joined by spaces, which a search matches against.
+        /// </summary>
+        public string Value => string.Join(" ", RowHeader, Column1, Column2, Column3, Column4, Column5, Column6, Column7, Column8, Column9);
     }
 }

@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-
-
-namespace Chinese.Parts.Reference
-{
-    public partial class ExampleView : CustomContentView
-    {
-    }
-}
