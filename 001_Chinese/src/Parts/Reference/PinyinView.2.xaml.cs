@@ -59,7 +59,7 @@ namespace Chinese.Parts.Reference
 			GridTable2 = CreateTableGrid(dataGrid2);
 			GridMain.Children.Add(GridTable2);
 
-			dataGrid3 = CreateDataGrid(dataGridStyle, "ia", "ian", "iang", "iao", "ie", "ing", "iong", "iu");
+			dataGrid3 = CreateDataGrid(dataGridStyle, "ia", "ian", "iang", "iao", "ie", "in", "ing", "iong", "iu");
 			GridTable3 = CreateTableGrid(dataGrid3);
 			GridMain.Children.Add(GridTable3);
 

@@ -161,7 +161,7 @@ namespace Chinese.Parts.Reference
 
     private Classes.TableRow GetTableRow(string[] row)
     {
-      // Each row needs at least six entries, from 0 to 5. Entries 6 to 8 are optional and become
+      // Each row needs at least six entries, from 0 to 5. Entries 6 to 9 are optional and become
       // "" when absent. In "both" mode a cell holds pinyin, CRLF, then zhuyin, e.g. "ma\r\nㄇㄚ".
       return new Classes.TableRow()
       {
@@ -173,7 +173,8 @@ namespace Chinese.Parts.Reference
         Column5 = TabViewZhuyin.SelectedIndex == 0 ? row[5] : TabViewZhuyin.SelectedIndex == 1 ? Utils.GetPinyinZhuyin(row[5]) : row[5] + "\r\n" + Utils.GetPinyinZhuyin(row[5]),
         Column6 = row.Length > 6 ? TabViewZhuyin.SelectedIndex == 0 ? row[6] : TabViewZhuyin.SelectedIndex == 1 ? Utils.GetPinyinZhuyin(row[6]) : row[6] + "\r\n" + Utils.GetPinyinZhuyin(row[6]) : "",
         Column7 = row.Length > 7 ? TabViewZhuyin.SelectedIndex == 0 ? row[7] : TabViewZhuyin.SelectedIndex == 1 ? Utils.GetPinyinZhuyin(row[7]) : row[7] + "\r\n" + Utils.GetPinyinZhuyin(row[7]) : "",
-        Column8 = row.Length > 8 ? TabViewZhuyin.SelectedIndex == 0 ? row[8] : TabViewZhuyin.SelectedIndex == 1 ? Utils.GetPinyinZhuyin(row[8]) : row[8] + "\r\n" + Utils.GetPinyinZhuyin(row[8]) : ""
+        Column8 = row.Length > 8 ? TabViewZhuyin.SelectedIndex == 0 ? row[8] : TabViewZhuyin.SelectedIndex == 1 ? Utils.GetPinyinZhuyin(row[8]) : row[8] + "\r\n" + Utils.GetPinyinZhuyin(row[8]) : "",
+        Column9 = row.Length > 9 ? TabViewZhuyin.SelectedIndex == 0 ? row[9] : TabViewZhuyin.SelectedIndex == 1 ? Utils.GetPinyinZhuyin(row[9]) : row[9] + "\r\n" + Utils.GetPinyinZhuyin(row[9]) : ""
       };
     }
 
@@ -208,6 +209,8 @@ namespace Chinese.Parts.Reference
             pinyin1 = selected.Column7.Trim();
           else if (e.RowColumnIndex.ColumnIndex == 8)
             pinyin1 = selected.Column8.Trim();
+          else if (e.RowColumnIndex.ColumnIndex == 9)
+            pinyin1 = selected.Column9.Trim();
 
           // A "both" cell is split into its parts, e.g. "ma\r\nㄇㄚ" gives pinyin1 "ma" and pinyin2
           // "ㄇㄚ". In single-script mode pinyin2 stays empty.
