@@ -209,6 +209,27 @@ namespace Chinese
             App.Settings.Save().Forget();
         }
 
+        /// <summary>
+        /// Opens a writing or revision session: the message over the screen tells how many items
+        /// the session has (or that there is nothing to study), fades in, stays a second and fades
+        /// out.
+        /// </summary>
+        public static async Task StartMessageAnimation(Grid mainGrid, Grid gridMessage, Grid gridStartMessage, Grid gridStartMessageBackground, Label labelStartMessage, List<DrawingStudy> words)
+        {
+            labelStartMessage.Text = words?.Count > 0 ? words.Count + " " + Localization.Label.Items.ToLower() : Localization.Label.ListStudyEmpty;
+
+            gridMessage.Opacity = 0;
+            gridMessage.IsVisible = true;
+            mainGrid.RaiseChild(gridMessage);
+
+            await Task.WhenAll(gridMessage.FadeTo(1, 250), gridStartMessage.ScaleTo(1.1, 250, Easing.BounceOut));
+            await gridStartMessage.ScaleTo(1, 250);
+            await Task.Delay(1000);
+            await gridMessage.FadeTo(0, 250);
+
+            gridMessage.IsVisible = false;
+        }
+
         #endregion
 
         #region Chinese text and pinyin

@@ -186,13 +186,15 @@ namespace Chinese.Parts.CharacterDrawing
         private async Task Close()
         {
             // If anything was answered, close goes through the results summary rather than leaving
-            // straight away.
+            // straight away. The session ends there: EndSession saves it once the summary has its
+            // results.
             if (totalPinyinRight > 0 ||
                     totalPinyinWrong > 0 ||
                     totalWritingRight > 0 ||
                     totalWritingWrong > 0)
             {
                 await ShowInformation();
+                EndSession();
             }
             else
             {
@@ -312,7 +314,7 @@ namespace Chinese.Parts.CharacterDrawing
             // Free users are charged one use each time a word is shown, including calls that go on
             // to skip a word. At the limit the subscription message is shown and the screen closes
             // instead of showing the word.
-            if (App.Settings.Subscription == SubscriptionType.None)
+            if (App.Settings.Subscription == Subscriptions.Free)
             {
                 if (App.Settings.FreeWriting >= Utils.FreeWritingMaximum)
                 {

@@ -336,6 +336,62 @@ namespace Chinese.Parts.CharacterDrawing
             }
         }
 
+        void OnCanvasFingerViewPaintSurface(object sender, SKPaintSurfaceEventArgs args)
+        {
+            SKImageInfo info = args.Info;
+            SKCanvas canvas = args.Surface.Canvas;
+
+            canvas.Clear();
+
+            // The learner's accepted strokes stay on screen while the writing is shown, or once
+            // the character is shown when the writing is kept for comparison at the end.
+            if (App.Settings.ShowWriting || (App.Settings.ShowWritingEnd && showCharacter))
+            {
+                foreach (var path in correctPaths)
+                {
+                    canvas.DrawPath(path, fingerWritingPaint);
+                }
+            }
+
+            // The finger's path while it draws.
+            foreach (var path in inProgressPaths.Values)
+            {
+                canvas.DrawPath(path, fingerPaint);
+            }
+
+            // The tone the learner drew, in its result colour, as the contour of that tone: flat,
+            // rising, falling then rising, falling, or a dot for the neutral tone.
+            if (correctTone > 0)
+            {
+                float w = info.Width, h = info.Height;
+                SKPoint[] contour;
+
+                switch (correctTone)
+                {
+                    case 1:
+                        contour = new[] { new SKPoint(w * .2f, h * .3f), new SKPoint(w * .8f, h * .3f) };
+                        break;
+                    case 2:
+                        contour = new[] { new SKPoint(w * .2f, h * .7f), new SKPoint(w * .8f, h * .3f) };
+                        break;
+                    case 3:
+                        contour = new[] { new SKPoint(w * .2f, h * .4f), new SKPoint(w * .5f, h * .7f), new SKPoint(w * .8f, h * .3f) };
+                        break;
+                    case 4:
+                        contour = new[] { new SKPoint(w * .2f, h * .3f), new SKPoint(w * .8f, h * .7f) };
+                        break;
+                    default:
+                        contour = new[] { new SKPoint(w * .5f, h * .5f), new SKPoint(w * .5f, h * .5f) };
+                        break;
+                }
+
+                for (int i = 1; i < contour.Length; i++)
+                {
+                    canvas.DrawLine(contour[i - 1], contour[i], tonePaint);
+                }
+            }
+        }
+
         void OnCanvasAnimationViewPaintSurface(object sender, SKPaintSurfaceEventArgs args)
         {
             if (characterPath == null)
@@ -506,11 +562,10 @@ namespace Chinese.Parts.CharacterDrawing
                                 Stopwatch = new Stopwatch();
                                 Stopwatch.Start();
 
-                                // The 500 tick TimeSpan is very short, so in practice the title is
-                                // refreshed as often as the platform timer allows. The timer stops
-                                // once timerOn becomes false, and errors from a disposed page are
+                                // The title is refreshed every 500 ms. The timer stops once
+                                // timerOn becomes false, and errors from a disposed page are
                                 // swallowed.
-                                Device.StartTimer(new TimeSpan(500), () =>
+                                Device.StartTimer(TimeSpan.FromMilliseconds(500), () =>
                                 {
                                     try
                                     {

@@ -15,7 +15,12 @@ namespace Chinese.Parts.CharacterDrawing
 
         private async void EndSession()
         {
-            // Cleared before disposing the timers.
+            // A session ends once: a second call (the page disappearing under the summary that
+            // Close already ended the session with) finds it ended. Cleared before disposing the
+            // timers.
+            if (!timerOn)
+                return;
+
             timerOn = false;
             timer?.DisposeAsync();
             timerShowStroke?.DisposeAsync();
@@ -29,6 +34,11 @@ namespace Chinese.Parts.CharacterDrawing
             await SaveElapsedTime();
             await SaveSession();
             await SaveHistory();
+
+            // The counts are saved once: a later call, after the page appeared again, finds nothing
+            // left to save.
+            totalWritingRight = totalWritingWrong = totalPinyinRight = totalPinyinWrong = 0;
+
             await HomePage.DrawView.UpdateAll(false);
 
             // Phones and narrow split views refresh counts of a local list in place; wide tablet

@@ -181,7 +181,7 @@ namespace Chinese.Parts.CharacterDrawing
 		{
 			// Free users get today's date stored at each start. The write happens before the
 			// loaded check, so it happens on every appearance.
-			if (App.Settings.Subscription == PurchaseType.Free)
+			if (App.Settings.Subscription == Subscriptions.Free)
 			{
 				App.Settings.FreeWritingDate = DateTime.Today.ToShortDateString();
 				await App.Settings.Save();
@@ -254,13 +254,13 @@ namespace Chinese.Parts.CharacterDrawing
 				Separator1.IsVisible = false;
 				GridButtons.IsVisible = false;
 			}
-			// When the page disappears, timing is stopped and saved. History is written only if at
+			// When the page disappears (closed, or covered by the session summary), timing is
+			// stopped and the session ends: EndSession saves time, session and history, only if at
 			// least one right or wrong answer was counted, so empty sessions leave no record.
-			ParentContentPage.Disappearing += async (s, e) =>
+			ParentContentPage.Disappearing += (s, e) =>
 			{
 				Stopwatch?.Stop();
-				await SaveElapsedTime();
-				if (totalPinyinRight > 0 || totalPinyinWrong > 0 || totalWritingRight > 0 || totalWritingWrong > 0) { await SaveHistory(); }
+				EndSession();
 			};
 
 			if (App.IsDarkTheme) { currentColor = SKColors.White; GridTitle.Margin = new Thickness(0, 5, 0, 0); }
@@ -358,7 +358,7 @@ namespace Chinese.Parts.CharacterDrawing
                     }
                     else
                     {
-                        Utils.Forget(NextCharacter());
+                        Utils.Forget(NextCharacter(currentErrors));
                     }
                 })
             };
@@ -393,7 +393,7 @@ namespace Chinese.Parts.CharacterDrawing
 					Stopwatch = new Stopwatch();
 					await Start(force:true);
 				},
-				() => Utils.OpenParameterPage(ParentContentPage, "0", SearchType.Rubrics.ToString()));
+				() => Utils.Forget(Navigation.PopModalAsync()));
 			await HomePage.DrawView.Navigation.PushModalAsync(new CustomNavigationPage(subContentPage, false) { RemoveSeparator = true, IsFormSheet = true, IsSmall=true, IsModal = true });
 			// Failures in the reminder or in opening the cloud dialog are swallowed, so the
 			// summary, already pushed, stays open.
@@ -401,7 +401,7 @@ namespace Chinese.Parts.CharacterDrawing
 			{
 				// Free subscribers never see the cloud-saving reminder, and their counter never
 				// moves.
-				if (App.Settings.Subscription != PurchaseType.Free)
+				if (App.Settings.Subscription != Subscriptions.Free)
 				{
 					if (App.Settings.ReminderCloudSaving < 20) { App.Settings.ReminderCloudSaving++; await App.Settings.Save(); }
 					// The counter stops rising at 20, so the reminder alert comes up when this

@@ -242,8 +242,8 @@ namespace Chinese.Parts.CharacterDrawing
 
                     foreach (var dictionaryEntry in choices.ToList())
                     {
-                        var chs = App.ADO.Search(dictionaryEntry.WORD, ADO.SearchTypes.Words, cardsView[index].IS_TRADITIONAL ? ADO.CharacterForm.Traditionnel : ADO.CharacterForm.Simplifie);
-                        var drawingStudy = App.ADO.GetDrawingStudiesFromId(cardsView[index].WORD)[0];
+                        var chs = App.ADO.Search(dictionaryEntry.WORD, ADO.SearchTypes.Words, cardsView[index].IS_TRADITIONAL ? ADO.CharacterForm.Traditional : ADO.CharacterForm.Simplified, ADO.TranslationLanguage.Both);
+                        var drawingStudy = App.ADO.GetDrawingStudiesFromId(dictionaryEntry.WORD)[0];
 
                         var ds = new DictionaryEntry
                         {

@@ -11,6 +11,11 @@ namespace Chinese.Parts.CharacterDrawing {
         
         private sealed partial class rr {
             
+            // The values the generated template code reads: the view whose handlers it joins, and
+            // the elements above the template, for its markup extensions.
+            internal object[] parentValues;
+            internal StudyCharacterView root;
+            
             internal object LoadDataTemplate() {
                 global::Xamarin.Forms.Grid __RootObject = new global::Xamarin.Forms.Grid();
                 global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(__RootObject, new global::System.Uri(@"Parts/CharacterDrawing/StudyCharacterView.xaml" + ";assembly=" + @"Chinese.Droid", global::System.UriKind.Relative), 13, 19);

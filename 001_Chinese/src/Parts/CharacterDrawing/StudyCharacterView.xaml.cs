@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.CharacterDrawing
 {
-    [XamlFilePath("Parts/CharacterDrawing/StudyCharacterView.xaml")]
     public partial class StudyCharacterView : CustomContentView
     {
         List<DrawingStudy> originalWords, availableWords, words;
@@ -140,6 +139,8 @@ namespace Chinese.Parts.CharacterDrawing
 
             // Swiping is turned off, so the card changes only in code.
             carousel.IsSwipeEnabled = false;
+            // Each card is built by the card template, StudyCharacterView.rr.
+            carousel.ItemTemplate = new DataTemplate(() => new rr { parentValues = new object[] { carousel, this }, root = this }.LoadDataTemplate());
 
 
 
@@ -273,7 +274,7 @@ namespace Chinese.Parts.CharacterDrawing
                 if (!cardsView[i].IsLoaded)
                 {
                     DictionaryEntry w = cardsView[i];
-                    List<DictionaryEntry> search = App.ADO.Search(w.WORD);
+                    List<DictionaryEntry> search = App.ADO.Search(w.WORD, SearchTypes.Words, CharacterForm.None, TranslationLanguage.Both);
                     // Takes the first study row for the word, so the lookup is expected to return
                     // at least one row.
                     var drawingStudy = App.ADO.GetDrawingStudiesFromId(w.WORD, false)[0];
@@ -340,7 +341,7 @@ namespace Chinese.Parts.CharacterDrawing
         /// </summary>
         void AddStudy(DrawingStudy drawingStudy)
         {
-            List<DictionaryEntry> search = App.ADO.Search(drawingStudy.WORD);
+            List<DictionaryEntry> search = App.ADO.Search(drawingStudy.WORD, SearchTypes.Words, CharacterForm.None, TranslationLanguage.Both);
             // The passed study is replaced by the database row for the same word, so the card
             // reflects stored levels and dates rather than the caller's copy.
             drawingStudy = App.ADO.GetDrawingStudiesFromId(drawingStudy.WORD, false)[0];

@@ -448,10 +448,9 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
             // Show elements incorrect
             tbReviewTitle.Text = Localization.Language[App.Language].ElementsToReview;
-            // fullList is the same list object as incorrectElements, not a copy, so AddRange
-            // appends the tone elements into incorrectElements itself; after a second pass without
-            // SetSession running first, tone items would be added again.
-            var fullList = incorrectElements;
+            // fullList is a copy, so the tone elements are not appended into incorrectElements,
+            // which is the writing view's own list.
+            var fullList = new List<string>(incorrectElements);
             fullList.AddRange(toneElements);
             // An empty combined list hides the review area.
             if (fullList?.Count > 0)
