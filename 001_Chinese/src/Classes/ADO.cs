@@ -3341,11 +3341,11 @@ namespace Chinese.Classes
 					  ? ", PINYIN_LEVEL = COALESCE(PINYIN_LEVEL, 0) " + (pinyinCorrect ? "+" : "-") + " " + newScorePinyin
 					  : "") +
 
-				  (App.Settings.LearnTone & pinyinCorrect
+				  (!App.Settings.LearnTone ? "" : pinyinCorrect
 						? ", PINYIN_RIGHT = COALESCE(PINYIN_RIGHT, 0) + " + newScorePinyin
 						: ", PINYIN_WRONG = COALESCE(PINYIN_WRONG, 0) + " + newScorePinyin) +
 
-						(App.Settings.LearnTone & pinyinCorrect
+						(!App.Settings.LearnTone ? "" : pinyinCorrect
 						  ? string.Format(", LAST_PINYIN_RIGHT = {0}", DateTime.Now.Ticks)
 						  : string.Format(", LAST_PINYIN_WRONG = {0}", DateTime.Now.Ticks)) +
 
