@@ -248,7 +248,7 @@ namespace Chinese.Parts.CharacterDrawing
                         var ds = new DictionaryEntry
                         {
                             IsDefinition = true,
-                            Translation = drawingStudy.Translations,
+                            Translation = drawingStudy.Translation,
                             STUDY_ID = drawingStudy.STUDY_ID,
                             IS_TRADITIONAL = drawingStudy.IS_TRADITIONAL,
                             SIMPLIFIED = drawingStudy.WORD,
