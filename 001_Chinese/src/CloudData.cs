@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace Chinese
 {
@@ -24,6 +25,8 @@ namespace Chinese
         // Cloud Information
         public string device { get; set; }
         public DateTime date { get; set; }
+        public string version { get; set; }
+        public Languages localization { get; set; }
 
         // From database
         public List<DrawingListDocument> lists { get; set; }
@@ -53,6 +56,26 @@ namespace Chinese
         /// DateTime.MinValue.
         /// </summary>
         public DateTime? lastStudyDate { get; set; } = null;
+    }
+
+    /// <summary>
+    /// Sends a backup to the cloud account through the platform's hooks (App.Cloud) and reports
+    /// the result. Without a cloud backend the result is false.
+    /// </summary>
+    public static class CloudController
+    {
+        public static void Save(CloudData data, Action<bool> saved)
+        {
+            if (App.Cloud?.SaveData == null)
+            {
+                saved?.Invoke(false);
+                return;
+            }
+
+            App.Cloud.DataSaved = saved;
+            var information = new CloudInformationData { device = data.device, date = data.date };
+            App.Cloud.SaveData(JsonConvert.SerializeObject(data), JsonConvert.SerializeObject(information));
+        }
     }
 
     public class DrawingListDocument

@@ -45,6 +45,16 @@ namespace Chinese
         public static Languages CurrentLanguage;
 
         /// <summary>
+        /// The text with its first character in upper case ("true" gives "True").
+        /// </summary>
+        public static string CapitalizeFirstCharacter(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            return char.ToUpper(text[0]) + text.Substring(1);
+        }
+
+        /// <summary>
         /// Runs once, before the first use of any member of this class. Several values read
         /// Device.RuntimePlatform and Utils.FreeWritingMaximum at this moment. Strings are
         /// immutable, so the platform wording and the free-writing number stay fixed for the life

@@ -59,6 +59,34 @@ namespace Chinese
 
         public static bool IsTablet() => Xamarin.Forms.Device.Idiom == TargetIdiom.Tablet;
 
+        /// <summary>
+        /// The element's bounds in the page, its parents' positions added, moved down by yOffset.
+        /// </summary>
+        public static Rectangle GetAbsoluteBounds(VisualElement element, double yOffset = 0)
+        {
+            var x = element.X;
+            var y = element.Y + yOffset;
+            for (var parent = element.Parent as VisualElement; parent != null; parent = parent.Parent as VisualElement)
+            {
+                x += parent.X;
+                y += parent.Y;
+            }
+            return new Rectangle(x, y, element.Width, element.Height);
+        }
+
+        public static System.Drawing.Rectangle ToSystemRectangle(Rectangle rectangle)
+        {
+            return new System.Drawing.Rectangle((int)rectangle.X, (int)rectangle.Y, (int)rectangle.Width, (int)rectangle.Height);
+        }
+
+        /// <summary>
+        /// The version of the installed app, as the store knows it.
+        /// </summary>
+        public static Task<string> GetTrueVersionCode()
+        {
+            return Task.FromResult(App.Version);
+        }
+
         public static bool HasNotch() => DependencyService.Get<IPlatformSpecific>()?.HasNotch() ?? false;
 
         /// <summary>
@@ -386,6 +414,11 @@ namespace Chinese
         /// of this code base, so the value is passed on as it is.
         /// </summary>
         public static string XORDecrypt(this string text) => text;
+
+        public static bool IsValidEmail(this string text)
+        {
+            return text != null && Regex.IsMatch(text.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
 
         public static IEnumerable<int> AllIndexesOf(this string text, string value)
         {

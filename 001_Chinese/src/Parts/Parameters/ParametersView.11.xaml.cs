@@ -9,6 +9,9 @@ namespace Chinese.Parts.Parameters
 	{
 		private sealed partial class HeaderTemplate
 		{
+		// The view whose search handlers the header uses.
+		internal ParametersView root;
+
 		/// <summary>
 		/// Builds the header cell in code: a grid holding the search bar and, beneath it, a
 		/// separator. Each call returns a new grid, so every header gets its own handlers.

@@ -399,7 +399,7 @@ namespace Chinese.Parts.Parameters
                 // Leading blank lines leave room for the user's text above the separator and the
                 // version/device footer.
                 var deviceInformation = "\r\n\r\n\r\n\r\n---"
-                    + "\r\nChinese Guru " + App.Version + " - " + (DeviceInfo.Model ?? "Generic Device") + " (" + (Utils.Device.OS == "Android" ? "Android" : "iOS") + " " + DeviceInfo.Version + ")";
+                    + "\r\nChinese Guru " + App.Version + " - " + (DeviceInfo.Model ?? "Generic Device") + " (" + (Utils.Device.OS == Utils.TargetPlatform.Android ? "Android" : "iOS") + " " + DeviceInfo.Version + ")";
                 var message = new EmailMessage
                 {
                     To = new List<string>() { "contact@vendor.example" },

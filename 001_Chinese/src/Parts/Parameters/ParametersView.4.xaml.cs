@@ -16,16 +16,6 @@ namespace Chinese.Parts.Parameters
         /// </summary>
         public static double ScrollY { get; set; } = -1;
 
-        private void __InitComponentRuntime()
-        {
-            Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::Chinese.Parts.Parameters.ParametersView));
-            gridView = this.FindByName<global::Xamarin.Forms.Grid>("gridView");
-            tableView = this.FindByName<global::Chinese.Parts.CustomListView>("tableView");
-            ActivityIndicator = this.FindByName<global::Xamarin.Forms.ActivityIndicator>("ActivityIndicator");
-            MainSeparator = this.FindByName<global::Chinese.Parts.SeparatorView>("MainSeparator");
-            SeparatorDivider = this.FindByName<global::Chinese.Parts.VerticalSeparatorView>("SeparatorDivider");
-        }
-
         /// <summary>
         /// The filter does not normalize strSearch itself. It only lowers and strips accents from
         /// the item text, so the caller must pass the search already trimmed, lowercased and

@@ -9,6 +9,10 @@ namespace Chinese.Parts.Parameters
 {
     public partial class ParametersView : CustomContentView {
         private sealed partial class MenuItemTemplate {
+            // The view whose handlers the cell uses, and the elements searched for resources.
+            internal ParametersView root;
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds the cell for one item. The root grid takes its height from ItemHeight on the
             /// item. It always returns a grid. On a platform other than iOS or Android the grid is
@@ -38,8 +42,8 @@ namespace Chinese.Parts.Parameters
             /// </summary>
             private View CreateIosItem () {
                 var itemFrame = new CustomListViewItemFrame ();
-                itemFrame.SetValue (Layout.IsClippedToBoundsProperty, true);
-                itemFrame.SetValue (Layout.PaddingProperty, new Thickness (0));
+                itemFrame.SetValue (Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
+                itemFrame.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 itemFrame.SetBinding (Xamarin.Forms.PancakeView.PancakeView.CornerRadiusProperty, new Binding ("CornerRadius", BindingMode.OneWay));
 
                 var contentGrid = new Grid {

@@ -7,19 +7,6 @@ namespace Chinese.Parts.Parameters
 {
 	public partial class ParametersView : CustomContentView
 	{
-		public ParametersView ()
-		{
-			InitializeComponent ();
-
-            // The sender is cast to CustomSegmentedControl and its Tag to MenuItem. Both templates
-            // bind Tag to the whole item, so this handler only works while the bound items are
-            // MenuItem instances; anything else throws InvalidCastException here.
-            SfSegmentedControl1.SelectionChanged += (arg1, arg2) => {
-                System.Diagnostics.Debug.WriteLine("################# Selection changed !");
-                SetSelectedSegment((MenuItem)((CustomSegmentedControl)arg1).Tag);
-            };
-        }
-
 		private DataTemplate CreateMenuItemTemplate()
 		{
 			return new DataTemplate(() =>

@@ -174,11 +174,8 @@ public partial class ParametersView : CustomContentView
 
         if (!string.IsNullOrEmpty(strSearch))
         {
-            // Matching is case-insensitive substring on trimmed Text or Description; every item
-            // must be a BaseViewModel with both non-null.
-            tableView.DataSource.Filter = x =>
-                                                 ((BaseViewModel) x).Text.Trim().ToLower().Contains(strSearch) ||
-                                                 ((BaseViewModel) x).Description.Trim().ToLower().Contains(strSearch);
+            // Matching is case-insensitive substring on the item's title or group, accents aside.
+            tableView.DataSource.Filter = CreateSearchFilter(Utils.RemoveAccents(strSearch));
         }
         else
         {

@@ -22,6 +22,13 @@ namespace Chinese.Parts.Parameters
         {
             InitializeComponent();
             TabIndex = 3;
+
+            // The rows, group headers and search header are built in code.
+            var templateSelector = (ParameterViewTemplateSelector)Resources["listViewTemplateSelector"];
+            templateSelector.MenuItemTemplate = new DataTemplate(() => new MenuItemTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate());
+            templateSelector.SegmentItemTemplate = CreateMenuItemTemplate();
+            tableView.GroupHeaderTemplate = new DataTemplate(() => new GeneratedParametersCell(this));
+            tableView.HeaderTemplate = new DataTemplate(() => new HeaderTemplate { root = this }.LoadDataTemplate());
             ParentNavigationPage = np;
             ParentContentPage = cp;
 

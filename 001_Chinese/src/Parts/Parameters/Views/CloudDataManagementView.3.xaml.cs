@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Chinese.Interfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.FilePicker;
@@ -60,7 +61,7 @@ namespace Chinese.Parts.Parameters.Views
                                 HomePage.Instance.Action?.Invoke();
                                 HomePage.ParametersView?.SetCloudNotification(false);
 
-                                _ = CloudHasData(true, string.Concat(dataDocument.device, "\r\n", dataDocument.date.ToString()));
+                                CloudHasData(true, string.Concat(dataDocument.device, "\r\n", dataDocument.date.ToString()));
                             });
                         }
                         catch (Exception e)
@@ -83,7 +84,7 @@ namespace Chinese.Parts.Parameters.Views
         {
             try
             {
-                var data = new CloudData();
+                var data = new CloudData { lists = new List<DrawingListDocument>(), studies = new List<DrawingStudyDocument>(), settings = App.Settings };
 
                 var nameComputer = string.Concat(DeviceInfo.Model, " (", DeviceInfo.Name, ")");
                 data.device = nameComputer;
@@ -305,7 +306,7 @@ namespace Chinese.Parts.Parameters.Views
                                         Device.BeginInvokeOnMainThread(() =>
                                         {
                                             CloudEnabled();
-                                            _ = CloudHasData(true, string.Concat(data.device, "\r\n\r\n", data.date.ToString()));
+                                            CloudHasData(true, string.Concat(data.device, "\r\n\r\n", data.date.ToString()));
                                         });
                                     }
                                     catch (Exception e)

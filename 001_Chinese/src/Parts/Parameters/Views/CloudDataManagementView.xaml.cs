@@ -151,6 +151,68 @@ namespace Chinese.Parts.Parameters.Views
                 await ShowCloudActions(true, true);
         }
 
+        /// <summary>
+        /// Builds the progress popup, then saves (load false) or restores (load true) the user's
+        /// data, through the cloud or, with fileSystem, through a file.
+        /// </summary>
+        async Task ShowCloudActions(bool load, bool fileSystem = false)
+        {
+            progressBar = new SfLinearProgressBar
+            {
+                IsIndeterminate = false,
+                HeightRequest = 14,
+                TrackHeight = 14,
+                CornerRadius = 4,
+                Margin = new Thickness(10, 10, 10, 20),
+                VerticalOptions = LayoutOptions.Center,
+                ProgressColor = (Color)Application.Current.Resources["accentTextColor"],
+                TrackColor = (Color)Application.Current.Resources["groupBackgroundColor"],
+                Progress = 0,
+                Minimum = 0,
+                Maximum = 1,
+                IsVisible = false,
+            };
+
+            cloudLabel = new SmallCapsLabel
+            {
+                HorizontalTextAlignment = TextAlignment.Center,
+                Margin = 10,
+                FontAttributes = FontAttributes.Bold,
+                IsVisible = true,
+                TextColor = (Color)Application.Current.Resources["defaultTextColor"],
+            };
+
+            cloudGroupView = new GroupView { Title = Localization.Language[App.Language].Synchronization, Icon = "cloud", Margin = new Thickness(0) };
+            cloudGroupView.View = new StackLayout
+            {
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(30),
+                Children =
+                {
+                    new ActivityIndicator { IsRunning = true, HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(10, 5, 10, 5), Color = (Color)Application.Current.Resources["defaultTextColor"] },
+                    cloudLabel,
+                    progressBar
+                }
+            };
+
+            // The popup closes only when the code hides it.
+            cloudPopup = new ModalPopup
+            {
+                Padding = new Thickness(0),
+                HasShadow = true,
+                OutlineWidth = 0,
+                OutlineRadius = (float)Application.Current.Resources["groupCornerRadius"],
+                OutlineColor = Color.Transparent,
+                BackgroundColor = Utils.BackgroundTintColor,
+                IsAnimationEnabled = true,
+                Content = cloudGroupView,
+                CloseWhenBackgroundIsClicked = false,
+                WidthRequest = App.WindowSize.Width - 50
+            };
+
+            await CloudSendData(load, fileSystem);
+        }
+
         #region Private
 
         public async Task UpdateUserData(CloudData dataDocument)
@@ -317,7 +379,7 @@ namespace Chinese.Parts.Parameters.Views
                 }
             }
 
-            if (HomePage.DictionaryView != null && HomePage.DictionaryView.loadedOnce)
+            if (HomePage.DictionaryView != null && HomePage.DictionaryView.LoadedOnce)
                 await HomePage.DictionaryView?.UpdateSearch();
         }
             #endregion

@@ -4,8 +4,23 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.Parameters.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GeneralViewParameters : ContentView
     {
+        // The tab whose drawer shows this panel: it decides which options are shown and which
+        // settings the shared switches write.
+        readonly AppTab appTab;
+
+        // False while the switches are filled from the settings, so their events are not saved.
+        bool handleSwitch;
+
+        public GeneralViewParameters(AppTab appTab)
+        {
+            InitializeComponent();
+            this.appTab = appTab;
+            BuildUI();
+        }
+
         /// <summary>
         /// Fills the settings panel in a fixed order: platform sizing and icon, localized labels,
         /// saved values, change handlers, dependent enabling, then tab-specific visibility. The

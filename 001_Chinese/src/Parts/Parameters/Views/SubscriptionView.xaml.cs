@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using Chinese.Interfaces;
 using Syncfusion.ListView.XForms;
@@ -44,11 +43,11 @@ namespace Chinese.Parts.Parameters.Views
             if (Utils.IsTablet())
                 GridContent.Margin = new Thickness(20, 0, 20, 0);
 
-            ButtonRestore.Text = Label.SubscriptionRestore;
-            ButtonNext.Text = Label.SubscriptionButtonSee;
-            ButtonPrevious.Text = Label.TutorialButtonPrevious;
-            LabelUnlock.Text = Label.SubscriptionUnlock;
-            LabelLoadingError.Text = Label.SubscriptionLoadingError;
+            ButtonRestore.Text = Localization.Label.SubscriptionRestore;
+            ButtonNext.Text = Localization.Label.SubscriptionButtonSee;
+            ButtonPrevious.Text = Localization.Label.TutorialButtonPrevious;
+            LabelUnlock.Text = Localization.Label.SubscriptionUnlock;
+            LabelLoadingError.Text = Localization.Label.SubscriptionLoadingError;
 
             ScrollView.Scrolled += (s, e) => { CheckScroll(e.ScrollY); };
             // Both the benefits page and the plan list drive the same shadow, so whichever one is
@@ -62,44 +61,44 @@ namespace Chinese.Parts.Parameters.Views
                     new TutorialPart
                     {
                         Image = "strokesfill",
-                        Title = Label.SubscriptionUnlimitedWritingTitle,
-                        Description = Label.SubscriptionUnlimitedWriting
+                        Title = Localization.Label.SubscriptionUnlimitedWritingTitle,
+                        Description = Localization.Label.SubscriptionUnlimitedWriting
                     },
                     new TutorialPart
                     {
                         TextIcon = "\uF0AE",
-                        Title = Label.SubscriptionUlimitedListsTitle,
-                        Description = Label.SubscriptionUlimitedLists
+                        Title = Localization.Label.SubscriptionUlimitedListsTitle,
+                        Description = Localization.Label.SubscriptionUlimitedLists
                     },
                     new TutorialPart
                     {
                         Image = "serverlists",
-                        Title = Label.SubscriptionUnlimitedDownloadsTitle,
-                        Description = Label.SubscriptionUnlimitedDownloads
+                        Title = Localization.Label.SubscriptionUnlimitedDownloadsTitle,
+                        Description = Localization.Label.SubscriptionUnlimitedDownloads
                     },
                     new TutorialPart
                     {
                         Image = "share",
-                        Title = Label.SubscriptionUnlimitedWritingSheetsTitle,
-                        Description = Label.SubscriptionUnlimitedWritingSheets
+                        Title = Localization.Label.SubscriptionUnlimitedWritingSheetsTitle,
+                        Description = Localization.Label.SubscriptionUnlimitedWritingSheets
                     },
                     new TutorialPart
                     {
                         Image = "progress",
-                        Title = Label.SubscriptionUnlimitedStatisticsTitle,
-                        Description = Label.SubscriptionUnlimitedStatistics
+                        Title = Localization.Label.SubscriptionUnlimitedStatisticsTitle,
+                        Description = Localization.Label.SubscriptionUnlimitedStatistics
                     },
                     new TutorialPart
                     {
                         Image = "settings",
-                        Title = Label.SubscriptionSettingsTitle,
-                        Description = Label.SubscriptionSettings
+                        Title = Localization.Label.SubscriptionSettingsTitle,
+                        Description = Localization.Label.SubscriptionSettings
                     },
                     new TutorialPart
                     {
                         Image = "favorite",
-                        Title = Label.SubscriptionSupportTitle,
-                        Description = Label.SubscriptionSupport
+                        Title = Localization.Label.SubscriptionSupportTitle,
+                        Description = Localization.Label.SubscriptionSupport
                     }
                 }
             };
@@ -270,7 +269,7 @@ namespace Chinese.Parts.Parameters.Views
                         await App.Settings.Save();
                         HomePage.ParametersView.CheckSubscription();
 
-                        await ParentContentPage.DisplayAlert(Label.SubscriptionNoneFoundTitle, Label.SubscriptionNoneFound, "OK");
+                        await ParentContentPage.DisplayAlert(Localization.Label.SubscriptionNoneFoundTitle, Localization.Label.SubscriptionNoneFound, "OK");
                     }
 
                     CheckActiveView();
@@ -299,11 +298,11 @@ namespace Chinese.Parts.Parameters.Views
                 detail.Information =
                     (App.Settings.Subscription == Subscriptions.Free
                         ? subscription.TrialLabel + ", " + ((App.Language == Languages.French) ? "puis " : "then ") : "")
-                        + subscription.InAppBillingProduct.LocalizedPrice + subscription.RecurringLabel + ".\r\n" + Label.SubscriptionCancel + ".";
+                        + subscription.InAppBillingProduct.LocalizedPrice + subscription.RecurringLabel + ".\r\n" + Localization.Label.SubscriptionCancel + ".";
 
                 if (GridSubscriptionsList.IsVisible)
                 {
-                    ButtonNext.Text = Label.SubscriptionButtonSave + " (" +
+                    ButtonNext.Text = Localization.Label.SubscriptionButtonSave + " (" +
                                       subscription.InAppBillingProduct.LocalizedPrice + ")";
 
                     // A plan that is already paid keeps the save button disabled so it cannot be
@@ -324,7 +323,7 @@ namespace Chinese.Parts.Parameters.Views
             // call this after every page switch or reload.
             if (GridSubscriptionsList.IsVisible)
             {
-                ButtonNext.Text = Label.SubscriptionButtonSave;
+                ButtonNext.Text = Localization.Label.SubscriptionButtonSave;
                 ButtonNext.TextColor = (Color)Application.Current.Resources["redTextColor"];
                 ButtonPrevious.IsEnabled = true;
                 SetDetails();
@@ -335,7 +334,7 @@ namespace Chinese.Parts.Parameters.Views
             }
             else
             {
-                ButtonNext.Text = Label.SubscriptionButtonSee;
+                ButtonNext.Text = Localization.Label.SubscriptionButtonSee;
                 ButtonNext.TextColor = Color.Orange;
                 ButtonPrevious.IsEnabled = false;
                 ButtonNext.IsEnabled = true;
@@ -358,7 +357,7 @@ namespace Chinese.Parts.Parameters.Views
                 var subscription = subscriptions?.FirstOrDefault(x => x.IsSelected && !x.IsPaid);
                 if (subscription != null)
                 {
-                    await SaveSubscription(subscription);
+                    await BuySubscription(subscription);
                 }
             }
             else
