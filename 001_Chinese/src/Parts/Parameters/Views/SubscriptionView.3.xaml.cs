@@ -121,18 +121,19 @@ namespace Chinese.Parts.Parameters.Views
 									}
 									catch {}
 									
-									await CheckAndEnableSubscription(subscription, receipt);
-									
-									if (Device.RuntimePlatform == Device.Android)
+									if (Device.RuntimePlatform == Device.Android && purchase.State == PurchaseState.PaymentPending)
 									{
-										if (purchase.State == PurchaseState.PaymentPending)
-										{
-											App.SubscriptionManager.ShowMessage(false, false, true);
-										}
-										else
-										{
-											await billing.AcknowledgePurchaseAsync(purchase.PurchaseToken);	
-										}
+										// A pending payment unlocks nothing: the message names the plan
+										// and leaves the user on Free.
+										App.Settings.Subscription = subscription.SubscriptionType;
+										App.SubscriptionManager.ShowMessage(false, false, true);
+									}
+									else
+									{
+										await CheckAndEnableSubscription(subscription, receipt);
+
+										if (Device.RuntimePlatform == Device.Android)
+											await billing.AcknowledgePurchaseAsync(purchase.PurchaseToken);
 									}
 								}
 								else

@@ -70,8 +70,8 @@ namespace Chinese.Parts.Parameters.Views
                 };
                 iconLabel.SetBinding(Label.TextProperty, "TextIcon");
                 // Throws if the "fontSolid" resource is absent; the TextIcon glyph only renders
-                // with that font family.
-                iconLabel.FontFamily = (string)Application.Current.Resources["fontSolid"];
+                // with that font family, which the resource gives per platform.
+                iconLabel.FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["fontSolid"];
                 badgeContent.Children.Add(iconLabel);
 
                 badge.Content = badgeContent;

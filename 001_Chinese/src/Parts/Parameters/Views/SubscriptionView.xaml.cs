@@ -112,6 +112,9 @@ namespace Chinese.Parts.Parameters.Views
             parts.Parts[6].ImageColor = (Color)Application.Current.Resources["pinkTextColor"];
             // The last benefit hides its separator so no line is drawn below the final entry.
             parts.Parts[parts.Parts.Count - 1].SeparatorVisible = false;
+            // The plan cards and the benefit rows are built in code.
+            ((SubscriptionListViewTemplateSelector)Resources["listViewTemplateSelector"]).SubscriptionTemplate = new DataTemplate(() => new SubscriptionTemplate().LoadDataTemplate());
+            BindableLayout.SetItemTemplate(StackLayoutParts, new DataTemplate(() => new TutorialTemplateLoader().LoadDataTemplate()));
             GroupView.BindingContext = parts;
 
             CheckActiveView();
@@ -412,8 +415,9 @@ namespace Chinese.Parts.Parameters.Views
                 });
 
                 // Switching to a paid plan resets the free-usage counters to zero before saving
-                // and closing the modal.
-                App.Settings.Subscription = subscription.SubscriptionType;
+                // and closing the modal. The plan is the receipt's, which may differ from the
+                // tapped one when the store reports a plan already owned.
+                App.Settings.Subscription = data.Subscription;
                 App.Settings.StudySessions = 0;
                 App.Settings.FreeWriting = 0;
                 await App.Settings.Save();
