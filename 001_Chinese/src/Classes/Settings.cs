@@ -1502,6 +1502,7 @@ namespace Chinese.Classes
             Application.Current.Properties["CurrentVoiceSpeed"] = CurrentVoiceSpeed;
             Application.Current.Properties["SpeechRecognitionApproved"] = SpeechRecognitionApproved;
             Application.Current.Properties["BadgeEnabled"] = BadgeEnabled;
+            Application.Current.Properties["NotificationsEnabled"] = NotificationsEnabled;
             Application.Current.Properties["CurrentLanguage"] = (int)CurrentLanguage;
             Application.Current.Properties["AutomaticCardChanging"] = AutomaticCardChanging;
             Application.Current.Properties["AutomaticCardChangingDelay"] = AutomaticCardChangingDelay;
