@@ -296,6 +296,11 @@ namespace Chinese
         public string SortHistoryByDate;
         public string Examples;
         public string ExampleSentences;
+        public string NoWordsFound;
+        public string See_examples;
+        public string ViewReferences;
+        public string Element_study;
+        public string Alone_character_drawing;
         public string Stroke;
         public string UnihanInformation;
         public string Variants;

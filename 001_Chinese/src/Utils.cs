@@ -248,6 +248,16 @@ namespace Chinese
             return builder.ToString().Normalize(NormalizationForm.FormC);
         }
 
+        /// <summary>
+        /// A study id is the trimmed word; blank text has none (null).
+        /// </summary>
+        public static string NormalizeStudyId(this string text) => string.IsNullOrWhiteSpace(text) ? null : text.Trim();
+
+        /// <summary>
+        /// The name of the interface language, as the dictionary's keyboard switch shows it.
+        /// </summary>
+        public static string GetLanguage() => App.Language == Languages.French ? Localization.Language[App.Language].French : Localization.Language[App.Language].English;
+
         public static string CleanStringOfNonDigits(string text) => new string((text ?? "").Where(char.IsDigit).ToArray());
 
         public static string RemoveToneNumbers(string text) => Regex.Replace(text ?? "", "[1-5]", "");
@@ -424,6 +434,11 @@ namespace Chinese
         {
             return page.DisplayActionSheet(title, cancel, destruction, buttons);
         }
+
+        /// <summary>
+        /// Sends a caught exception to the crash reports.
+        /// </summary>
+        public static void ExceptionReport(Exception exception) => Microsoft.AppCenter.Crashes.Crashes.TrackError(exception);
 
         public static void ShowMessage(Page page, string message, string title)
         {

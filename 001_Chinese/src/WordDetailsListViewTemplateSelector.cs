@@ -53,8 +53,7 @@ namespace Chinese
 			// language; the components group is the label plus "s".
 			if (lineStr.GroupName == Localization.Label.Characters) return CharacterTemplate;
 			if (lineStr.GroupName == Localization.Label.Component + "s") return ComponentTemplate;
-			// Throws NullReferenceException when GroupName is null and no earlier flag matched.
-			if (lineStr.GroupName.StartsWith("Ex")) return WordTemplate;
+			if (lineStr.GroupName?.StartsWith("Ex") == true) return WordTemplate;
 			// Never true here, since IsInList already returned StudyTemplate above.
 			if (lineStr.IsInList) return StudyTemplate;
 			return DefinitionTemplate;

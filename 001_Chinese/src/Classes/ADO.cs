@@ -250,6 +250,40 @@ namespace Chinese.Classes
 				   true);
 
 		/// <summary>
+		/// The dictionary view's search: the text is read in the mode the search bar chose
+		/// (Settings.SelectedSearch: 0 characters, 1 pinyin, 2 the interface language) and matched
+		/// with LIKE; with each, every distinct character is looked up on its own. The language
+		/// found is None for characters, which the view groups and retries character by character.
+		/// An empty text lists the history or the favourites, and nothing for a plain search.
+		/// </summary>
+		public List<DictionaryEntry> GetEntries(string search,
+												out SearchLanguage searchLanguage,
+												bool each,
+												bool merge,
+												DictionaryListType dictionaryListType = DictionaryListType.None)
+		{
+			var sl = App.Settings.SelectedSearch == 1 ? SearchLanguage.Pinyin
+				: App.Settings.SelectedSearch == 2 ? SearchLanguage.CurrentLanguage
+				: SearchLanguage.Characters;
+			searchLanguage = sl == SearchLanguage.Characters ? SearchLanguage.None : sl;
+
+			var lang = App.Language == Languages.French ? TranslationLanguage.French : TranslationLanguage.English;
+			var list = new List<DictionaryEntry>();
+			if (string.IsNullOrEmpty(search))
+			{
+				if (dictionaryListType != DictionaryListType.None)
+					list.AddRange(SearchDictionary("", SearchTypes.Words, CharacterForm.Both, lang, sl, false, merge, dictionaryListType));
+				return list;
+			}
+			var searches = each ? search.Select(x => x.ToString()).Distinct().ToList() : new List<string> { search };
+			foreach (var s in searches)
+			{
+				list.AddRange(SearchDictionary(s, SearchTypes.Words, CharacterForm.Both, lang, sl, !each, merge, dictionaryListType));
+			}
+			return list.Distinct().ToList();
+		}
+
+		/// <summary>
 		/// MAIN CHARACTER + WORD SEARCH
 		/// </summary>
 		/// <param name="search"></param>
@@ -2738,6 +2772,14 @@ namespace Chinese.Classes
 
 			return list;
 		}
+
+		/// <summary>
+		/// Words of the study lists (and the favourites) that hold these characters. listId -1
+		/// keeps the lists switched on for study, -2 every list; the paging values of the callers
+		/// (from, count, max) are not needed for a word's lists.
+		/// </summary>
+		public List<DictionaryEntry> GetListAndDictionaryEntries(string characters, int listId, int from, int count, int max, SQLiteConnection connection = null) =>
+			GetDictionaryEntriesFromCharacter(characters, listId == -1, false, connection);
 
 		/// <summary>
 		/// DRAWING WIKI 2

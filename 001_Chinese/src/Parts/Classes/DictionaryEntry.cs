@@ -169,6 +169,16 @@ namespace Chinese.Parts.Classes
 
         public bool ShowSeparator { get; set; } = true;
 
+        /// <summary>
+        /// Padding of a dictionary result row, by the word's length.
+        /// </summary>
+        public Thickness STYLE { get; set; }
+
+        /// <summary>
+        /// Whether a dictionary result row can be selected (the search tabs only).
+        /// </summary>
+        public bool SELECTABLE { get; set; }
+
         StackLayout meaningGrid;
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
+using SwipeDirection = Syncfusion.ListView.XForms.SwipeDirection;
 
 namespace Chinese.Parts.Dictionary
 {
@@ -8,6 +9,9 @@ namespace Chinese.Parts.Dictionary
     {
         private sealed partial class jy
         {
+            // The view whose handlers and resources the rows use
+            internal DictionaryView root;
+
             internal object LoadDataTemplate()
             {
                 var content = new Grid();

@@ -217,12 +217,13 @@ namespace Chinese.Parts.Dictionary
 			}
 			bool returnOk = false;
 			bool merge = ParentContentPage.SelectedSegment == 0;
-			DictionaryListType dictionaryListType = DictionaryListType.None;
+			// Tab 2 lists the history and tab 3 the favourites
+			DictionaryListType dictionaryListType = TabView.SelectedIndex == 2 ? DictionaryListType.History : TabView.SelectedIndex == 3 ? DictionaryListType.Favorites : DictionaryListType.None;
 			// The database query and the filtering run off the UI thread. The loop stops early
 			// when a newer search replaces this one.
 			await Task.Run (() =>
 			{
-				var result = App.ADO.GetEntries (search, out sl, each, merge);
+				var result = App.ADO.GetEntries (search, out sl, each, merge, dictionaryListType);
 				if (result != null)
 				{
 					if (result.Count > 0)
@@ -315,16 +316,15 @@ namespace Chinese.Parts.Dictionary
 					Separator2.IsVisible = false;
 				}
 				// Only the badge of tab 1 shows the result count. Index 3 keeps its previous
-				// badge, but only when the old list had more than two entries.
-				HomePage.Instance.Badges = new List<string> { null, list.Count.ToString (), null, HomePage.Instance?.Badges?.Count > 2 ? HomePage.Instance.Badges [3] : null }; 
+				// badge, when the old list had one.
+				HomePage.Instance.Badges = new List<string> { null, list.Count.ToString (), null, HomePage.Instance?.Badges?.Count > 3 ? HomePage.Instance.Badges [3] : null }; 
 				HomePage.Instance.Action?.Invoke ();
 			}
 			else
 			{
-				HomePage.Instance.Badges = new List<string> { null, null, null, HomePage.Instance?.Badges?.Count > 2 ? HomePage.Instance.Badges [3] : null };
+				HomePage.Instance.Badges = new List<string> { null, null, null, HomePage.Instance?.Badges?.Count > 3 ? HomePage.Instance.Badges [3] : null };
 				HomePage.Instance.Action?.Invoke ();
-				// dictionaryListType is always None at this point, so the group descriptors are
-				// cleared for empty searches.
+				// The history keeps its grouping; the other lists are shown flat.
 				if (dictionaryListType != DictionaryListType.History)
 				{
 					currentListView.DataSource.GroupDescriptors.Clear ();
@@ -465,7 +465,7 @@ namespace Chinese.Parts.Dictionary
 			{
 				if (item.CHARACTER?.Length > 0)
 				{
-					if (App.Settings.Subscription != SubscriptionType.None)
+					if (App.Settings.Subscription != Subscriptions.Free)
 					{
 						// Only the first character of the tapped item is appended to the search
 						// text.

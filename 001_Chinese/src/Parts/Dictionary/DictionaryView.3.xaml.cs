@@ -18,21 +18,21 @@ namespace Chinese.Parts.Dictionary //Dictionnaire
             global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::Chinese.Parts.Dictionary.DictionaryView));
             GridMain = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridMain");
             GridFavorites = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridFavorites");
-            listViewFavorites = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomListView>(this, "listViewFavorites");
-            ActivityIndicator3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.WaitingIndicator>(this, "ActivityIndicator3");
+            listViewFavorites = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomListView>(this, "listViewFavorites");
+            ActivityIndicator3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.WaitingIndicator>(this, "ActivityIndicator3");
             GridHistory = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridHistory");
-            listViewHistory = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomListView>(this, "listViewHistory");
-            ActivityIndicator2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.WaitingIndicator>(this, "ActivityIndicator2");
+            listViewHistory = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomListView>(this, "listViewHistory");
+            ActivityIndicator2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.WaitingIndicator>(this, "ActivityIndicator2");
             GridDictionary = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridDictionary");
-            listViewDictionary = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomListView>(this, "listViewDictionary");
-            ActivityIndicator = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.WaitingIndicator>(this, "ActivityIndicator");
+            listViewDictionary = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomListView>(this, "listViewDictionary");
+            ActivityIndicator = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.WaitingIndicator>(this, "ActivityIndicator");
             GridWriting = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridWriting");
             GridRow1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.RowDefinition>(this, "GridRow1");
             GridRow2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.RowDefinition>(this, "GridRow2");
-            TabViewSearch = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomSegmentedControl>(this, "TabViewSearch");
+            TabViewSearch = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomSegmentedControl>(this, "TabViewSearch");
             ButtonRadicals = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button>(this, "ButtonRadicals");
             GridCharacter = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridCharacter");
-            GroupViewWriting = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.GroupView>(this, "GroupViewWriting");
+            GroupViewWriting = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.GroupView>(this, "GroupViewWriting");
             GridCanvas = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridCanvas");
             canvasGridView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::SkiaSharp.Views.Forms.SKCanvasView>(this, "canvasGridView");
             canvasFingerView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::SkiaSharp.Views.Forms.SKCanvasView>(this, "canvasFingerView");
@@ -45,23 +45,23 @@ namespace Chinese.Parts.Dictionary //Dictionnaire
             ButtonCharacterDelete2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button>(this, "ButtonCharacterDelete2");
             GridCharacterHistory = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridCharacterHistory");
             LabelWritingIcon = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "LabelWritingIcon");
-            listViewCharacters = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomListView>(this, "listViewCharacters");
-            HistoryShadow = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.ShadowFrame>(this, "HistoryShadow");
+            listViewCharacters = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomListView>(this, "listViewCharacters");
+            HistoryShadow = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.ShadowFrame>(this, "HistoryShadow");
             GridRadicals = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridRadicals");
-            listViewRadicalCharacters = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomListView>(this, "listViewRadicalCharacters");
-            listViewRadicals = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomListView>(this, "listViewRadicals");
+            listViewRadicalCharacters = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomListView>(this, "listViewRadicalCharacters");
+            listViewRadicals = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomListView>(this, "listViewRadicals");
             GridRadicalButtons = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridRadicalButtons");
-            TabViewRadicals = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomSegmentedControl>(this, "TabViewRadicals");
+            TabViewRadicals = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomSegmentedControl>(this, "TabViewRadicals");
             LabelSelectedRadical = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "LabelSelectedRadical");
             ButtonCharacterBackspace = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button>(this, "ButtonCharacterBackspace");
             ButtonCharacterDelete = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button>(this, "ButtonCharacterDelete");
             ButtonOK = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Button>(this, "ButtonOK");
             ActivityIndicatorWriting = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ActivityIndicator>(this, "ActivityIndicatorWriting");
             GridTabView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridTabView");
-            TabView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomSegmentedControl>(this, "TabView");
-            LabelSegment1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.VerticalSeparatorView>(this, "LabelSegment1");
-            LabelSegment2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.VerticalSeparatorView>(this, "LabelSegment2");
-            LabelSegment3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.VerticalSeparatorView>(this, "LabelSegment3");
+            TabView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomSegmentedControl>(this, "TabView");
+            LabelSegment1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.VerticalSeparatorView>(this, "LabelSegment1");
+            LabelSegment2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.VerticalSeparatorView>(this, "LabelSegment2");
+            LabelSegment3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.VerticalSeparatorView>(this, "LabelSegment3");
             LabelCharactersCount = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "LabelCharactersCount");
             LabelDictionaryCount = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "LabelDictionaryCount");
             LabelHistoryCount = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "LabelHistoryCount");
@@ -70,21 +70,21 @@ namespace Chinese.Parts.Dictionary //Dictionnaire
             FrameHistoryCount = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Frame>(this, "FrameHistoryCount");
             FrameFavoriteCount = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Frame>(this, "FrameFavoriteCount");
             gridSearch = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "gridSearch");
-            searchBar = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.DoneSearchBar>(this, "searchBar");
+            searchBar = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.DoneSearchBar>(this, "searchBar");
             GridAndroidKeyboard = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "GridAndroidKeyboard");
-            TabViewAndroidKeyboard = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.CustomSegmentedControl>(this, "TabViewAndroidKeyboard");
-            Separator1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.SeparatorView>(this, "Separator1");
-            Separator2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.SeparatorView>(this, "Separator2");
-            SeparatorDivider = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.Parts.MyView.VerticalSeparatorView>(this, "SeparatorDivider");
+            TabViewAndroidKeyboard = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.CustomSegmentedControl>(this, "TabViewAndroidKeyboard");
+            Separator1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.SeparatorView>(this, "Separator1");
+            Separator2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.SeparatorView>(this, "Separator2");
+            SeparatorDivider = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Chinese.VerticalSeparatorView>(this, "SeparatorDivider");
         }
 
         //-------------------------------------------------
-        // ON APPEARING
+        // TAB SELECTION
         //-------------------------------------------------
-        private async void OnAppearing()
+        private async void TabView_SelectionChanged(object sender, Syncfusion.XForms.Buttons.SelectionChangedEventArgs e)
         {
-            // Runs on every appearance of the view, so each step below has to reset state left by
-            // the previous visit as well as set up the selected tab. The method is async void, so
+            // Runs on every change of tab, so each step below has to reset state left by the
+            // previous tab as well as set up the selected one. The method is async void, so
             // callers cannot await it and an exception thrown after an await is not returned to
             // them.
             SetParentContentPageTitle(true);

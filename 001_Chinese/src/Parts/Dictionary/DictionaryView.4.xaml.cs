@@ -81,12 +81,12 @@ namespace Chinese.Parts.Dictionary
                     // Tabs 0 and 1 both search the whole dictionary; tab 2 is history and any
                     // later tab is favourites.
                     dictionaryListType = TabView.SelectedIndex == 0 || TabView.SelectedIndex == 1
-                        ? DictionaryListType.Word
+                        ? DictionaryListType.None
                         : TabView.SelectedIndex == 2
                             ? DictionaryListType.History
                             : DictionaryListType.Favorites;
 
-                    if (dictionaryListType != DictionaryListType.Word)
+                    if (dictionaryListType != DictionaryListType.None)
                     {
                         if (dictionaryListType == DictionaryListType.History)
                         {

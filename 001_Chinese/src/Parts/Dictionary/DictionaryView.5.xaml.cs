@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using SkiaSharp;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Chinese.Parts.Classes;
+using Chinese.Parts.CharacterDrawing.Views;
+using Syncfusion.XForms.Buttons;
 using SQLite;
 using Syncfusion.XForms.ProgressBar;
 
@@ -10,9 +13,106 @@ namespace Chinese.Parts.Dictionary
 {
     public partial class DictionaryView : CustomContentView
     {
-        public DictionaryView()
+        List<DictionaryEntry> entries;
+        List<DictionaryEntry> histories;
+        List<DictionaryEntry> favorites;
+        ObservableCollection<DictionaryEntry> entriesView;
+        ObservableCollection<DictionaryEntry> historiesView;
+        ObservableCollection<DictionaryEntry> favoritesView;
+        List<DictionaryEntry> radicals;
+        ObservableCollection<DictionaryEntry> radicalsView;
+        List<DictionaryEntry> radicalCharacters;
+        ObservableCollection<DictionaryEntry> radicalCharactersView;
+
+        // Handwriting: finished strokes, strokes being drawn (by finger id), their medians for
+        // Matcher, and the characters matched.
+        readonly List<SKPath> completePaths = new List<SKPath>();
+        readonly Dictionary<long, SKPath> inProgressPaths = new Dictionary<long, SKPath>();
+        readonly List<List<List<double>>> inProgressMedians = new List<List<List<double>>>();
+        Dictionary<string, CharacterStrokes> selectedCharacters = new Dictionary<string, CharacterStrokes>();
+        readonly SKMaskFilter filter = SKMaskFilter.CreateBlur(SKBlurStyle.Normal, 1.5f);
+
+        bool handleHistory = true;
+        bool handleKeyboard = true;
+        bool isWordDetailsViewOpened;
+        bool writingLayoutUpdated;
+        int characterSwipeIndex = -1;
+        SfSegmentItem characterSegment;
+        string currentSearchUuid;
+
+        public DoneSearchBar doneSearchBar { get; private set; }
+
+        public bool loadedOnce;
+
+        public WordDetailsView CurrentWordDetailsView { get; set; }
+
+        public DictionaryView(CustomNavigationPage np, MainContentPage cp)
         {
             InitializeComponent();
+            TabIndex = 1;
+            ParentNavigationPage = np;
+            ParentContentPage = cp;
+            cp.OriginalTitle = cp.Title;
+
+            // Row, header and character templates built in code
+            listViewDictionary.ItemTemplate = new DataTemplate(() => new EntryTemplateLoader().LoadDataTemplate());
+            listViewDictionary.GroupHeaderTemplate = new DataTemplate(() => new GroupHeaderTemplate().LoadDataTemplate());
+            listViewDictionary.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
+            listViewHistory.ItemTemplate = new DataTemplate(() => new jq().LoadDataTemplate());
+            listViewHistory.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
+            listViewFavorites.ItemTemplate = new DataTemplate(() => new EntryTemplateLoader().LoadDataTemplate());
+            listViewFavorites.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
+            listViewRadicals.ItemTemplate = new DataTemplate(CreateRadicalItemView);
+            listViewRadicalCharacters.ItemTemplate = new DataTemplate(CreateRadicalItemView);
+            listViewCharacters.ItemTemplate = new DataTemplate(LoadCharacterItemTemplate);
+            Resources["PhoneCharacterTemplate"] = new DataTemplate(LoadCharacterItemTemplate);
+
+            BuildUI();
+
+            // Subscribed once the saved tab, search view and radical segment are restored
+            TabView.SelectionChanged += TabView_SelectionChanged;
+            TabViewSearch.SelectionChanged += TabViewSearch_SelectionChanged;
+            TabViewRadicals.SelectionChanged += TabViewRadicals_SelectionChanged;
+        }
+
+        /// <summary>
+        /// The list, rows, waiting and empty-state views and count of the tab shown: 0 and 1 the
+        /// results, 2 the history, 3 the favourites.
+        /// </summary>
+        CustomListView currentListView => TabView.SelectedIndex == 2 ? listViewHistory : TabView.SelectedIndex == 3 ? listViewFavorites : listViewDictionary;
+
+        List<DictionaryEntry> currentList
+        {
+            get => TabView.SelectedIndex == 2 ? histories : TabView.SelectedIndex == 3 ? favorites : entries;
+            set
+            {
+                if (TabView.SelectedIndex == 2) histories = value;
+                else if (TabView.SelectedIndex == 3) favorites = value;
+                else entries = value;
+            }
+        }
+
+        ObservableCollection<DictionaryEntry> currentView
+        {
+            get => TabView.SelectedIndex == 2 ? historiesView : TabView.SelectedIndex == 3 ? favoritesView : entriesView;
+            set
+            {
+                if (TabView.SelectedIndex == 2) historiesView = value;
+                else if (TabView.SelectedIndex == 3) favoritesView = value;
+                else entriesView = value;
+            }
+        }
+
+        WaitingIndicator currentActivityIndicator => TabView.SelectedIndex == 2 ? ActivityIndicator2 : TabView.SelectedIndex == 3 ? ActivityIndicator3 : ActivityIndicator;
+
+        View currentActivityIndicatorResult => TabView.SelectedIndex == 2 ? ActivityIndicatorResult2 : TabView.SelectedIndex == 3 ? ActivityIndicatorResult3 : ActivityIndicatorResult;
+
+        Label currentLabelCount => TabView.SelectedIndex == 2 ? LabelHistoryCount : TabView.SelectedIndex == 3 ? LabelFavoritesCount : LabelDictionaryCount;
+
+        void SetListViewBusy()
+        {
+            currentActivityIndicator.IsVisible = true;
+            currentListView.IsEnabled = false;
         }
 
         private sealed class EntryTemplateLoader

@@ -10,6 +10,9 @@ namespace Chinese.Parts.Dictionary
     {
         private sealed partial class jq
         {
+            // Resource holders searched before the application's resources
+            internal object[] parentValues = new object[0];
+
             /// <summary>
             /// Builds the dictionary row template in code. A single Grid hosts an OnPlatform view,
             /// so iOS gets a rounded frame with a separate separator row and Android gets a flat

@@ -6,24 +6,8 @@ using Chinese.Parts.Classes;
 
 namespace Chinese.Parts.Dictionary
 {
-    [XamlFilePath("Parts/Dictionary/DictionaryView.xaml")]
     public partial class DictionaryView : CustomContentView
     {
-        /// <summary>
-        /// Looks in this view's own resources first, then the application's, so a local entry
-        /// overrides an app-wide one with the same key. Returns null when neither holds the key or
-        /// either dictionary is absent.
-        /// </summary>
-        private object FindStaticResource(string key)
-        {
-            object value;
-            if (Resources != null && Resources.TryGetValue(key, out value))
-                return value;
-            if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
-            return null;
-        }
-
         private object LoadCharacterItemTemplate()
         {
             var container = new Grid();

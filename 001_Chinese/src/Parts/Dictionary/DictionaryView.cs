@@ -517,8 +517,8 @@ namespace Chinese.Parts.Dictionary
         /// </summary>
         private async Task LoadCharacter(DictionaryEntry dictionaryEntry)
         {
-            // With expired access, the subscription message is shown and nothing is loaded.
-            if (App.Settings.Subscription == Subscription.AccessExpired)
+            // Without a subscription, the subscription message is shown and nothing is loaded.
+            if (App.Settings.Subscription == Subscriptions.Free)
             {
                 App.SubscriptionManager.ShowMessage(true, false, false);
                 return;

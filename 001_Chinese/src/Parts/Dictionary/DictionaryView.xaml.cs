@@ -92,7 +92,7 @@ namespace Chinese.Parts.Dictionary
 
             searchBar.IsDictionary = true;
             searchBar.AlwaysShowCancelButton = true;
-            searchBar.Placeholder = Language [ App.Language ].Search;
+            searchBar.Placeholder = Localization.Language [ App.Language ].Search;
             searchBar.Unfocus();
             searchBar.HideCancelButton?.Invoke();
             searchBar.HideCancelButtonOnTextEmpty = true;
@@ -451,9 +451,9 @@ namespace Chinese.Parts.Dictionary
             else
             {
                 ParentContentPage.ForceNavigationButton = false;
-                ParentContentPage.CustomTitle = Language [ App.Language ].Parameters;
+                ParentContentPage.CustomTitle = Localization.Language [ App.Language ].Parameters;
                 var toolbarElementClose = new ToolbarItem(
-                     Language [ App.Language ].Close,
+                     Localization.Language [ App.Language ].Close,
                      Utils.Device.OS == Utils.TargetPlatform.iOS ? null : "close",
                      async () =>
                      {

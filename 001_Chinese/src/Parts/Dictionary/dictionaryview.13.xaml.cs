@@ -10,6 +10,9 @@ namespace Chinese.Parts.Dictionary {
     /// </summary>
     public partial class DictionaryView : CustomContentView {
         private sealed partial class GroupHeaderTemplate {
+            // Resource holders searched before the application's resources
+            internal object[] parentValues = new object[0];
+
             internal object LoadDataTemplate() {
                 var towerGrid = new Grid {
                     RowSpacing = 0,

@@ -28,6 +28,11 @@ namespace Chinese.Parts.CharacterDrawing.Views
         Character character;
         
         float topMargin = 124, scaleX = 0.7f, scaleY = 0.7f;
+
+        /// <summary>
+        /// The word label of the details page that shows this stroke.
+        /// </summary>
+        public Label LabelWord { get; set; }
         
         public CharacterStrokeView(CharacterStrokes characterStrokes, int end)
         {

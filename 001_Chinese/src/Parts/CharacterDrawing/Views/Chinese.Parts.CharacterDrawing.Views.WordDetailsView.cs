@@ -205,16 +205,18 @@ namespace Chinese.Parts.CharacterDrawing.Views
         }
 
         /// <summary>
-        /// Called when the segment changes and directly from Refresh. Segment 0 shows examples, 1
-        /// shows list entries, 2 shows writing.
+        /// Called when the segment changes and directly from Refresh. SetGridVisibility shows the
+        /// segment's grid: 0 the details, 1 the lists holding the word and the examples, 2 the
+        /// stroke order.
         /// </summary>
         async void ParentContentPageOnSelectedSegmentChanged(object sender, int e)
         {
-            if (SelectedSegment == 0)
+            SetGridVisibility();
+            if (SelectedSegment == 1)
             {
                 // A null source means the examples are being opened for the first time for this
                 // word, so the view is recorded once per word.
-                if (listViewExamples.ItemsSource == null)
+                if (TabViewExamples.SelectedIndex == 1 && listViewExamples.ItemsSource == null)
                 {
                     // Analytics event names and keys are always in French, whatever language the
                     // app is shown in.
@@ -224,58 +226,27 @@ namespace Chinese.Parts.CharacterDrawing.Views
                     };
                     Analytics.TrackEvent(Localization.Language[Languages.French].Study + " : " + Localization.Language[Languages.French].See_examples, attribs);
                 }
-                listViewExamples.ItemsSource = viewExamples;
-                GridExamples.IsVisible = true;
+                if (TabViewExamples.SelectedIndex == 0 && listViewListEntries.ItemsSource == null)
+                {
+                    Dictionary<string, string> attribs = new Dictionary<string, string>
+                    {
+                        { Localization.Language[Languages.French].Element_study, word },
+                    };
+                    Analytics.TrackEvent(Localization.Language[Languages.French].Study + " : " + Localization.Language[Languages.French].ViewReferences, attribs);
+                }
                 if (!loadedExamples)
                 {
                     loadedExamples = true;
-                    // The one-second wait lets the list lay out its new source before grouping is
-                    // applied, and it happens only once per word.
-                    await Task.Delay(1000);
                     SetExamplesListView();
                 }
                 TabView_SelectionChanged(TabViewExamples, null);
             }
             else
             {
-                if (SelectedSegment == 1)
+                if (SelectedSegment == 2)
                 {
-                    if (listViewListEntries.ItemsSource == null)
-                    {
-                        Dictionary<string, string> attribs = new Dictionary<string, string>
-                        {
-                            { Localization.Language[Languages.French].Element_study, word },
-                        };
-                        Analytics.TrackEvent(Localization.Language[Languages.French].Study + " : " + Localization.Language[Languages.French].ViewReferences, attribs);
-                    }
-                    listViewListEntries.ItemsSource = viewListEntries;
-                    GridExamples.IsVisible = true;
-                    HandleScroll(true);
-                    if (!loadedListEntries)
-                    {
-                        loadedListEntries = true;
-                        await Task.Delay(1000);
-                    }
+                    Analytics.TrackEvent(Localization.Language[Languages.French].Study + " : " + Localization.Language[Languages.French].Alone_character_drawing);
                 }
-                else
-                {
-                    if (SelectedSegment == 2)
-                    {
-                        // Writing is not drawn while the drawing page is open on top of this one;
-                        // its Disappearing handler redraws it on return.
-                        if (!writingDone && !inBackgorund)
-                        {
-                            await Task.Delay(1000);
-                            SetWriting();
-                        }
-
-                        Analytics.TrackEvent(Localization.Language[Languages.French].Study + " : " + Localization.Language[Languages.French].Alone_character_drawing);
-                    }
-                }
-
-                // Every branch other than segment 0 ends with the grid hidden, including segment 1
-                // after it was shown above.
-                GridExamples.IsVisible = false;
             }
         }
 

@@ -8,6 +8,9 @@ namespace Chinese.Parts.CharacterDrawing.Views
 	{
         private sealed partial class WordTemplate
         {
+            // The page whose handlers the cards use
+            internal WordDetailsView root;
+
             internal object LoadDataTemplate()
             {
                 // template layout

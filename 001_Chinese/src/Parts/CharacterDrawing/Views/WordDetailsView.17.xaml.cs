@@ -8,6 +8,9 @@ namespace Chinese.Parts.CharacterDrawing.Views
     {
         private sealed partial class vi
         {
+            // The page whose handlers the tile uses
+            internal WordDetailsView root;
+
             /// <summary>
             /// Builds the "show more" tile each time the template is used; the returned outer grid
             /// is the root view, so every element here belongs to that one tile.

@@ -343,41 +343,24 @@ namespace Chinese.Parts.CharacterDrawing.Views
         {
             if (viewDetails == null)
                 viewDetails = new ObservableCollection<DictionaryEntry>();
-            // Six placeholder views are built before `strokes` may be loaded. LoadStrokes reuses
-            // them by index, so a character with more than six strokes only shows the first six
-            // unless this cache is emptied first.
+            // LoadStrokes builds one view per stroke once `strokes` is loaded.
             if (strokeViews == null)
-                strokeViews = new List<CharacterStrokeView>
-                {
-                    new CharacterStrokeView(strokes, 0) {Margin = 2},
-                    new CharacterStrokeView(strokes, 1) {Margin = 2},
-                    new CharacterStrokeView(strokes, 2) {Margin = 2},
-                    new CharacterStrokeView(strokes, 3) {Margin = 2},
-                    new CharacterStrokeView(strokes, 4) {Margin = 2},
-                    new CharacterStrokeView(strokes, 5) {Margin = 2}
-                };
-            // Runs twice: here with the current data, and again at the end once LoadEntries has
-            // set `strokes` and the page has had time to be laid out.
-            LoadStrokes();
+                strokeViews = new List<CharacterStrokeView>();
             LabelWord.Text = word;
 
-            // The order of these steps sets the list order: the source row, then variants, then
-            // grammar, then the dictionary entries themselves. The not-French lookup is started
-            // here but not awaited, so it may finish after the entries are added.
-            await LoadEntries(connection);
-            AddSource();
-            await AddVariants(connection);
-            await AddGrammar(connection);
-            _ = LoadNotFrenchWord(connection);
-            viewDetails.AddRange(entries);
-            
+            // GetDataAsync loads the entries and binds the details in their order: the definition,
+            // the characters and their components, the characters built from it, variants,
+            // grammar, then the sources.
+            await GetDataAsync(connection);
+            if (!loadingOk)
+                return;
+
             var dictionaryName = Localization.Language[Languages.French].Dictionary + " : " + word;
             var properties = new Dictionary<string, string> {{"dictionary", dictionaryName}};
             Analytics.TrackEvent(dictionaryName, properties);
-            // Every stroke view gets the word label so a stroke view can act on it; this must
-            // happen before the final LoadStrokes places the views.
-            foreach (var s in strokeViews) s.LabelWord = LabelWord;
             LoadStrokes();
+            // Every stroke view gets the word label so a stroke view can act on it.
+            foreach (var s in strokeViews) s.LabelWord = LabelWord;
         }
 
         private void AddSource()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
+using SwipeDirection = Syncfusion.ListView.XForms.SwipeDirection;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {

@@ -42,7 +42,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				var strCharacters = "";
 				foreach (var c in mainEntry.WORD)
 				{
-					if (!Classes.Utils.ChinesePunctuation.Contains(c.ToString()))
+					if (!Utils.ChinesePunctuation.Contains(c.ToString()))
 						strCharacters += c.ToString();
 				}
 
@@ -159,6 +159,50 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
 		}
 
+		/// <summary>
+		/// Adds the row of the characters built from this one (CHARACTER_COMPONENTS). With
+		/// loadComponents the row's characters are loaded again; a newer load (uuid) drops the
+		/// result.
+		/// </summary>
+		async Task AddCharactersFromComponent(string uuid, bool loadComponents = false)
+		{
+			var list = new List<DictionaryEntry>();
+			await Task.Run(() => list = App.ADO.GetCharactersFromComponent(word));
+			if (uuid != currentUuid)
+				return;
+
+			var components = string.Concat(list.Select(x => x.IS_TRADITIONAL ? x.TRADITIONAL : x.SIMPLIFIED).Where(x => x != word).Distinct());
+			if (componentsInList == null || !loadComponents)
+			{
+				componentsInList = new DictionaryEntry()
+				{
+					IsComponents = true,
+					IsCharacters = true,
+					CharactersAction = CharactersAction,
+					CharactersMoreLessAction = CharacterMoreLessAction,
+					ModalBackgroundColor = (Color)Application.Current.Resources[Device.RuntimePlatform == Device.iOS && (showClose || isModal) ? "modalBackgroundColor" : "backgroundColor"],
+					CanLock = true
+				};
+				if (components.Length > 0)
+					viewDetails.Add(componentsInList);
+			}
+			componentsInList.Components = components;
+			componentsInList.IsComponentsLoading = false;
+			componentsInList.ComponentsLoaded = true;
+			componentsInList.IsComponentsButtonEnabled = components.Length > componentsInList.RadicalComponentMax;
+			componentsInList.IsComponentsTextVisible = components.Length > 0;
+		}
+
+		/// <summary>
+		/// The switch of the lists row: show only the lists switched on for study, or all.
+		/// </summary>
+		void ToggleInActiveList(bool value)
+		{
+			App.Settings.CharactersInActiveList = value;
+			App.Settings.Save().Forget();
+			FilterAllLists();
+		}
+
 		async void ListView_ItemTapped(System.Object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
 		{
 			await ShowItem(e.ItemData as DictionaryEntry);
@@ -229,7 +273,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 					RemoveSeparator = true,
 					IsSmall = false,
 					IsFormSheet = true,
-					IsModal = Classes.Utils.IsTablet()
+					IsModal = Utils.IsTablet()
 				}, Device.RuntimePlatform == Device.iOS);
 			else
 				await Navigation.PushAsync(detailsView);
@@ -392,7 +436,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 						// silent.
 						strokePinyinPlayed = characterIndex == characterStrokes.Count - 1;
 						pinyin = readWord.PINYIN2.Contains("|") ? string.Join("; ", readWord.PINYIN2.Split('|').Distinct()) : readWord.PINYIN2;
-						_ = Classes.Utils.PlayAudio(pinyin.Replace(" ", "").Trim(), null, true);
+						_ = Utils.PlayAudio(pinyin.Replace(" ", "").Trim(), null, true);
 					}
 				}
 			}
@@ -406,7 +450,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 					if (App.Settings.HearStrokePinyin && !strokePinyinPlayed)
 					{
 						strokePinyinPlayed = characterIndex == characterStrokes.Count - 1;
-						_ = Classes.Utils.PlayAudio(readPinyin.Replace(" ", "").Trim(), null, true);
+						_ = Utils.PlayAudio(readPinyin.Replace(" ", "").Trim(), null, true);
 					}
 				}
 				catch { }
@@ -565,6 +609,54 @@ namespace Chinese.Parts.CharacterDrawing.Views
 			}
 		}
 
+		/// <summary>
+		/// Draws the character of the writing tab in hanzi-writer's glyph space (1024 wide, y up,
+		/// baseline 0, em box from -124 to 900): the strokes already shown, the current one in
+		/// green, and the others as an outline when it is on.
+		/// </summary>
+		void OnCanvasFingerViewPaintSurface(object sender, SKPaintSurfaceEventArgs args)
+		{
+			var info = args.Info;
+			var canvas = args.Surface.Canvas;
+			canvas.Clear();
+			if (SelectedSegment != 2 || characterStrokes == null || characterIndex >= characterStrokes.Count)
+				return;
+
+			var character = characterStrokes[characterIndex];
+			scaleX = scaleY = info.Width / 1024f;
+			var baseline = info.Height - info.Height * 124f / 1224f;
+			canvas.Translate(0, baseline);
+			var matrix = SKMatrix.CreateScale(scaleX, -scaleY);
+			for (var i = 0; i < character.Strokes.Count; i++)
+			{
+				SKPaint paint;
+				if (i < strokeIndex)
+				{
+					characterPaint.Color = currentColor;
+					paint = characterPaint;
+				}
+				else if (i == strokeIndex)
+				{
+					currentStrokePaint.Color = greenColor;
+					paint = currentStrokePaint;
+				}
+				else if (showOutline)
+				{
+					characterPaint.Color = currentColor.WithAlpha(40);
+					paint = characterPaint;
+				}
+				else
+				{
+					continue;
+				}
+				using (var path = SKPath.ParseSvgPathData(character.Strokes[i].Path))
+				{
+					path.Transform(matrix);
+					canvas.DrawPath(path, paint);
+				}
+			}
+		}
+
 		void Handle_SizeChanged(object sender, System.EventArgs e)
 		{
 			if (loadedOnce && writingDone)
@@ -604,7 +696,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 					GridCharacters.HorizontalOptions = LayoutOptions.Center;
 				}
 
-				if (!Classes.Utils.IsTablet())
+				if (!Utils.IsTablet())
 				{
 					if (GridWriting.Height - GridCharacters.Height < GridWritingParameters.Height)
 					{
@@ -653,7 +745,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				}
 
 				var width = 1024d;
-				if (Classes.Utils.IsTablet())
+				if (Utils.IsTablet())
 				{
 					if (GridCharacters.WidthRequest > width / 2 || GridCharacters.HeightRequest > width / 2)
 					{

@@ -19,38 +19,6 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
     public partial class WordDetailsView : MainContentPage
     {
-        async void TabView_SelectionChanged(object sender, Syncfusion.XForms.Buttons.SelectionChangedEventArgs e)
-        {
-            // Moving to the same or a later tab highlights the tab bar; moving back removes the
-            // highlight.
-            if (e.NewIndex >= e.PreviousIndex)
-            {
-                TabView?.HighlightTab();
-                // Stroke data is fetched lazily, only once a tab past index 1 is shown, only for
-                // entries with a character reference definition, and only while nothing is cached
-                // yet.
-                if (TabView.SelectedIndex > 1)
-                {
-                    if (characterStrokes == null && (mainEntry?.CHARACTER_REFERENCE_DEFINITION ?? false))
-                    {
-                        // If the writer fails to initialise or the word is empty, strokes stay
-                        // null and loading is tried again on the next forward tab change.
-                        if (!string.IsNullOrEmpty(word) && await HanziWriter.Init())
-                        {
-                            characterStrokes = await HanziWriter.CharacterStrokes(word);
-                            // The stored stroke speed is applied once strokes arrive so the first
-                            // animation uses it.
-                            DelayedSpeedRangeSliderDragCompleted();
-                        }
-                    }
-                }
-            }
-            else
-            {
-                TabView?.UnHighlightTab();
-            }
-        }
-
         #region StrokeOrder
         
         private void SpeedRangeSlider_OnDragCompleted(object sender, DragThumbEventArgs e)
@@ -242,7 +210,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                     // rows; other lists only need their flags updated in place.
                     if (StudyListView.CurrentStudyListView?.DrawingList?.ListType == DrawingListType.Favorites)
                     {
-                        StudyListView.CurrentStudyListView?.LoadWords();
+                        StudyListView.CurrentStudyListView?.LoadWords(null);
                     }
                     else
                     {
@@ -378,7 +346,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
         {
             // Without any subscription the extra examples page does not open and the subscription
             // message is shown instead.
-            if (App.Settings.Subscription != SubscriptionType.None)
+            if (App.Settings.Subscription != Subscriptions.Free)
             {
                 var mainContentPage = new MainContentPage(true, AppTab.None)
                 {

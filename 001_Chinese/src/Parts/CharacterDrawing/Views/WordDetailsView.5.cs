@@ -16,9 +16,9 @@ namespace Chinese.Parts.CharacterDrawing.Views
             grid.SetBinding(VisualElement.BackgroundColorProperty, new Binding("ModalBackgroundColor"));
             grid.SetValue(Xamarin.Forms.Grid.RowSpacingProperty, 0d);
             grid.SetValue(Xamarin.Forms.Grid.ColumnSpacingProperty, 0d);
-            grid.SetValue(Layout.PaddingProperty, new Thickness(0));
+            grid.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             grid.SetValue(View.MarginProperty, new Thickness(0, 0, 0, 0));
-            grid.SetValue(Layout.IsClippedToBoundsProperty, true);
+            grid.SetValue(Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
             // End keeps the strip at the bottom of its parent instead of stretching to fill it.
             grid.SetValue(View.VerticalOptionsProperty, LayoutOptions.End);
             // Opacity 0.7 applies to the whole grid, so both labels fade along with the
@@ -32,7 +32,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
             // one centred run of text.
             innerGrid.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Center);
             innerGrid.SetValue(View.VerticalOptionsProperty, LayoutOptions.End);
-            innerGrid.SetValue(Layout.IsClippedToBoundsProperty, true);
+            innerGrid.SetValue(Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
             // The 10 and 20 margins give the text its only inset, since the outer grid's padding
             // and margin are zero.
             innerGrid.SetValue(View.MarginProperty, new Thickness(10, 20, 10, 20));

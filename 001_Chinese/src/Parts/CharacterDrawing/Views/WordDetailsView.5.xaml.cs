@@ -66,7 +66,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
             {
                 // Without a subscription, the offer is shown and both the segment and the details
                 // tab are reset to 0.
-                if (App.Settings.Subscription != SubscriptionTypes.None)
+                if (App.Settings.Subscription != Subscriptions.Free)
                 {
                     strokePinyinPlayed = false;
                     MainSeparator.IsVisible = Device.RuntimePlatform != "iOS";

@@ -8,6 +8,9 @@ using Xamarin.Forms.Xaml.Diagnostics;
 namespace Chinese.Parts.CharacterDrawing.Views {
     public partial class WordDetailsView : Chinese.MainContentPage {
         sealed partial class vm {
+            // Resource holders searched before the application's resources
+            internal object[] parentValues = new object[0];
+
             internal object LoadDataTemplate() {
                 // A single Auto row stacks shadow, header and separator in the same cell; each is
                 // pinned by VerticalOptions.End to the bottom edge.

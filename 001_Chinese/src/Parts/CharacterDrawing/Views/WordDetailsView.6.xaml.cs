@@ -12,6 +12,7 @@ using Xamarin.Forms.Xaml;
 using static Chinese.Classes.ADO;
 using static Chinese.Parts.Dictionary.DictionaryView;
 using static Chinese.Utils;
+using Device = Xamarin.Forms.Device;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {
@@ -81,7 +82,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
 				// Only distinct, non-punctuation characters of the first entry are searched, so a
 				// repeated character costs one lookup, e.g. "你你好" becomes "你好".
-				await Task.Run(() => characters = App.ADO.Search(search, SearchTypes.Characters, CharacterForm.Both, connection, true, false));
+				await Task.Run(() => characters = App.ADO.Search(search, SearchTypes.Characters, CharacterForm.Both, TranslationLanguage.Both, SearchLanguage.None, false, true, DictionaryListType.None, false, connection));
 
 				List<DictionaryEntry> final = new();
 				foreach (DictionaryEntry entry in characters)
@@ -287,7 +288,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 					{
 						await Task.Delay(1);
 
-						await AddInListEntries();
+						await AddInListEntries(true);
 
 						await Task.Delay(1);
 					}

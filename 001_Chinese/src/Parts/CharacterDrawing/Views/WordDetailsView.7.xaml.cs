@@ -23,169 +23,6 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
 	public partial class WordDetailsView : MainContentPage
 	{
-		#region "LoadComponents"
-
-		private async Task LoadComponents(bool loadComponents, SQLiteConnection connection, string uuid)
-		{
-			bool useLocalConnection = false;
-			if (connection == null)
-			{
-				connection = Chinese.Classes.ADO.GetConnection(false);
-				useLocalConnection = true;
-			}
-
-			string radicals = "";
-			string components = "";
-
-			try
-			{
-				if (!loadComponents && radicalStudies == null)
-					radicalStudies = new ConcurrentDictionary<string, string>();
-				else if (loadComponents && componentsStudies == null)
-					componentsStudies = new ConcurrentDictionary<string, string>();
-
-				if (currentUuid != uuid)
-					return;
-
-				List<Classes.DictionaryEntry> list = new List<Classes.DictionaryEntry>();
-				await Task.Run(() => list = connection.Query<Classes.DictionaryEntry>("SELECT *, parts.PART as Character, 0 as IS_EXAMPLE FROM parts" +
-					" LEFT JOIN dictionary ON dictionary.DICTIONARY_ID = parts.DICTIONARY_ID AND dictionary.IS_TRADITIONAL = @IsTraditional" +
-					" WHERE dictionary.IS_SIMPLIFIED = @IsSimplified AND dictionary.IS_RADICAL = @IsRadical AND WORD = @Word ORDER BY parts.ID",
-					!App.Settings.InvertSimplifiedTraditional, App.Settings.InvertSimplifiedTraditional, loadComponents ? 0 : 1, word));
-
-				if (currentUuid != uuid)
-					return;
-
-
-				Dictionary<string, Classes.DictionaryEntry> radicalsDic = new Dictionary<string, Classes.DictionaryEntry>();
-				Dictionary<string, Classes.DictionaryEntry> componentsDic = new Dictionary<string, Classes.DictionaryEntry>();
-				foreach (Classes.DictionaryEntry dic in list)
-				{
-					if (!loadComponents)
-					{
-						if (dic.IsRadical)
-						{
-							if (!dic.IsTraditional && dic.IsRadical && !string.IsNullOrEmpty(dic.SIMPLIFIED?.Trim()) && !radicalsDic.ContainsKey(dic.PINYIN2 + "|" + dic.SIMPLIFIED))
-							{
-								radicals += dic.SIMPLIFIED;
-								radicalStudies.TryAdd(dic.SIMPLIFIED, dic.STUDY_ID);
-								radicalsDic.Add(dic.PINYIN2 + "|" + dic.SIMPLIFIED, null);
-							}
-							if (dic.IsTraditional && !string.IsNullOrEmpty(dic.TRADITIONAL?.Trim()) && !radicalsDic.ContainsKey(dic.PINYIN2 + "|" + dic.TRADITIONAL))
-							{
-								radicals += dic.TRADITIONAL;
-								radicalStudies.TryAdd(dic.TRADITIONAL, dic.STUDY_ID);
-								radicalsDic.Add(dic.PINYIN2 + "|" + dic.TRADITIONAL, null);
-							}
-							radicalStudies.TryAdd(dic.Character, dic.STUDY_ID);
-						}
-					}
-					else if (!dic.IsRadical)
-					{
-						if (!dic.IsTraditional && !string.IsNullOrEmpty(dic.SIMPLIFIED?.Trim()) && !componentsDic.ContainsKey(dic.PINYIN2 + "|" + dic.SIMPLIFIED))
-						{
-							components += dic.SIMPLIFIED;
-							componentsStudies.TryAdd(dic.SIMPLIFIED, dic.STUDY_ID);
-							componentsDic.Add(dic.PINYIN2 + "|" + dic.SIMPLIFIED, null);
-						}
-						if (dic.IsTraditional && !string.IsNullOrEmpty(dic.TRADITIONAL?.Trim()) && !componentsDic.ContainsKey(dic.PINYIN2 + "|" + dic.TRADITIONAL))
-						{
-							components += dic.TRADITIONAL;
-							componentsStudies.TryAdd(dic.TRADITIONAL, dic.STUDY_ID);
-							componentsDic.Add(dic.PINYIN2 + "|" + dic.TRADITIONAL, null);
-						}
-					}
-				}
-
-				if (currentUuid != uuid)
-					return;
-
-				if (loadComponents)
-				{
-					await Task.Run(() => _ = ComponentParts.GetComponentParts(components));
-					if (radicalsInList?.Radicals != null)
-						foreach (char c in radicalsInList.Radicals)
-							components = components.Replace(c.ToString(), "");
-
-					componentsInList.Components = components;
-					componentsInList.IsComponentsLoading = false;
-					componentsInList.ComponentsLoaded = true;
-
-					if (components.Length > componentsInList.RadicalComponentMax)
-						componentsInList.IsComponentsButtonEnabled = true;
-
-					if (components.Length > 0)
-						componentsInList.IsComponentsTextVisible = true;
-
-					if (currentUuid != uuid)
-					{
-						componentsInList.ComponentsLoaded = false;
-						return;
-					}
-
-					componentsInList.NotifyPropertyChanged("RadicalComponentLabel");
-
-					double scroll = ScrollViewDetails.ScrollY;
-					Utils.Forget(ScrollViewDetails.ScrollToAsync(0, scroll, false));
-				}
-
-				Color background = (Color)Application.Current.Resources[Device.RuntimePlatform == "iOS" && (showClose || isModal) ? "modalBackgroundColor" : "backgroundColor"];
-
-				if (!loadComponents)
-				{
-					if (radicalsDic.Count > 0)
-					{
-						List<string> radicalsKeys = radicalsDic.Keys.ToList();
-						radicalsKeys.Sort((x, y) => string.Compare(x, y));
-						radicals = string.Join("", radicalsKeys.Select(x =>
-						{
-							string[] r = x.Split('|');
-							return r[r.Length - 1];
-						})
-						.Distinct()).Replace(word.Distinct().ToList()[0].ToString(), "");
-						if (radicals.Length > 0)
-						{
-							radicalsInList = new Classes.DictionaryEntry()
-							{
-								IsRadicals = true,
-								Radicals = radicals,
-								IsCharacters = true,
-								CharactersAction = CharactersAction,
-								CharactersMoreLessAction = CharacterMoreLessAction,
-								ModalBackgroundColor = background,
-								CanLock = true
-							};
-							viewDetails.Add(radicalsInList);
-						}
-					}
-
-					componentsInList = new Classes.DictionaryEntry()
-					{
-						ComponentsLoaded = false,
-						IsComponents = true,
-						Components = components,
-						IsCharacters = true,
-						CharactersAction = CharactersAction,
-						CharactersMoreLessAction = CharacterMoreLessAction,
-						ModalBackgroundColor = background,
-						CanLock = true
-					};
-
-					viewDetails.Add(componentsInList);
-				}
-			}
-			catch (Exception e)
-			{
-				Console.WriteLine("----------------------------" + e);
-			}
-			finally
-			{
-				if (useLocalConnection && connection != null)
-					Utils.CloseConnection(connection);
-			}
-		}
-		#endregion
-
 		#region "LoadExamples"
 
 		public async Task LoadExamples()
@@ -214,7 +51,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 						strCharacters = "";
 						foreach (Classes.DictionaryEntry detail in viewDetails)
 						{
-							if (detail.GroupName == "Caractères" && !strCharacters.Contains(detail.Character))
+							if (detail.GroupName == Localization.Language[App.Language].Characters && !strCharacters.Contains(detail.Character))
 								strCharacters += detail.Character;
 						}
 					}
@@ -352,6 +189,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				listViewExamples.IsVisible = true;
 				HandleScroll(SfListViewHelper.GetScrollView(listViewExamples).ScrollY);
 				await LoadExamples();
+				listViewExamples.ItemsSource = viewExamples;
 				LabelExamplesCount.Text = viewExamples?.Count.ToString() ?? "";
 				LabelExamplesCount.TextColor = defaultTextColor;
 				if (Device.RuntimePlatform == "Android")

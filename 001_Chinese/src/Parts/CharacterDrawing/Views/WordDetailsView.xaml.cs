@@ -43,6 +43,12 @@ namespace Chinese.Parts.CharacterDrawing.Views {
 			showClose && Navigation.NavigationStack.Count <= 1; //show close button only for first page
 
 		public Action BeforeClose { get; set; }
+
+		/// <summary>
+		/// Vertical options of the loading area, filled once the details load.
+		/// </summary>
+		public LayoutOptions LoadingVerticalOptions { get; set; }
+
 		DrawingStudy drawingStudy;
 		string word;
 		string pinyin;
@@ -137,6 +143,35 @@ namespace Chinese.Parts.CharacterDrawing.Views {
 			// BuildUI reads showClose, isModal and fromDictionary, so every field must be assigned
 			// before this call.
 			BuildUI();
+			// Subscribed once BuildUI has selected the first tabs.
+			TabViewExamples.SelectionChanged += TabView_SelectionChanged;
+			TabView.SelectionChanged += TabView_SelectionChanged;
+			BindableLayout.SetItemTemplateSelector(listViewDetails, CreateDetailsTemplateSelector());
+		}
+
+		/// <summary>
+		/// The templates of the details' rows: those built in code, and the definition and variant
+		/// templates of the page's resources.
+		/// </summary>
+		WordDetailsListViewTemplateSelector CreateDetailsTemplateSelector() {
+			var wordTemplate = new DataTemplate(() => new WordTemplate {root = this}.LoadDataTemplate());
+			var charactersTemplate = new DataTemplate(LoadRadicalComponentsTemplate);
+			return new WordDetailsListViewTemplateSelector {
+				DefinitionTemplate = (DataTemplate)Resources["DefinitionTemplate"],
+				VariantTemplate = (DataTemplate)Resources["VariantTemplate"],
+				StudyTemplate = wordTemplate,
+				WordTemplate = wordTemplate,
+				CharacterTemplate = wordTemplate,
+				ComponentTemplate = wordTemplate,
+				CharactersTemplate = charactersTemplate,
+				ComponentsTemplate = charactersTemplate,
+				CharactersSeparatorTemplate = CharacterHeaderTemplate,
+				ListSeparatorTemplate = CharacterHeaderTemplate,
+				ComponentVisibilityTemplate = ComponentVisibilityHeaderTemplate,
+				MoreListSeparatorTemplate = new DataTemplate(() => new vi {root = this}.LoadDataTemplate()),
+				GrammarTemplate = CreateGrammarItemTemplate(),
+				SourceTemplate = new DataTemplate(LoadDictionarySourcesTemplate)
+			};
 		}
 
 		void BuildUI() {
