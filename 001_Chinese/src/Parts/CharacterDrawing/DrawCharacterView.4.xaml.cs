@@ -69,8 +69,9 @@ namespace Chinese.Parts.CharacterDrawing
             try
             {
                 // The buttons are dimmed to 0.1 so their click handlers ignore input until the
-                // move to the next character restores them.
-                CancelAnimation();
+                // move to the next character restores them. The animations still running are
+                // finished without moving on again: this is the move to the next character.
+                CancelAnimation(false);
 
                 Overlay.IsVisible = true;
                 LayoutTones.IsVisible = false;
