@@ -76,6 +76,7 @@ namespace Chinese.Tests
         {
             var before = Study("大人");
             var historyBefore = DrawnRightToday();
+            var (started, timeBefore) = (DateTime.Now, Main(() => App.Settings.SessionsTimeElapsed));
             // A word drawn in an earlier session: no outline, and the result counts.
             var view = StartWriting(Studied("大人", drawnBefore: true));
 
@@ -123,6 +124,8 @@ namespace Chinese.Tests
                 Assert.True(Find<Label>(summary, "LabelRight").IsVisible);
             });
             Wait(() => DrawnRightToday() == historyBefore + 1);
+            // The sessions' time takes the time drawn, no more.
+            Assert.InRange(App.Settings.SessionsTimeElapsed - timeBefore, 1, (DateTime.Now - started).Ticks);
 
             // The session ended with the summary: the page disappearing under it saves nothing more.
             Main(() => view.ParentContentPage.SendDisappearing());

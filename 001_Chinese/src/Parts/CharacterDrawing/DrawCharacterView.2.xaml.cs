@@ -44,9 +44,8 @@ namespace Chinese.Parts.CharacterDrawing
             App.Settings.SessionsTotalWritingWrong += totalWritingWrong;
             App.Settings.SessionsTotalPinyinRight += totalPinyinRight;
             App.Settings.SessionsTotalPinyinWrong += totalPinyinWrong;
-            // Stopwatch ticks are added in place, so each session's time is added to the running
-            // total.
-            App.Settings.SessionsTimeElapsed += Stopwatch?.ElapsedTicks ?? 0;
+            // The session's time, in TimeSpan ticks, is added to the running total.
+            App.Settings.SessionsTimeElapsed += Stopwatch?.Elapsed.Ticks ?? 0;
 
             await App.Settings.Save();
         }
@@ -75,7 +74,7 @@ namespace Chinese.Parts.CharacterDrawing
             // The all-time total always grows. The daily counter is reset first when the stored
             // date string differs from today, so time spent across midnight is credited to the new
             // day.
-            App.Settings.ElapsedTimeTotal += Stopwatch?.ElapsedTicks ?? 0;
+            App.Settings.ElapsedTimeTotal += Stopwatch?.Elapsed.Ticks ?? 0;
 
             if (App.Settings.ElapsedTimeDate != DateTime.Today.ToShortDateString())
             {
@@ -83,7 +82,7 @@ namespace Chinese.Parts.CharacterDrawing
                 App.Settings.ElapsedTime = 0;
             }
 
-            App.Settings.ElapsedTime += Stopwatch?.ElapsedTicks ?? 0;
+            App.Settings.ElapsedTime += Stopwatch?.Elapsed.Ticks ?? 0;
 
             await App.Settings.Save();
         }
