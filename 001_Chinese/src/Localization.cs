@@ -45,6 +45,16 @@ namespace Chinese
         public static Languages CurrentLanguage;
 
         /// <summary>
+        /// The text with its first character in upper case ("true" gives "True").
+        /// </summary>
+        public static string CapitalizeFirstCharacter(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            return char.ToUpper(text[0]) + text.Substring(1);
+        }
+
+        /// <summary>
         /// Runs once, before the first use of any member of this class. Several values read
         /// Device.RuntimePlatform and Utils.FreeWritingMaximum at this moment. Strings are
         /// immutable, so the platform wording and the free-writing number stay fixed for the life
@@ -296,6 +306,11 @@ namespace Chinese
                 SortHistoryByDate = "Trier l'historique par date",
                 Examples = "Exemples",
                 ExampleSentences = "Modèles de phrases",
+                NoWordsFound = "Aucun mot trouvé",
+                See_examples = "Voir les exemples",
+                ViewReferences = "Voir les listes",
+                Element_study = "élément",
+                Alone_character_drawing = "Ordre des traits",
                 Stroke = "trait",
                 UnihanInformation = "Base de données Unihan",
                 Variants = "Variantes",
@@ -771,6 +786,11 @@ namespace Chinese
                 SortHistoryByDate = "Sort history by date",
                 Examples = "Examples",
                 ExampleSentences = "Examples sentences",
+                NoWordsFound = "No words found",
+                See_examples = "See examples",
+                ViewReferences = "See lists",
+                Element_study = "element",
+                Alone_character_drawing = "Stroke order",
                 Stroke = "stroke",
                 UnihanInformation = "Unihan database",
                 Variants = "Variants",

@@ -59,6 +59,34 @@ namespace Chinese
 
         public static bool IsTablet() => Xamarin.Forms.Device.Idiom == TargetIdiom.Tablet;
 
+        /// <summary>
+        /// The element's bounds in the page, its parents' positions added, moved down by yOffset.
+        /// </summary>
+        public static Rectangle GetAbsoluteBounds(VisualElement element, double yOffset = 0)
+        {
+            var x = element.X;
+            var y = element.Y + yOffset;
+            for (var parent = element.Parent as VisualElement; parent != null; parent = parent.Parent as VisualElement)
+            {
+                x += parent.X;
+                y += parent.Y;
+            }
+            return new Rectangle(x, y, element.Width, element.Height);
+        }
+
+        public static System.Drawing.Rectangle ToSystemRectangle(Rectangle rectangle)
+        {
+            return new System.Drawing.Rectangle((int)rectangle.X, (int)rectangle.Y, (int)rectangle.Width, (int)rectangle.Height);
+        }
+
+        /// <summary>
+        /// The version of the installed app, as the store knows it.
+        /// </summary>
+        public static Task<string> GetTrueVersionCode()
+        {
+            return Task.FromResult(App.Version);
+        }
+
         public static bool HasNotch() => DependencyService.Get<IPlatformSpecific>()?.HasNotch() ?? false;
 
         /// <summary>
@@ -188,6 +216,12 @@ namespace Chinese
         }
 
         /// <summary>
+        /// The study of a word that has the found entry's reading (PINYIN2), else the first one.
+        /// </summary>
+        public static DrawingStudy GetStudy(List<DrawingStudy> studies, DictionaryEntry entry) =>
+            studies.FirstOrDefault(x => x.PINYIN2 == entry?.PINYIN2) ?? studies.FirstOrDefault();
+
+        /// <summary>
         /// Takes the words of a session out of the available ones. A session of current elements
         /// takes the current words and the words added today; with addNewWords, and when the
         /// settings add words automatically, new words are added until today's count reaches
@@ -233,6 +267,27 @@ namespace Chinese
             App.Settings.Save().Forget();
         }
 
+        /// <summary>
+        /// Opens a writing or revision session: the message over the screen tells how many items
+        /// the session has (or that there is nothing to study), fades in, stays a second and fades
+        /// out.
+        /// </summary>
+        public static async Task StartMessageAnimation(Grid mainGrid, Grid gridMessage, Grid gridStartMessage, Grid gridStartMessageBackground, Label labelStartMessage, List<DrawingStudy> words)
+        {
+            labelStartMessage.Text = words?.Count > 0 ? words.Count + " " + Localization.Label.Items.ToLower() : Localization.Label.ListStudyEmpty;
+
+            gridMessage.Opacity = 0;
+            gridMessage.IsVisible = true;
+            mainGrid.RaiseChild(gridMessage);
+
+            await Task.WhenAll(gridMessage.FadeTo(1, 250), gridStartMessage.ScaleTo(1.1, 250, Easing.BounceOut));
+            await gridStartMessage.ScaleTo(1, 250);
+            await Task.Delay(1000);
+            await gridMessage.FadeTo(0, 250);
+
+            gridMessage.IsVisible = false;
+        }
+
         #endregion
 
         #region Chinese text and pinyin
@@ -271,6 +326,22 @@ namespace Chinese
             }
             return builder.ToString().Normalize(NormalizationForm.FormC);
         }
+
+        /// <summary>
+        /// Whether the text holds the value, ignoring case ("Nǐ hǎo" holds "nǐ").
+        /// </summary>
+        public static bool ContainsCharacters(this string text, string value) =>
+            text != null && !string.IsNullOrEmpty(value) && text.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
+
+        /// <summary>
+        /// A study id is the trimmed word; blank text has none (null).
+        /// </summary>
+        public static string NormalizeStudyId(this string text) => string.IsNullOrWhiteSpace(text) ? null : text.Trim();
+
+        /// <summary>
+        /// The name of the interface language, as the dictionary's keyboard switch shows it.
+        /// </summary>
+        public static string GetLanguage() => App.Language == Languages.French ? Localization.Language[App.Language].French : Localization.Language[App.Language].English;
 
         public static string CleanStringOfNonDigits(string text) => new string((text ?? "").Where(char.IsDigit).ToArray());
 
@@ -411,6 +482,11 @@ namespace Chinese
         /// </summary>
         public static string XORDecrypt(this string text) => text;
 
+        public static bool IsValidEmail(this string text)
+        {
+            return text != null && Regex.IsMatch(text.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
+
         public static IEnumerable<int> AllIndexesOf(this string text, string value)
         {
             if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(value))
@@ -448,6 +524,11 @@ namespace Chinese
         {
             return page.DisplayActionSheet(title, cancel, destruction, buttons);
         }
+
+        /// <summary>
+        /// Sends a caught exception to the crash reports.
+        /// </summary>
+        public static void ExceptionReport(Exception exception) => Microsoft.AppCenter.Crashes.Crashes.TrackError(exception);
 
         public static void ShowMessage(Page page, string message, string title)
         {

@@ -44,9 +44,8 @@ namespace Chinese.Parts.CharacterDrawing
             App.Settings.SessionsTotalWritingWrong += totalWritingWrong;
             App.Settings.SessionsTotalPinyinRight += totalPinyinRight;
             App.Settings.SessionsTotalPinyinWrong += totalPinyinWrong;
-            // Stopwatch ticks are added in place, so each session's time is added to the running
-            // total.
-            App.Settings.SessionsTimeElapsed += Stopwatch?.ElapsedTicks ?? 0;
+            // The session's time, in TimeSpan ticks, is added to the running total.
+            App.Settings.SessionsTimeElapsed += Stopwatch?.Elapsed.Ticks ?? 0;
 
             await App.Settings.Save();
         }
@@ -75,7 +74,7 @@ namespace Chinese.Parts.CharacterDrawing
             // The all-time total always grows. The daily counter is reset first when the stored
             // date string differs from today, so time spent across midnight is credited to the new
             // day.
-            App.Settings.ElapsedTimeTotal += Stopwatch?.ElapsedTicks ?? 0;
+            App.Settings.ElapsedTimeTotal += Stopwatch?.Elapsed.Ticks ?? 0;
 
             if (App.Settings.ElapsedTimeDate != DateTime.Today.ToShortDateString())
             {
@@ -83,7 +82,7 @@ namespace Chinese.Parts.CharacterDrawing
                 App.Settings.ElapsedTime = 0;
             }
 
-            App.Settings.ElapsedTime += Stopwatch?.ElapsedTicks ?? 0;
+            App.Settings.ElapsedTime += Stopwatch?.Elapsed.Ticks ?? 0;
 
             await App.Settings.Save();
         }
@@ -186,13 +185,15 @@ namespace Chinese.Parts.CharacterDrawing
         private async Task Close()
         {
             // If anything was answered, close goes through the results summary rather than leaving
-            // straight away.
+            // straight away. The session ends there: EndSession saves it once the summary has its
+            // results.
             if (totalPinyinRight > 0 ||
                     totalPinyinWrong > 0 ||
                     totalWritingRight > 0 ||
                     totalWritingWrong > 0)
             {
                 await ShowInformation();
+                EndSession();
             }
             else
             {
@@ -312,7 +313,7 @@ namespace Chinese.Parts.CharacterDrawing
             // Free users are charged one use each time a word is shown, including calls that go on
             // to skip a word. At the limit the subscription message is shown and the screen closes
             // instead of showing the word.
-            if (App.Settings.Subscription == SubscriptionType.None)
+            if (App.Settings.Subscription == Subscriptions.Free)
             {
                 if (App.Settings.FreeWriting >= Utils.FreeWritingMaximum)
                 {
