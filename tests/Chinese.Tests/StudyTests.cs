@@ -185,7 +185,7 @@ namespace Chinese.Tests
             Ui(() => Draw.Navigation.PopAsync(false));
             Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
             App.ADO.DeleteDrawingList(stored.LIST_ID);
-            Ui(() => Draw.LoadLists(null));
+            app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
         }
 
 
@@ -280,6 +280,115 @@ namespace Chinese.Tests
             Assert.Equal("contact@appsupport.example", mail.To.Single());
             Assert.Contains(Localization.Label.RequestList, mail.Subject);
             Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
+        }
+
+        [Fact]
+        public void TheWriteButtonStartsASessionUnlessTheFreeLimitsAreReached()
+        {
+            var write = Ui(() => Descendants<Button>(Lists).First(x => x.Text == Header.ButtonLabel && x.Parent != Draw.FindByName<View>("ButtonFrame")));
+            int sessions = App.Settings.StudySessions;
+            string all = Localization.Language[App.Language].StudyAll + (App.Settings.CurrentElementsCount > 0 ? $" ({App.Settings.CurrentElementsCount})" : "");
+            app.Host.Answers.Enqueue(all);
+            Ui(() => Click(write));
+            Assert.True(app.Host.WaitFor(() => ModalCount() == 1));
+            var session = Ui(() => ((NavigationPage)Draw.Navigation.ModalStack.Last()).CurrentPage);
+            Ui(() => ((IPageController)session).SendAppearing());
+            Assert.IsType<DrawCharacterView>(Ui(() => AppHost.ViewOf(session)));
+            Assert.Equal(sessions + 1, App.Settings.StudySessions);
+            Ui(() => Draw.Navigation.PopModalAsync(false));
+
+            // Free users stop after 20 sessions, and writing after its daily maximum.
+            foreach (var (studySessions, freeWriting) in new[] { (21, 0), (0, Utils.FreeWritingMaximum) })
+            {
+                Ui(() =>
+                {
+                    App.Settings.StudySessions = studySessions;
+                    App.Settings.FreeWriting = freeWriting;
+                    Click(write);
+                });
+                Assert.True(Ui(() => SubscriptionMessageShown()));
+                Assert.Equal(0, ModalCount());
+                Ui(() => CloseSubscriptionMessage());
+            }
+            Ui(() =>
+            {
+                App.Settings.StudySessions = sessions + 1;
+                App.Settings.FreeWriting = 0;
+            });
+        }
+
+        [Fact]
+        public void ServerListsShowTheUnavailablePanelWhenTheServerFailsAndAlertOffline()
+        {
+            Ui(() => Draw.ParentContentPage.SetSelectedSegment(1));
+            string address = Proxy.Connection.BaseAddress;
+            Proxy.Connection.BaseAddress = "http://127.0.0.1:1/wcf/";
+            try
+            {
+                Ui(() => Activate(Draw.ParentContentPage, "restart"));
+                Assert.True(app.Host.WaitFor(() => Draw.FindByName<View>("GridServerUnavailable").IsVisible));
+            }
+            finally
+            {
+                Proxy.Connection.BaseAddress = address;
+            }
+            Plugin.Connectivity.CrossConnectivity.Current.IsConnected = false;
+            try
+            {
+                Ui(() => Activate(Draw.ParentContentPage, "restart"));
+                Assert.Contains(Localization.Language[App.Language].NetworkConnection + ": " + Localization.Language[App.Language].NetworkNoConnection, app.Host.Dialogs);
+            }
+            finally
+            {
+                Plugin.Connectivity.CrossConnectivity.Current.IsConnected = true;
+            }
+            Ui(() => Activate(Draw.ParentContentPage, "restart"));
+            Assert.True(app.Host.WaitFor(() => !Draw.FindByName<View>("GridServerUnavailable").IsVisible && Draw.FindByName<CustomListView>("listViewServerLists").DataSource.Items.Count == 3));
+            Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
+        }
+
+        [Fact]
+        public void AnOutdatedDownloadedListIsUpdatedProtectedListsUnlockAndProgressResets()
+        {
+            // A copy of a server list, older than the server's.
+            var greetings = new DrawingList { NAME = "Old greetings", GROUP_NAME = "HSK", UUID = "4f4e741e-fd4e-4410-bc6f-894d98759228", DATE_UPDATE = 1, DATE_CREATION = 1, STUDY = true };
+            greetings.LIST_ID = App.ADO.InsertDrawingLists(greetings);
+            App.ADO.AddDrawingStudy(greetings.LIST_ID, "你好", null);
+            app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
+            Assert.True(app.Host.WaitFor(() => List("Old greetings")?.UpdateAvailable == true));
+
+            Subscribed(() =>
+            {
+                // Its page offers the update, which takes the server's words.
+                var page = OpenList("Old greetings");
+                var update = Ui(() => Descendants<Button>(page.FindByName<CustomListView>("listViewWords")).Single(x => x.Text == Localization.Language[App.Language].Update));
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].UpdateConfirmation);
+                Ui(() => Click(update));
+                Assert.True(app.Host.WaitFor(() => Words("Old greetings").Count == 10));
+                Assert.False(StoredList("Old greetings").DATE_UPDATE == 1);
+                Ui(() => Draw.Navigation.PopAsync(false));
+
+                // The protected list's edition is read-only until unlocked.
+                Ui(() => Lists.SwipeItem(List("Old greetings"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+                var edition = TopModal<StudyListViewEdition>();
+                Assert.True(Ui(() => edition.FindByName<Editor>("entryWords").IsReadOnly));
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].ListEditable);
+                Ui(() => Activate(edition.ParentContentPage, "unlock"));
+                Assert.True(app.Host.WaitFor(() => string.IsNullOrEmpty(StoredList("Old greetings").UUID) && ModalCount() == 0));
+
+                // Reset clears the words' scores.
+                var connection = Classes.ADO.GetConnection();
+                connection.Execute("UPDATE DRAWING_STUDY SET DRAWING_LEVEL = 5 WHERE STUDY_ID = '再见'");
+                connection.CloseConnection();
+                Ui(() => Lists.SwipeItem(List("Old greetings"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+                edition = TopModal<StudyListViewEdition>();
+                app.Host.Answers.Enqueue(Localization.Language[App.Language].ResetProgression);
+                Ui(() => Activate(edition.ParentContentPage, "refresh"));
+                Assert.True(app.Host.WaitFor(() => App.ADO.GetDrawingStudiesFromId("再见")[0].DRAWING_LEVEL == 0));
+                Ui(() => Draw.Navigation.PopModalAsync(false));
+            });
+            App.ADO.DeleteDrawingList(StoredList("Old greetings").LIST_ID);
+            app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
         }
 
         #region Helpers
