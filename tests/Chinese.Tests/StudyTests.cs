@@ -1,11 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Chinese.Host;
 using Chinese.Parts.CharacterDrawing;
+using Chinese.Parts.CharacterDrawing.Views;
 using Chinese.Parts.Classes;
+using Syncfusion.SfChart.XForms;
+using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xunit;
+using Swipe = Syncfusion.ListView.XForms.SwipeDirection;
 
 namespace Chinese.Tests
 {
@@ -30,27 +37,24 @@ namespace Chinese.Tests
         {
             var firstWords = Ui(() => List("First words"));
             Assert.Equal(13, firstWords.ENTRY_COUNT);
-            Assert.Equal(13, Ui(() => Lists.DataSource.Items.OfType<DrawingList>().Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT));
-            Assert.Contains(Ui(() => Lists.DataSource.Items.OfType<DrawingList>().Select(x => x.ListType).ToList()), x => x == DrawingListType.Current);
+            Assert.Equal(13, Ui(() => AllCount()));
+            Assert.NotNull(Ui(() => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.ListType == DrawingListType.Current)));
             Assert.Equal("0%", Ui(() => Header.ProgressLabel1));
 
             // The list's switch turns its study off, in the database too, and back on.
             Ui(() => Descendants<Switch>(ItemView(Lists, firstWords)).Single().IsToggled = false);
-            Assert.True(app.Host.WaitFor(() => !Header.ButtonEnabled && StoredList("First words").STUDY == false
-                && Lists.DataSource.Items.OfType<DrawingList>().Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT == 0));
+            Wait((() => !Header.ButtonEnabled && StoredList("First words").STUDY == false
+                && AllCount() == 0));
             Ui(() => Descendants<Switch>(ItemView(Lists, firstWords)).Single().IsToggled = true);
-            Assert.True(app.Host.WaitFor(() => Header.ButtonEnabled && StoredList("First words").STUDY));
+            Wait(() => Header.ButtonEnabled && StoredList("First words").STUDY);
             app.Host.WaitIdle();
         }
 
-
         [Fact]
-        public void ListsAreCreatedFromTypedWordsEditedDuplicatedResetAndDeleted()
+        public void ListsAreCreatedFromTypedWordsEditedDuplicatedAndDeleted()
         {
             // Free users meet the subscription message.
-            Ui(() => Activate(Draw.ParentContentPage, "add"));
-            Assert.True(Ui(() => SubscriptionMessageShown()));
-            Ui(() => CloseSubscriptionMessage());
+            FreeUsersMeetTheSubscriptionMessage(() => Activate(Draw.ParentContentPage, "add"));
 
             Subscribed(() =>
             {
@@ -63,39 +67,38 @@ namespace Chinese.Tests
                     edition.FindByName<Editor>("entryWords").Text = "你好 猫 (mao1) 中国";
                     Click(edition.FindByName<Button>("buttonOK"));
                 });
-                Assert.True(app.Host.WaitFor(() => List("Animals")?.ENTRY_COUNT == 2 && ModalCount() == 0));
+                Wait(() => List("Animals")?.ENTRY_COUNT == 2 && ModalCount() == 0);
                 Assert.Contains(app.Host.Dialogs, x => x.EndsWith("(1): 猫"));
                 Assert.Equal(new[] { "中国", "你好" }, Words("Animals"));
 
                 // Edited from its swipe: the words are rewritten.
-                Ui(() => Lists.SwipeItem(List("Animals"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+                Ui(() => Lists.SwipeItem(List("Animals"), Swipe.Right, 150));
                 edition = TopModal<StudyListViewEdition>();
                 Ui(() =>
                 {
                     edition.FindByName<Editor>("entryWords").Text = "谢谢 再见 中国";
                     Click(edition.FindByName<Button>("buttonOK"));
                 });
-                Assert.True(app.Host.WaitFor(() => ModalCount() == 0 && Words("Animals").Count == 3));
+                Wait(() => ModalCount() == 0 && Words("Animals").Count == 3);
 
                 // Duplicated and reset from the edition's toolbar.
-                Ui(() => Lists.SwipeItem(List("Animals"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].ListDuplicate);
+                Ui(() => Lists.SwipeItem(List("Animals"), Swipe.Right, 150));
+                app.Host.Answers.Enqueue(Text.ListDuplicate);
                 var page = TopModal<StudyListViewEdition>().ParentContentPage;
                 Ui(() => Activate(page, "duplicate"));
                 string copy = "Animals - " + Localization.Label.ListCopy;
-                Assert.True(app.Host.WaitFor(() => List(copy) != null && ModalCount() == 0));
+                Wait(() => List(copy) != null && ModalCount() == 0);
                 Assert.Equal(3, Words(copy).Count);
 
                 // Deleted from its left swipe.
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].DeleteList);
-                Ui(() => Lists.SwipeItem(List(copy), Syncfusion.ListView.XForms.SwipeDirection.Left, 150));
-                Assert.True(app.Host.WaitFor(() => List(copy) == null && StoredList(copy) == null));
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].DeleteList);
-                Ui(() => Lists.SwipeItem(List("Animals"), Syncfusion.ListView.XForms.SwipeDirection.Left, 150));
-                Assert.True(app.Host.WaitFor(() => List("Animals") == null && StoredList("Animals") == null));
+                app.Host.Answers.Enqueue(Text.DeleteList);
+                Ui(() => Lists.SwipeItem(List(copy), Swipe.Left, 150));
+                Wait(() => List(copy) == null && StoredList(copy) == null);
+                app.Host.Answers.Enqueue(Text.DeleteList);
+                Ui(() => Lists.SwipeItem(List("Animals"), Swipe.Left, 150));
+                Wait(() => List("Animals") == null && StoredList("Animals") == null);
             });
         }
-
 
         [Fact]
         public void AListsPageShowsWordsAndCharactersSearchesExcludesAndRemovesWords()
@@ -106,20 +109,20 @@ namespace Chinese.Tests
             Assert.Equal(13, Ui(() => words.DataSource.Items.Count));
 
             // The characters tab holds each character of the words once.
-            Ui(() => page.FindByName<Syncfusion.XForms.Buttons.SfSegmentedControl>("TabView").SelectedIndex = 1);
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
             var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
-            Assert.True(app.Host.WaitFor(() => characters.DataSource.Items.Count > 0));
+            Wait(() => characters.DataSource.Items.Count > 0);
             var shown = Ui(() => characters.DataSource.Items.OfType<DrawingStudy>().Select(x => x.WORD).ToList());
             Assert.All(shown, x => Assert.Equal(1, x.Length));
             Assert.Equal(shown.Count, shown.Distinct().Count());
             Assert.Contains("你", shown);
-            Ui(() => page.FindByName<Syncfusion.XForms.Buttons.SfSegmentedControl>("TabView").SelectedIndex = 0);
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 0);
 
             // A search matches the translation.
             Ui(() => page.FindByName<DoneSearchBar>("searchBar").Text = "hello");
-            Assert.True(app.Host.WaitFor(() => words.DataSource.DisplayItems.OfType<DrawingStudy>().Select(x => x.WORD).SequenceEqual(new[] { "你好" })));
+            Wait(() => words.DataSource.DisplayItems.OfType<DrawingStudy>().Select(x => x.WORD).SequenceEqual(new[] { "你好" }));
             Ui(() => page.FindByName<DoneSearchBar>("searchBar").Text = "");
-            Assert.True(app.Host.WaitFor(() => words.DataSource.DisplayItems.OfType<DrawingStudy>().Count() == 13));
+            Wait(() => words.DataSource.DisplayItems.OfType<DrawingStudy>().Count() == 13);
 
             // In edit mode a tap excludes a word, in the database too.
             var study = Ui(() => words.DataSource.Items.OfType<DrawingStudy>().First(x => x.WORD == "老师"));
@@ -131,25 +134,30 @@ namespace Chinese.Tests
             Ui(() => Activate(page.ParentContentPage, "ok"));
 
             // A right swipe removes a word from the list.
-            app.Host.Answers.Enqueue(Localization.Language[App.Language].RemoveItem);
-            Ui(() => words.SwipeItem(study, Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
-            Assert.True(app.Host.WaitFor(() => !Words("First words").Contains("老师") && words.DataSource.Items.Count == 12));
+            app.Host.Answers.Enqueue(Text.RemoveItem);
+            Ui(() => words.SwipeItem(study, Swipe.Right, 150));
+            Wait(() => !Words("First words").Contains("老师") && words.DataSource.Items.Count == 12);
             App.ADO.AddDrawingStudy(StoredList("First words").LIST_ID, "老师", null);
+
+            // The state button takes the list out of study and back.
+            Ui(() => Click(Descendants<Button>(words).Single(x => x.ClassId == Localization.Label.ListStateActive)));
+            Wait(() => !StoredList("First words").STUDY && Descendants<Button>(words).Any(x => x.ClassId == Localization.Label.ListStateInactive));
+            Ui(() => Click(Descendants<Button>(words).Single(x => x.ClassId == Localization.Label.ListStateInactive)));
+            Wait(() => StoredList("First words").STUDY && Header.ButtonEnabled);
 
             // A tap opens the word's details.
             Ui(() => words.TapItem(words.DataSource.Items.OfType<DrawingStudy>().First()));
-            Assert.True(app.Host.WaitFor(() => Draw.Navigation.ModalStack.LastOrDefault() is NavigationPage top && top.CurrentPage is Parts.CharacterDrawing.Views.WordDetailsView));
+            Wait(() => Draw.Navigation.ModalStack.LastOrDefault() is NavigationPage top && top.CurrentPage is WordDetailsView);
             Ui(() => Draw.Navigation.PopModalAsync(false));
             Ui(() => Draw.Navigation.PopAsync(false));
         }
 
-
         [Fact]
         public void TheServerSegmentListsTheServersListsAndDownloadsOne()
         {
-            Ui(() => Draw.ParentContentPage.SetSelectedSegment(1));
+            Segment(1);
             var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
-            Assert.True(app.Host.WaitFor(() => server.DataSource.Items.Count == 3));
+            Wait(() => server.DataSource.Items.Count == 3);
             Assert.Equal("3", Ui(() => ((HeaderData)server.BindingContext).TodayValue));
 
             // A server list's page shows the words the server sends.
@@ -160,77 +168,72 @@ namespace Chinese.Tests
                 server.TapItem(greetings);
                 return (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last());
             });
-            Ui(() => ((IPageController)page.ParentContentPage).SendAppearing());
+            Appear(page.ParentContentPage);
             var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
-            Assert.True(app.Host.WaitFor(() => words.DataSource.Items.Count == 10));
-            var download = Ui(() => Descendants<Button>(words).Single(x => x.Text == Localization.Language[App.Language].DownloadAudio));
+            Wait(() => words.DataSource.Items.Count == 10);
+            var download = Ui(() => Descendants<Button>(words).Single(x => x.Text == Text.DownloadAudio));
 
             // Downloading is for subscribers.
-            Ui(() => Click(download));
-            Assert.True(Ui(() => SubscriptionMessageShown()));
-            Ui(() => CloseSubscriptionMessage());
+            FreeUsersMeetTheSubscriptionMessage(() => Click(download));
             Subscribed(() =>
             {
                 Ui(() => Click(download));
                 var popup = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Last());
-                var dialog = Ui(() => (Parts.CharacterDrawing.Views.DownloadStudyListView)((GroupView)popup.Content).View);
+                var dialog = Ui(() => (DownloadStudyListView)((GroupView)popup.Content).View);
                 Ui(() => Click(dialog.FindByName<Button>("okButton")));
-                Assert.True(app.Host.WaitFor(() => App.ADO.GetDrawingLists().Any(x => x.UUID == greetings.UUID) && List("HSK 1 — Greetings") != null));
+                Wait(() => App.ADO.GetDrawingLists().Any(x => x.UUID == greetings.UUID) && List("HSK 1 — Greetings") != null);
             });
             var stored = App.ADO.GetDrawingLists().Single(x => x.UUID == greetings.UUID);
             Assert.Equal(10, App.ADO.GetDrawingStudies(stored, true).Select(x => x.WORD).Distinct().Count());
-            Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(app.Server.Service.DownloadsFile)));
-            Assert.Contains(greetings.UUID, System.IO.File.ReadAllText(app.Server.Service.DownloadsFile));
+            Wait(() => File.Exists(app.Server.Service.DownloadsFile));
+            Assert.Contains(greetings.UUID, File.ReadAllText(app.Server.Service.DownloadsFile));
 
             Ui(() => Draw.Navigation.PopAsync(false));
-            Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
+            Segment(0);
             App.ADO.DeleteDrawingList(stored.LIST_ID);
-            app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
+            Reload();
         }
-
 
         [Fact]
         public void ExportWritesAPdfACsvAndAnEmail()
         {
             var page = OpenList("First words");
-            string downloads = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageFolder, "Download");
+            string downloads = Path.Combine(Android.OS.Environment.ExternalStorageFolder, "Download");
 
             // The items as a PDF (one page, pinyin and translations drawn) and as a CSV.
-            var export = OpenExport(page, Localization.Language[App.Language].ExportItems);
+            var export = OpenExport(page, Text.ExportItems);
             Subscribed(() =>
             {
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].ExportPDF);
+                app.Host.Answers.Enqueue(Text.ExportPDF);
                 Ui(() => Click(export.FindByName<Button>("exportButton")));
-                Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(System.IO.Path.Combine(downloads, "First words.pdf"))));
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].ExportCSV);
+                Wait(() => File.Exists(Path.Combine(downloads, "First words.pdf")));
+                app.Host.Answers.Enqueue(Text.ExportCSV);
                 Ui(() => Click(export.FindByName<Button>("exportButton")));
-                Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(System.IO.Path.Combine(downloads, "First words.csv"))));
+                Wait(() => File.Exists(Path.Combine(downloads, "First words.csv")));
             });
-            var (pages, texts) = ReadPdf(System.IO.Path.Combine(downloads, "First words.pdf"));
+            var (pages, texts) = ReadPdf(Path.Combine(downloads, "First words.pdf"));
             Assert.Equal(1, pages);
             Assert.Contains("nǐ hǎo", texts);
             Assert.Contains("hello,hi", texts);
-            Assert.Contains("你好;nǐ hǎo;hello,hi;", System.IO.File.ReadAllLines(System.IO.Path.Combine(downloads, "First words.csv")));
+            Assert.Contains("你好;nǐ hǎo;hello,hi;", File.ReadAllLines(Path.Combine(downloads, "First words.csv")));
 
             // Free users meet the subscription message, and the export closes.
-            Ui(() => Click(export.FindByName<Button>("exportButton")));
-            Assert.True(Ui(() => SubscriptionMessageShown()));
-            Ui(() => CloseSubscriptionMessage());
-            Assert.True(app.Host.WaitFor(() => ModalCount() == 0));
+            FreeUsersMeetTheSubscriptionMessage(() => Click(export.FindByName<Button>("exportButton")));
+            Wait(() => ModalCount() == 0);
 
             // A writing sheet of the list's characters.
-            System.IO.File.Delete(System.IO.Path.Combine(downloads, "First words.pdf"));
-            export = OpenExport(page, Localization.Language[App.Language].ExportWritingSheet);
+            File.Delete(Path.Combine(downloads, "First words.pdf"));
+            export = OpenExport(page, Text.ExportWritingSheet);
             Subscribed(() =>
             {
                 Ui(() => Click(export.FindByName<Button>("exportButton")));
-                Assert.True(app.Host.WaitFor(() => System.IO.File.Exists(System.IO.Path.Combine(downloads, "First words.pdf"))));
+                Wait(() => File.Exists(Path.Combine(downloads, "First words.pdf")));
             });
-            Assert.True(ReadPdf(System.IO.Path.Combine(downloads, "First words.pdf")).Pages >= 1);
+            Assert.True(ReadPdf(Path.Combine(downloads, "First words.pdf")).Pages >= 1);
             Ui(() => Draw.Navigation.PopModalAsync(false));
 
             // An e-mail of the words, one per line.
-            app.Host.Answers.Enqueue(Localization.Language[App.Language].ExportMail);
+            app.Host.Answers.Enqueue(Text.ExportMail);
             Ui(() => Activate(page.ParentContentPage, "share"));
             Assert.Contains("\r\n你好", Xamarin.Essentials.Email.Composed.Last().Body);
             Ui(() => Draw.Navigation.PopAsync(false));
@@ -247,39 +250,36 @@ namespace Chinese.Tests
 
             // Free users meet the subscription message.
             OpenStatisticsFromTheDrawer();
-            Assert.True(Ui(() => SubscriptionMessageShown()));
-            Ui(() => CloseSubscriptionMessage());
+            SubscriptionMessageIsShownAndClosed();
 
             Subscribed(() => OpenStatisticsFromTheDrawer());
-            var statistics = TopModal<Parts.CharacterDrawing.Views.StatisticsView>();
-            var right = Ui(() => statistics.FindByName<Syncfusion.SfChart.XForms.ChartSeries>("SeriesCountWritingRight"));
-            Assert.True(app.Host.WaitFor(() => right.Points.Count >= 2));
+            var statistics = TopModal<StatisticsView>();
+            var right = Ui(() => statistics.FindByName<ChartSeries>("SeriesCountWritingRight"));
+            Wait(() => right.Points.Count >= 2);
             var day = Ui(() => right.Points.Single(x => (string)x.XValue == "2 Jan.\r\n2020"));
             Assert.Equal(5, day.YValue);
-            Assert.Contains(Ui(() => statistics.FindByName<Syncfusion.SfChart.XForms.ChartSeries>("SeriesCountPinyinWrong").Points), x => x.YValue == 4);
+            Assert.Contains(Ui(() => statistics.FindByName<ChartSeries>("SeriesCountPinyinWrong").Points), x => x.YValue == 4);
             Assert.False(Ui(() => statistics.FindByName<Label>("tbNoDataCombined").IsVisible));
 
             // Months hold no history: the charts give way to the "no data" text.
-            Ui(() => statistics.FindByName<Syncfusion.XForms.Buttons.SfSegmentedControl>("TabView").SelectedIndex = 1);
-            Assert.True(app.Host.WaitFor(() => statistics.FindByName<Label>("tbNoDataCombined").IsVisible && !statistics.FindByName<View>("chartCombined").IsVisible));
+            Ui(() => statistics.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
+            Wait(() => statistics.FindByName<Label>("tbNoDataCombined").IsVisible && !statistics.FindByName<View>("chartCombined").IsVisible);
             Ui(() => Draw.Navigation.PopModalAsync(false));
         }
 
         [Fact]
         public void AListIsRequestedByEmailFromTheServerSegment()
         {
-            Ui(() => Draw.ParentContentPage.SetSelectedSegment(1));
+            Segment(1);
             var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
             var request = Ui(() => Descendants<Button>(server).Single(x => x.Text == Localization.Label.RequestList));
-            Ui(() => Click(request));
-            Assert.True(Ui(() => SubscriptionMessageShown()));
-            Ui(() => CloseSubscriptionMessage());
+            FreeUsersMeetTheSubscriptionMessage(() => Click(request));
 
             Subscribed(() => Ui(() => Click(request)));
             var mail = Xamarin.Essentials.Email.Composed.Last();
             Assert.Equal("contact@appsupport.example", mail.To.Single());
             Assert.Contains(Localization.Label.RequestList, mail.Subject);
-            Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
+            Segment(0);
         }
 
         [Fact]
@@ -287,12 +287,12 @@ namespace Chinese.Tests
         {
             var write = Ui(() => Descendants<Button>(Lists).First(x => x.Text == Header.ButtonLabel && x.Parent != Draw.FindByName<View>("ButtonFrame")));
             int sessions = App.Settings.StudySessions;
-            string all = Localization.Language[App.Language].StudyAll + (App.Settings.CurrentElementsCount > 0 ? $" ({App.Settings.CurrentElementsCount})" : "");
+            string all = Text.StudyAll + (App.Settings.CurrentElementsCount > 0 ? $" ({App.Settings.CurrentElementsCount})" : "");
             app.Host.Answers.Enqueue(all);
             Ui(() => Click(write));
-            Assert.True(app.Host.WaitFor(() => ModalCount() == 1));
+            Wait(() => ModalCount() == 1);
             var session = Ui(() => ((NavigationPage)Draw.Navigation.ModalStack.Last()).CurrentPage);
-            Ui(() => ((IPageController)session).SendAppearing());
+            Appear(session);
             Assert.IsType<DrawCharacterView>(Ui(() => AppHost.ViewOf(session)));
             Assert.Equal(sessions + 1, App.Settings.StudySessions);
             Ui(() => Draw.Navigation.PopModalAsync(false));
@@ -300,33 +300,23 @@ namespace Chinese.Tests
             // Free users stop after 20 sessions, and writing after its daily maximum.
             foreach (var (studySessions, freeWriting) in new[] { (21, 0), (0, Utils.FreeWritingMaximum) })
             {
-                Ui(() =>
-                {
-                    App.Settings.StudySessions = studySessions;
-                    App.Settings.FreeWriting = freeWriting;
-                    Click(write);
-                });
-                Assert.True(Ui(() => SubscriptionMessageShown()));
+                Ui(() => (App.Settings.StudySessions, App.Settings.FreeWriting) = (studySessions, freeWriting));
+                FreeUsersMeetTheSubscriptionMessage(() => Click(write));
                 Assert.Equal(0, ModalCount());
-                Ui(() => CloseSubscriptionMessage());
             }
-            Ui(() =>
-            {
-                App.Settings.StudySessions = sessions + 1;
-                App.Settings.FreeWriting = 0;
-            });
+            Ui(() => (App.Settings.StudySessions, App.Settings.FreeWriting) = (sessions + 1, 0));
         }
 
         [Fact]
         public void ServerListsShowTheUnavailablePanelWhenTheServerFailsAndAlertOffline()
         {
-            Ui(() => Draw.ParentContentPage.SetSelectedSegment(1));
+            Segment(1);
             string address = Proxy.Connection.BaseAddress;
             Proxy.Connection.BaseAddress = "http://127.0.0.1:1/wcf/";
             try
             {
                 Ui(() => Activate(Draw.ParentContentPage, "restart"));
-                Assert.True(app.Host.WaitFor(() => Draw.FindByName<View>("GridServerUnavailable").IsVisible));
+                Wait(() => Draw.FindByName<View>("GridServerUnavailable").IsVisible);
             }
             finally
             {
@@ -336,15 +326,15 @@ namespace Chinese.Tests
             try
             {
                 Ui(() => Activate(Draw.ParentContentPage, "restart"));
-                Assert.Contains(Localization.Language[App.Language].NetworkConnection + ": " + Localization.Language[App.Language].NetworkNoConnection, app.Host.Dialogs);
+                Assert.Contains(Text.NetworkConnection + ": " + Text.NetworkNoConnection, app.Host.Dialogs);
             }
             finally
             {
                 Plugin.Connectivity.CrossConnectivity.Current.IsConnected = true;
             }
             Ui(() => Activate(Draw.ParentContentPage, "restart"));
-            Assert.True(app.Host.WaitFor(() => !Draw.FindByName<View>("GridServerUnavailable").IsVisible && Draw.FindByName<CustomListView>("listViewServerLists").DataSource.Items.Count == 3));
-            Ui(() => Draw.ParentContentPage.SetSelectedSegment(0));
+            Wait(() => !Draw.FindByName<View>("GridServerUnavailable").IsVisible && Draw.FindByName<CustomListView>("listViewServerLists").DataSource.Items.Count == 3);
+            Segment(0);
         }
 
         [Fact]
@@ -354,44 +344,71 @@ namespace Chinese.Tests
             var greetings = new DrawingList { NAME = "Old greetings", GROUP_NAME = "HSK", UUID = "4f4e741e-fd4e-4410-bc6f-894d98759228", DATE_UPDATE = 1, DATE_CREATION = 1, STUDY = true };
             greetings.LIST_ID = App.ADO.InsertDrawingLists(greetings);
             App.ADO.AddDrawingStudy(greetings.LIST_ID, "你好", null);
-            app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
-            Assert.True(app.Host.WaitFor(() => List("Old greetings")?.UpdateAvailable == true));
+            Reload();
+            Wait(() => List("Old greetings")?.UpdateAvailable == true);
 
             Subscribed(() =>
             {
                 // Its page offers the update, which takes the server's words.
                 var page = OpenList("Old greetings");
-                var update = Ui(() => Descendants<Button>(page.FindByName<CustomListView>("listViewWords")).Single(x => x.Text == Localization.Language[App.Language].Update));
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].UpdateConfirmation);
+                var update = Ui(() => Descendants<Button>(page.FindByName<CustomListView>("listViewWords")).Single(x => x.Text == Text.Update));
+                app.Host.Answers.Enqueue(Text.UpdateConfirmation);
                 Ui(() => Click(update));
-                Assert.True(app.Host.WaitFor(() => Words("Old greetings").Count == 10));
+                Wait(() => Words("Old greetings").Count == 10);
                 Assert.False(StoredList("Old greetings").DATE_UPDATE == 1);
                 Ui(() => Draw.Navigation.PopAsync(false));
 
                 // The protected list's edition is read-only until unlocked.
-                Ui(() => Lists.SwipeItem(List("Old greetings"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+                Ui(() => Lists.SwipeItem(List("Old greetings"), Swipe.Right, 150));
                 var edition = TopModal<StudyListViewEdition>();
                 Assert.True(Ui(() => edition.FindByName<Editor>("entryWords").IsReadOnly));
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].ListEditable);
+                app.Host.Answers.Enqueue(Text.ListEditable);
                 Ui(() => Activate(edition.ParentContentPage, "unlock"));
-                Assert.True(app.Host.WaitFor(() => string.IsNullOrEmpty(StoredList("Old greetings").UUID) && ModalCount() == 0));
+                Wait(() => string.IsNullOrEmpty(StoredList("Old greetings").UUID) && ModalCount() == 0);
 
                 // Reset clears the words' scores.
                 var connection = Classes.ADO.GetConnection();
                 connection.Execute("UPDATE DRAWING_STUDY SET DRAWING_LEVEL = 5 WHERE STUDY_ID = '再见'");
                 connection.CloseConnection();
-                Ui(() => Lists.SwipeItem(List("Old greetings"), Syncfusion.ListView.XForms.SwipeDirection.Right, 150));
+                Ui(() => Lists.SwipeItem(List("Old greetings"), Swipe.Right, 150));
                 edition = TopModal<StudyListViewEdition>();
-                app.Host.Answers.Enqueue(Localization.Language[App.Language].ResetProgression);
+                app.Host.Answers.Enqueue(Text.ResetProgression);
                 Ui(() => Activate(edition.ParentContentPage, "refresh"));
-                Assert.True(app.Host.WaitFor(() => App.ADO.GetDrawingStudiesFromId("再见")[0].DRAWING_LEVEL == 0));
+                Wait(() => App.ADO.GetDrawingStudiesFromId("再见")[0].DRAWING_LEVEL == 0);
                 Ui(() => Draw.Navigation.PopModalAsync(false));
             });
             App.ADO.DeleteDrawingList(StoredList("Old greetings").LIST_ID);
-            app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
+            Reload();
         }
 
         #region Helpers
+
+        private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));
+
+        private void FreeUsersMeetTheSubscriptionMessage(Action open)
+        {
+            Ui(open);
+            SubscriptionMessageIsShownAndClosed();
+        }
+
+        private void SubscriptionMessageIsShownAndClosed()
+        {
+            Assert.True(Ui(() => Forms9Patch.PopupBase.VisiblePopups.Any(x => x.Content is GroupView group && group.View is Parts.Parameters.Views.SubscriptionMessageView)));
+            Ui(() => Forms9Patch.PopupBase.VisiblePopups.ToList().ForEach(x => x.IsVisible = false));
+        }
+
+        private void Segment(int index) => Ui(() => Draw.ParentContentPage.SetSelectedSegment(index));
+
+        private void Reload() => app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
+
+        /// <summary>
+        /// The page appears, as the platform tells it once shown.
+        /// </summary>
+        private void Appear(Page page) => Ui(() => ((IPageController)page).SendAppearing());
+
+        private static int AllCount() => Lists.DataSource.Items.OfType<DrawingList>().Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT;
+
+        private static LanguageData Text => Localization.Language[App.Language];
 
         private static DrawView Draw => HomePage.DrawView;
 
@@ -409,22 +426,21 @@ namespace Chinese.Tests
         private StudyListView OpenList(string name)
         {
             Ui(() => Lists.TapItem(List(name)));
-            Assert.True(app.Host.WaitFor(() => AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()) is StudyListView));
+            Wait(() => AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()) is StudyListView);
             app.Host.Layout();
             var page = Ui(() => (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()));
-            // The page appears, as the platform tells it once shown.
-            Ui(() => ((IPageController)page.ParentContentPage).SendAppearing());
-            Assert.True(app.Host.WaitFor(() => !page.FindByName<WaitingIndicator>("ActivityIndicator1").IsVisible && page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count > 0));
+            Appear(page.ParentContentPage);
+            Wait(() => !page.FindByName<WaitingIndicator>("ActivityIndicator1").IsVisible && page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count > 0);
             return page;
         }
 
-        private Parts.CharacterDrawing.Views.ExportView OpenExport(StudyListView page, string kind)
+        private ExportView OpenExport(StudyListView page, string kind)
         {
             app.Host.Answers.Enqueue(kind);
             Ui(() => Activate(page.ParentContentPage, "share"));
-            var export = TopModal<Parts.CharacterDrawing.Views.ExportView>();
-            Ui(() => ((IPageController)export.ParentContentPage).SendAppearing());
-            Assert.True(app.Host.WaitFor(() => export.FindByName<Syncfusion.SfPdfViewer.XForms.SfPdfViewer>("pdfViewerControl").InputFileStream != null));
+            var export = TopModal<ExportView>();
+            Appear(export.ParentContentPage);
+            Wait(() => export.FindByName<Syncfusion.SfPdfViewer.XForms.SfPdfViewer>("pdfViewerControl").InputFileStream != null);
             return export;
         }
 
@@ -434,45 +450,42 @@ namespace Chinese.Tests
         /// </summary>
         private static (int Pages, List<string> Texts) ReadPdf(string file)
         {
-            byte[] pdf = System.IO.File.ReadAllBytes(file);
+            byte[] pdf = File.ReadAllBytes(file);
             string raw = System.Text.Encoding.Latin1.GetString(pdf);
             var streams = new List<string>();
-            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(raw, "(?<!end)stream\r?\n"))
+            foreach (Match m in Regex.Matches(raw, "(?<!end)stream\r?\n"))
             {
                 int start = m.Index + m.Length;
                 try
                 {
-                    using var input = new System.IO.Compression.ZLibStream(new System.IO.MemoryStream(pdf, start, raw.IndexOf("endstream", start, StringComparison.Ordinal) - start), System.IO.Compression.CompressionMode.Decompress);
-                    using var output = new System.IO.MemoryStream();
+                    using var input = new ZLibStream(new MemoryStream(pdf, start, raw.IndexOf("endstream", start, StringComparison.Ordinal) - start), CompressionMode.Decompress);
+                    using var output = new MemoryStream();
                     input.CopyTo(output);
                     streams.Add(System.Text.Encoding.Latin1.GetString(output.ToArray()));
                 }
-                catch (System.IO.InvalidDataException)
+                catch (InvalidDataException)
                 {
                 }
             }
+            // bfchar lines map a code, bfrange lines a run of codes.
             var maps = streams.Where(x => x.Contains("begincmap")).Select(cmap =>
             {
                 var map = new Dictionary<int, char>();
-                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(cmap, "^<(\\w{4})> <(\\w{4})>$", System.Text.RegularExpressions.RegexOptions.Multiline))
+                foreach (Match m in Regex.Matches(cmap, @"^<(\w{4})> <(\w{4})>(?: <(\w{4})>)?$", RegexOptions.Multiline))
                 {
-                    map[Convert.ToInt32(m.Groups[1].Value, 16)] = (char)Convert.ToInt32(m.Groups[2].Value, 16);
-                }
-                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(cmap, "^<(\\w{4})> <(\\w{4})> <(\\w{4})>$", System.Text.RegularExpressions.RegexOptions.Multiline))
-                {
-                    int first = Convert.ToInt32(m.Groups[1].Value, 16);
-                    for (int code = first; code <= Convert.ToInt32(m.Groups[2].Value, 16); code++)
+                    int[] v = m.Groups.Values.Skip(1).Where(g => g.Success).Select(g => Convert.ToInt32(g.Value, 16)).ToArray();
+                    for (int code = v[0]; code <= (v.Length == 3 ? v[1] : v[0]); code++)
                     {
-                        map[code] = (char)(Convert.ToInt32(m.Groups[3].Value, 16) + code - first);
+                        map[code] = (char)(v[^1] + code - v[0]);
                     }
                 }
                 return map;
             }).ToList();
-            var texts = streams.SelectMany(x => System.Text.RegularExpressions.Regex.Matches(x, "<(\\w+)> Tj").Select(m => m.Groups[1].Value))
+            var texts = streams.SelectMany(x => Regex.Matches(x, @"<(\w+)> Tj").Select(m => m.Groups[1].Value))
                 .SelectMany(hex => maps.Select(map => new string(Enumerable.Range(0, hex.Length / 4)
-                    .Select(i => map.TryGetValue(Convert.ToInt32(hex.Substring(i * 4, 4), 16), out char c) ? c : '\uFFFD').ToArray())))
+                    .Select(i => map.GetValueOrDefault(Convert.ToInt32(hex.Substring(i * 4, 4), 16), '?')).ToArray())))
                 .ToList();
-            return (System.Text.RegularExpressions.Regex.Matches(raw, "/Type /Page\n").Count, texts);
+            return (Regex.Matches(raw, "/Type /Page\n").Count, texts);
         }
 
         private void OpenStatisticsFromTheDrawer()
@@ -498,17 +511,6 @@ namespace Chinese.Tests
             finally
             {
                 Ui(() => App.Settings.Subscription = Subscriptions.Free);
-            }
-        }
-
-        private static bool SubscriptionMessageShown() =>
-            Forms9Patch.PopupBase.VisiblePopups.Any(x => x.Content is GroupView group && group.View is Parts.Parameters.Views.SubscriptionMessageView);
-
-        private static void CloseSubscriptionMessage()
-        {
-            foreach (var popup in Forms9Patch.PopupBase.VisiblePopups.ToList())
-            {
-                popup.IsVisible = false;
             }
         }
 
