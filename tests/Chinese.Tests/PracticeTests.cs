@@ -251,6 +251,11 @@ namespace Chinese.Tests
                 Assert.Equal(4, texts.Where(t => !string.IsNullOrEmpty(t)).Distinct().Count());
                 var index = choices.FindIndex(c => c.WORD == card.WORD);
                 Assert.Equal(Study(card.WORD).Translation, texts[index]);
+
+                // The card, as the carousel builds it from its template.
+                var built = (View)carousel.ItemTemplate.CreateContent();
+                built.BindingContext = card;
+                Assert.Equal(card.Character, Find<Label>(built, "LabelWord").Text);
                 return index + 1;
             });
 
