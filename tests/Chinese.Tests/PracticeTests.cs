@@ -1,5 +1,4 @@
 using System;
-using IList = System.Collections.IList;
 using System.Collections.Generic;
 using System.Linq;
 using Chinese.Classes;
@@ -15,6 +14,7 @@ using SkiaSharp.Views.Forms;
 using TouchTracking;
 using Xamarin.Forms;
 using Xunit;
+using IList = System.Collections.IList;
 
 namespace Chinese.Tests
 {
@@ -172,8 +172,8 @@ namespace Chinese.Tests
             Main(() => Toolbar(view, "close"));
             var summary = Wait(() => AppHost.ViewOf(Application.Current.MainPage.Navigation.ModalStack.Last()) as DrawCharacterInformationView);
             Assert.Equal("人", Main(() => Find<Label>(summary, "tbReviewItem").Text));
-            Wait(() => App.Settings.SessionsToneElements?.Contains("人") == true);
-            Assert.DoesNotContain("人", App.Settings.SessionsIncorrectElements ?? "");
+            Wait(() => (App.Settings.SessionsToneElements ?? "").Split(',').Contains("人"));
+            Assert.DoesNotContain("人", (App.Settings.SessionsIncorrectElements ?? "").Split(','));
         }
 
         [Fact]
