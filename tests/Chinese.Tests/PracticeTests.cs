@@ -157,6 +157,8 @@ namespace Chinese.Tests
         public void AWrongToneIsAPinyinErrorAndTheWordIsAskedAgain()
         {
             var before = Study("人");
+            // Earlier today, 大人 had its tone missed.
+            Main(() => App.Settings.SessionsToneElements = "大人");
             var list = Studied("人", drawnBefore: true).Concat(Studied("大", drawnBefore: true)).ToList();
             var view = StartWriting(list);
 
@@ -168,7 +170,7 @@ namespace Chinese.Tests
             // 人 comes back later in the session: two words are left, 大 and 人.
             Assert.Equal("2", Main(() => Find<Label>(view, "LabelCount").Text));
 
-            // The tone error is kept as such, not as a writing error.
+            // The tone error is kept as such, not as a writing error, and 人 is kept beside 大人.
             Main(() => Toolbar(view, "close"));
             var summary = Wait(() => AppHost.ViewOf(Application.Current.MainPage.Navigation.ModalStack.Last()) as DrawCharacterInformationView);
             Assert.Equal("人", Main(() => Find<Label>(summary, "tbReviewItem").Text));

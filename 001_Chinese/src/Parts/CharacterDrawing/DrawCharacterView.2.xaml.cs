@@ -24,18 +24,17 @@ namespace Chinese.Parts.CharacterDrawing
             if (App.Settings.SessionsIncorrectElements == null)
                 App.Settings.SessionsIncorrectElements = "";
 
-            // Missed and tone-missed words build up across sessions as one comma-separated string.
-            // Contains is a substring test, so a word that is part of one already stored is not
-            // added.
+            // Missed and tone-missed words build up across sessions as one comma-separated string,
+            // each word once.
             foreach (var item in incorrectElements)
-                if (!App.Settings.SessionsIncorrectElements?.Contains(item) ?? false)
+                if (!App.Settings.SessionsIncorrectElements?.Split(',').Contains(item) ?? false)
                     App.Settings.SessionsIncorrectElements += (!string.IsNullOrEmpty(App.Settings.SessionsIncorrectElements) ? "," : "") + item;
 
             if (App.Settings.SessionsToneElements == null)
                 App.Settings.SessionsToneElements = "";
 
             foreach (var item in toneElements)
-                if (!App.Settings.SessionsToneElements?.Contains(item) ?? false)
+                if (!App.Settings.SessionsToneElements?.Split(',').Contains(item) ?? false)
                     App.Settings.SessionsToneElements += (!string.IsNullOrEmpty(App.Settings.SessionsToneElements) ? "," : "") + item;
 
             App.Settings.SessionsCount++;
