@@ -267,6 +267,17 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void TheSummaryListsEachItemToReviewOnceAndLeavesTheSessionsListsAlone()
+        {
+            var (incorrect, tones) = (new List<string> { "大人", "你好" }, new List<string> { "人", "你好" });
+            var summary = Main(() => new DrawCharacterInformationView(HomePage.DrawView.ParentNavigationPage, new MainContentPage(true), incorrect, tones, 1, 2, 1, 2, null, null, null));
+
+            Assert.Equal("大人 你好 人", Main(() => Find<Label>(summary, "tbReviewItem").Text));
+            Assert.Equal(new[] { "大人", "你好" }, incorrect);
+            Assert.True(Main(() => Find<Label>(summary, "LabelWrong").IsVisible && Find<Label>(summary, "LabelWarningWriting").IsVisible));
+        }
+
+        [Fact]
         public void AWrongChoiceIsMarkedAndTheRightOneStandsOut()
         {
             var words = Main(() => ADO.GetConnection().QueryScalars<string>("SELECT STUDY_ID FROM DRAWING_LIST_STUDY WHERE LIST_ID = 1"));

@@ -461,10 +461,10 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
                 foreach (var current in fullList)
                 {
-                    // An item is shown once only: the running text plus a trailing comma is
-                    // searched for "item,", so duplicates across the incorrect and tone lists
-                    // collapse. For example, "a", "b", "a" gives "a, b".
-                    if (!(displayed?.Trim() + ",").Contains(current + ","))
+                    // An item is shown once only: the items of the running text are searched for
+                    // it, so duplicates across the incorrect and tone lists collapse. For example,
+                    // "a", "b", "a" gives "a, b".
+                    if (!displayed.Split(new[] { ", " }, StringSplitOptions.None).Contains(current))
                     {
                         displayed += (string.IsNullOrEmpty(displayed) ? "" : ", ") + current;
                     }
