@@ -138,8 +138,37 @@ namespace Chinese.Host
                 }
                 // Renderers mark each view as backed by the platform, which lets it measure and
                 // lay out its children.
-                App.DescendantAdded += (s, e) => EnablePlatform(e.Element);
-                EnablePlatform(App);
+                App.DescendantAdded += (s, e) => OnDescendantAdded(e.Element);
+                OnDescendantAdded(App);
+                App.ModalPushed += (s, e) =>
+                {
+                    var stack = App.MainPage.Navigation.ModalStack;
+                    (stack.Count > 1 ? stack[stack.Count - 2] : App.MainPage).SendDisappearing();
+                    e.Modal.SendAppearing();
+                    Layout();
+                };
+                App.ModalPopped += (s, e) =>
+                {
+                    e.Modal.SendDisappearing();
+                    var stack = App.MainPage.Navigation.ModalStack;
+                    (stack.Count > 0 ? stack[stack.Count - 1] : App.MainPage).SendAppearing();
+                };
+                App.PropertyChanging += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                    {
+                        App.MainPage?.SendDisappearing();
+                    }
+                };
+                App.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage) && App.MainPage != null)
+                    {
+                        App.MainPage.SendAppearing();
+                        MainThread.BeginInvoke(Layout);
+                    }
+                };
+                App.MainPage?.SendAppearing();
                 App.SendStart();
             });
             WaitIdle();
@@ -211,6 +240,46 @@ namespace Chinese.Host
                     modal.Layout(bounds);
                 }
             });
+        }
+
+        /// <summary>
+        /// What the renderers do for an element that joins the page tree: mark it as backed by
+        /// the platform, and tell pages when they appear and disappear as tabs change and
+        /// pages are pushed or popped.
+        /// </summary>
+        private void OnDescendantAdded(Element element)
+        {
+            EnablePlatform(element);
+            switch (element)
+            {
+                case NavigationPage navigation:
+                    navigation.Pushed += (s, e) =>
+                    {
+                        var stack = navigation.Navigation.NavigationStack;
+                        if (stack.Count > 1)
+                        {
+                            stack[stack.Count - 2].SendDisappearing();
+                        }
+                        e.Page.SendAppearing();
+                        Layout();
+                    };
+                    navigation.Popped += (s, e) =>
+                    {
+                        e.Page.SendDisappearing();
+                        navigation.CurrentPage?.SendAppearing();
+                    };
+                    break;
+                case MultiPage<Page> tabs:
+                    var current = tabs.CurrentPage;
+                    tabs.CurrentPageChanged += (s, e) =>
+                    {
+                        current?.SendDisappearing();
+                        current = tabs.CurrentPage;
+                        current?.SendAppearing();
+                        Layout();
+                    };
+                    break;
+            }
         }
 
         private static void EnablePlatform(Element element)
