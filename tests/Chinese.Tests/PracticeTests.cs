@@ -1,5 +1,4 @@
 using System;
-using IList = System.Collections.IList;
 using System.Collections.Generic;
 using System.Linq;
 using Chinese.Classes;
@@ -15,6 +14,7 @@ using SkiaSharp.Views.Forms;
 using TouchTracking;
 using Xamarin.Forms;
 using Xunit;
+using IList = System.Collections.IList;
 
 namespace Chinese.Tests
 {
@@ -157,6 +157,8 @@ namespace Chinese.Tests
         public void AWrongToneIsAPinyinErrorAndTheWordIsAskedAgain()
         {
             var before = Study("人");
+            // Earlier today, 大人 had its tone missed.
+            Main(() => App.Settings.SessionsToneElements = "大人");
             var list = Studied("人", drawnBefore: true).Concat(Studied("大", drawnBefore: true)).ToList();
             var view = StartWriting(list);
 
@@ -168,12 +170,12 @@ namespace Chinese.Tests
             // 人 comes back later in the session: two words are left, 大 and 人.
             Assert.Equal("2", Main(() => Find<Label>(view, "LabelCount").Text));
 
-            // The tone error is kept as such, not as a writing error.
+            // The tone error is kept as such, not as a writing error, and 人 is kept beside 大人.
             Main(() => Toolbar(view, "close"));
             var summary = Wait(() => AppHost.ViewOf(Application.Current.MainPage.Navigation.ModalStack.Last()) as DrawCharacterInformationView);
             Assert.Equal("人", Main(() => Find<Label>(summary, "tbReviewItem").Text));
-            Wait(() => App.Settings.SessionsToneElements?.Contains("人") == true);
-            Assert.DoesNotContain("人", App.Settings.SessionsIncorrectElements ?? "");
+            Wait(() => (App.Settings.SessionsToneElements ?? "").Split(',').Contains("人"));
+            Assert.DoesNotContain("人", (App.Settings.SessionsIncorrectElements ?? "").Split(','));
         }
 
         [Fact]
@@ -251,12 +253,28 @@ namespace Chinese.Tests
                 Assert.Equal(4, texts.Where(t => !string.IsNullOrEmpty(t)).Distinct().Count());
                 var index = choices.FindIndex(c => c.WORD == card.WORD);
                 Assert.Equal(Study(card.WORD).Translation, texts[index]);
+
+                // The card, as the carousel builds it from its template.
+                var built = (View)carousel.ItemTemplate.CreateContent();
+                built.BindingContext = card;
+                Assert.Equal(card.Character, Find<Label>(built, "LabelWord").Text);
                 return index + 1;
             });
 
             Main(() => Click(Find<Button>(view, "ButtonChoice" + right)));
             Wait(() => Find<Label>(view, "LabelRightChoice" + right).IsVisible);
             Wait(() => carousel.Position == 1);
+        }
+
+        [Fact]
+        public void TheSummaryListsEachItemToReviewOnceAndLeavesTheSessionsListsAlone()
+        {
+            var (incorrect, tones) = (new List<string> { "大人", "你好" }, new List<string> { "人", "你好" });
+            var summary = Main(() => new DrawCharacterInformationView(HomePage.DrawView.ParentNavigationPage, new MainContentPage(true), incorrect, tones, 1, 2, 1, 2, null, null, null));
+
+            Assert.Equal("大人 你好 人", Main(() => Find<Label>(summary, "tbReviewItem").Text));
+            Assert.Equal(new[] { "大人", "你好" }, incorrect);
+            Assert.True(Main(() => Find<Label>(summary, "LabelWrong").IsVisible && Find<Label>(summary, "LabelWarningWriting").IsVisible));
         }
 
         [Fact]
