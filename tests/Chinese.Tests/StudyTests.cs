@@ -292,7 +292,6 @@ namespace Chinese.Tests
             Ui(() => Click(write));
             Wait(() => ModalCount() == 1);
             var session = Ui(() => ((NavigationPage)Draw.Navigation.ModalStack.Last()).CurrentPage);
-            Appear(session);
             Assert.IsType<DrawCharacterView>(Ui(() => AppHost.ViewOf(session)));
             Assert.Equal(sessions + 1, App.Settings.StudySessions);
             Ui(() => Draw.Navigation.PopModalAsync(false));
@@ -402,7 +401,8 @@ namespace Chinese.Tests
         private void Reload() => app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
 
         /// <summary>
-        /// The page appears, as the platform tells it once shown.
+        /// A page pushed on the study tab appears (the host tells pages pushed on navigation pages
+        /// it saw joining, and the tabs' navigation pages join before it starts).
         /// </summary>
         private void Appear(Page page) => Ui(() => ((IPageController)page).SendAppearing());
 
@@ -439,7 +439,6 @@ namespace Chinese.Tests
             app.Host.Answers.Enqueue(kind);
             Ui(() => Activate(page.ParentContentPage, "share"));
             var export = TopModal<ExportView>();
-            Appear(export.ParentContentPage);
             Wait(() => export.FindByName<Syncfusion.SfPdfViewer.XForms.SfPdfViewer>("pdfViewerControl").InputFileStream != null);
             return export;
         }
