@@ -40,6 +40,9 @@ namespace Chinese.Tests
             Assert.Equal(13, Ui(() => AllCount()));
             Assert.NotNull(Ui(() => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.ListType == DrawingListType.Current)));
             Assert.Equal("0%", Ui(() => Header.ProgressLabel1));
+            Assert.False(string.IsNullOrEmpty(Ui(() => Header.Label1)));
+            // The progress goes to the home-screen widget too.
+            Wait(() => app.Host.WidgetData?.Contains("\"lastItems\"") == true);
 
             // The list's switch turns its study off, in the database too, and back on.
             Ui(() => Descendants<Switch>(ItemView(Lists, firstWords)).Single().IsToggled = false);
@@ -171,6 +174,9 @@ namespace Chinese.Tests
             Appear(page.ParentContentPage);
             var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
             Wait(() => words.DataSource.Items.Count == 10);
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
+            Wait(() => page.FindByName<CustomListView>("listViewCharacters").DataSource.Items.OfType<DrawingStudy>().Any(x => x.WORD == "谢"));
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 0);
             var download = Ui(() => Descendants<Button>(words).Single(x => x.Text == Text.DownloadAudio));
 
             // Downloading is for subscribers.
