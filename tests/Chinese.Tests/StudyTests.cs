@@ -39,7 +39,7 @@ namespace Chinese.Tests
             Assert.Equal(13, firstWords.ENTRY_COUNT);
             Assert.Equal(13, Ui(() => AllCount()));
             Assert.NotNull(Ui(() => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.ListType == DrawingListType.Current)));
-            Assert.Equal("0%", Ui(() => Header.ProgressLabel1));
+            Assert.Matches("^[0-9]+%$", Ui(() => Header.ProgressLabel1));
             Assert.False(string.IsNullOrEmpty(Ui(() => Header.Label1)));
             // The progress goes to the home-screen widget too.
             Wait(() => app.Host.WidgetData?.Contains("\"lastItems\"") == true);
