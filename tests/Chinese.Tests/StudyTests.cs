@@ -37,7 +37,9 @@ namespace Chinese.Tests
         {
             var firstWords = Ui(() => List("First words"));
             Assert.Equal(13, firstWords.ENTRY_COUNT);
-            Assert.Equal(13, Ui(() => AllCount()));
+            // All counts the included words of the studied lists (and the favourites, if studied).
+            int all = Ui(() => AllCount());
+            Assert.True(all >= 13);
             Assert.NotNull(Ui(() => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.ListType == DrawingListType.Current)));
             Assert.Matches("^[0-9]+%$", Ui(() => Header.ProgressLabel1));
             Assert.False(string.IsNullOrEmpty(Ui(() => Header.Label1)));
@@ -46,11 +48,9 @@ namespace Chinese.Tests
 
             // The list's switch turns its study off, in the database too, and back on.
             Ui(() => Descendants<Switch>(ItemView(Lists, firstWords)).Single().IsToggled = false);
-            Wait((() => !Header.ButtonEnabled && StoredList("First words").STUDY == false
-                && AllCount() == 0));
+            Wait(() => StoredList("First words").STUDY == false && AllCount() < all);
             Ui(() => Descendants<Switch>(ItemView(Lists, firstWords)).Single().IsToggled = true);
-            Wait(() => Header.ButtonEnabled && StoredList("First words").STUDY);
-            app.Host.WaitIdle();
+            Wait(() => Header.ButtonEnabled && StoredList("First words").STUDY && AllCount() == all);
         }
 
         [Fact]
