@@ -386,6 +386,36 @@ namespace Chinese.Tests
             Reload();
         }
 
+        [Fact]
+        public void TheListsOfAWordAddItAndACancelledRemovalKeepsIt()
+        {
+            var study = App.ADO.GetDrawingStudiesFromId("老师")[0];
+            var page = new MainContentPage(true);
+            Ui(() =>
+            {
+                page.Content = new DrawingListSelectionView(Draw.ParentNavigationPage, page, study);
+                Draw.Navigation.PushModalAsync(new CustomNavigationPage(page));
+            });
+            var view = TopModal<DrawingListSelectionView>();
+            var lists = Ui(() => view.FindByName<CustomListView>("listViewLists"));
+            Wait(() => lists.DataSource.Items.OfType<DrawingList>().Any(x => x.NAME == "First words"));
+            var firstWords = Ui(() => lists.DataSource.Items.OfType<DrawingList>().Single(x => x.NAME == "First words"));
+            Assert.True(firstWords.IsToggled);
+
+            // Removal asks first; cancelled, the word stays in the list and shown as in it.
+            Ui(() => lists.TapItem(firstWords));
+            Assert.True(firstWords.IsToggled);
+            Assert.Contains("老师", Words("First words"));
+            app.Host.Answers.Enqueue(Text.RemoveItem);
+            Ui(() => lists.TapItem(firstWords));
+            Assert.False(firstWords.IsToggled);
+            Assert.DoesNotContain("老师", Words("First words"));
+            Ui(() => lists.TapItem(firstWords));
+            Assert.True(firstWords.IsToggled);
+            Assert.Contains("老师", Words("First words"));
+            Ui(() => Draw.Navigation.PopModalAsync(false));
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));

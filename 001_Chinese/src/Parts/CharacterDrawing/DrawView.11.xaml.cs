@@ -55,9 +55,9 @@ namespace Chinese.Parts.CharacterDrawing
                 FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                 TextColor = Color.White
             };
-            // The glyph only renders with the font named by this resource; a value that is not a
-            // string makes the cast throw.
-            iosIcon.FontFamily = (string)StaticResource("fontSolid");
+            // The glyph only renders with the font named by this resource, the app's per-platform
+            // font name.
+            iosIcon.FontFamily = (string)(OnPlatform<string>)StaticResource("fontSolid");
 
             iosAccent.Children.Add(iosIcon);
             iosTitle.Children.Add(iosAccent);
@@ -97,7 +97,7 @@ namespace Chinese.Parts.CharacterDrawing
                 FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                 TextColor = Color.White
             };
-            androidIcon.FontFamily = (string)StaticResource("fontSolid");
+            androidIcon.FontFamily = (string)(OnPlatform<string>)StaticResource("fontSolid");
 
             androidAccent.Children.Add(androidIcon);
             androidTitle.Children.Add(androidAccent);

@@ -35,7 +35,7 @@ namespace Chinese.Parts.CharacterDrawing
 					Text = "\uF056",
 					FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
 					TextColor = Color.White,
-					FontFamily = (string)FindStaticResource("fontSolid")
+					FontFamily = (string)(OnPlatform<string>)FindStaticResource("fontSolid")
 				};
 
 				innerGrid.Children.Add(iconLabel);

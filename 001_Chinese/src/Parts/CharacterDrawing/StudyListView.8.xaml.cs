@@ -71,7 +71,7 @@ namespace Chinese.Parts.CharacterDrawing
                     HorizontalOptions = LayoutOptions.Start,
                     Margin = new Thickness(0, 0, 0, 0),
                     Text = "\uf02e",
-                    FontFamily = Application.Current.Resources[ "fontSolid" ] as string
+                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources[ "fontSolid" ]
                 };
                 // Spanning all three rows keeps the marker in the top-left corner whichever of the
                 // pinyin or translation rows are hidden.

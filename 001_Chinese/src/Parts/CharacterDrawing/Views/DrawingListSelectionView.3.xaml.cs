@@ -121,7 +121,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				checkMark.Text = "\uF00C";
 				checkMark.FontSize = 20;
 				checkMark.SetDynamicResource(Label.TextColorProperty, "grayTextColor");
-				checkMark.FontFamily = (string)Application.Current.Resources["fontSolid"];
+				checkMark.FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["fontSolid"];
 				checkMark.Opacity = 0.2;
 				row.Children.Add(checkMark);
 
@@ -134,7 +134,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				checkMark2.Text = "\uF00C";
 				checkMark2.FontSize = 20;
 				checkMark2.SetDynamicResource(Label.TextColorProperty, "accentTextColor");
-				checkMark2.FontFamily = (string)Application.Current.Resources["fontSolid"];
+				checkMark2.FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["fontSolid"];
 				checkMark2.SetBinding(VisualElement.IsVisibleProperty, "IsToggled");
 				checkMark2.SetBinding(VisualElement.OpacityProperty, "LockedOpacity");
 				row.Children.Add(checkMark2);
@@ -197,7 +197,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				lockIcon.Text = "\uF0C2";
 				lockIcon.FontSize = Device.GetNamedSize(NamedSize.Small, lockIcon);
 				lockIcon.SetDynamicResource(Label.TextColorProperty, "writingColor");
-				lockIcon.FontFamily = (string)Application.Current.Resources["fontSolid"];
+				lockIcon.FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["fontSolid"];
 				lockIcon.Margin = new Thickness(0, 0, 8, 0);
 				lockIcon.SetBinding(VisualElement.IsVisibleProperty, "IsLocked");
 				countLayout.Children.Add(lockIcon);

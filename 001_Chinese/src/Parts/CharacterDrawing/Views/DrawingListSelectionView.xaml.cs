@@ -39,6 +39,8 @@ namespace Chinese.Parts.CharacterDrawing.Views
         public DrawingListSelectionView(CustomNavigationPage np, MainContentPage cp, DrawingStudy study, WordDetailsView detailsView = null)
         {
             InitializeComponent();
+            // The rows are the ones the code builds: a list's name, count and check mark.
+            listViewLists.ItemTemplate = new DataTemplate(() => new ListItemTemplate().LoadDataTemplate());
 
             ParentNavigationPage = np;
             ParentContentPage = cp;
@@ -278,15 +280,14 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 // does nothing but toggle the indicator.
                 if (originalList != null)
                 {
-                    // The selection is reduced to a sorted, concatenated id string so the same set
-                    // of lists always yields the same text; e.g. toggled lists 7, 3 and 12 give
-                    // "3712".
-                    var currentIds = string.Join("",
+                    // The selection is reduced to a sorted id string so the same set of lists
+                    // always yields the same text; e.g. toggled lists 7, 3 and 12 give "3,7,12".
+                    var currentIds = string.Join(",",
                         lists.Where(x => x.IsToggled).OrderBy(x => x.LIST_ID).Select(x => x.LIST_ID.ToString()));
                 
                     // Built from the snapshot taken in LoadLists, where STUDY records whether the
                     // word was in each list when the panel opened.
-                    var originalIds = string.Join("",
+                    var originalIds = string.Join(",",
                         originalList.Where(x => x.STUDY).OrderBy(x => x.LIST_ID).Select(x => x.LIST_ID.ToString()));
 
                     // Other screens are refreshed only when membership changed, so opening and
@@ -386,9 +387,12 @@ namespace Chinese.Parts.CharacterDrawing.Views
                             App.ADO.RemoveDrawingStudy(selection.LIST_ID, drawingStudy.WORD);
                             selection.ENTRY_COUNT--;
                         }
+                        else
+                        {
+                            return;
+                        }
                     }
-                    // The flip runs even when the removal sheet is cancelled, so the toggle can
-                    // show the word as removed while the database still holds it.
+                    // The toggle follows the change; a cancelled removal leaves it as it was.
                     selection.IsToggled = !selection.IsToggled;
                     HomePage.DrawView?.UpdateListCount(selection.LIST_ID, selection.ENTRY_COUNT);
                 }

@@ -527,14 +527,13 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 {
                     if (App.Settings.ExportPinyin || App.Settings.ExportTranslation)
                     {
-                        // The widths are measured once and then reused on later rebuilds. They are
-                        // measured only when pinyin is shown. Otherwise both stay 0 and are
-                        // measured again next time.
+                        // The widths are measured once and then reused on later rebuilds. Both
+                        // are measured whichever column follows, since the Chinese column needs
+                        // its width without pinyin too.
                         if (pinyinWidth == 0 || chineseWidth == 0)
                         {
                             pinyinWidth = 0;
                             chineseWidth = 0;
-                            if (App.Settings.ExportPinyin)
                             {
                                 for (int i = 0; i < drawingStudies.Count; i++)
                                 {
