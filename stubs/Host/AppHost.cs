@@ -140,6 +140,12 @@ namespace Chinese.Host
                 // lay out its children.
                 App.DescendantAdded += (s, e) => EnablePlatform(e.Element);
                 EnablePlatform(App);
+                // The renderers make a page pushed on a navigation page or shown modally appear,
+                // and disappear when it is taken off.
+                App.ModalPushed += (s, e) => Appear(e.Modal);
+                App.ModalPopped += (s, e) => ((IPageController)e.Modal).SendDisappearing();
+                App.DescendantAdded += (s, e) => Follow(e.Element);
+                Follow(App);
                 App.SendStart();
             });
             WaitIdle();
@@ -211,6 +217,42 @@ namespace Chinese.Host
                     modal.Layout(bounds);
                 }
             });
+        }
+
+        private static void Appear(Page page)
+        {
+            EnablePlatform(page);
+            Follow(page);
+            ((IPageController)page).SendAppearing();
+        }
+
+        private static void Follow(Element element)
+        {
+            if (element is NavigationPage navigation)
+            {
+                navigation.Pushed -= Pushed;
+                navigation.Pushed += Pushed;
+                navigation.Popped -= Popped;
+                navigation.Popped += Popped;
+                navigation.PoppedToRoot -= PoppedToRoot;
+                navigation.PoppedToRoot += PoppedToRoot;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                Follow(child);
+            }
+        }
+
+        private static void Pushed(object sender, NavigationEventArgs e) => ((IPageController)e.Page).SendAppearing();
+
+        private static void Popped(object sender, NavigationEventArgs e) => ((IPageController)e.Page).SendDisappearing();
+
+        private static void PoppedToRoot(object sender, NavigationEventArgs e)
+        {
+            foreach (var page in ((PoppedToRootEventArgs)e).PoppedPages)
+            {
+                ((IPageController)page).SendDisappearing();
+            }
         }
 
         private static void EnablePlatform(Element element)

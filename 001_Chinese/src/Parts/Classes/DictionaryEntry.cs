@@ -2034,10 +2034,9 @@ namespace Chinese.Parts.Classes
                     string[] pys = this.PINYIN2.Split(new[] { "1", "2", "3", "4", "5" }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = 0; i < pys.Length; i++)
                     {
-                        // The tone comes from the i-th digit of the syllable's own text, which
-                        // normally has none. It only works when CleanStringOfNonDigits yields
-                        // enough characters; otherwise the index throws.
-                        string p = Utils.ConvertNumericalPinYinToAccented(pys[i] + Utils.CleanStringOfNonDigits(pys[i])[i]);
+                        // The tone is the i-th digit of PINYIN2, the one that closed this
+                        // syllable.
+                        string p = Utils.ConvertNumericalPinYinToAccented(pys[i] + Utils.CleanStringOfNonDigits(this.PINYIN2)[i]);
                         if (pinyins.Contains(i))
                         {
                             pinyinSpans.Spans.Add(new Span

@@ -109,7 +109,7 @@ namespace Chinese.Parts.Dictionary
                 favoriteLabel.TextColor = Color.White;
                 // Resolved once at build time, so a later change to fontSolid will not update
                 // existing rows, unlike the dynamic resources.
-                favoriteLabel.FontFamily = (string)FindStaticResource("fontSolid");
+                favoriteLabel.FontFamily = (OnPlatform<string>)FindStaticResource("fontSolid");
 
                 favoriteGrid.Children.Add(favoriteLabel);
                 return favoriteGrid;

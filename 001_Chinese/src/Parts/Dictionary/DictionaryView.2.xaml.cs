@@ -65,10 +65,9 @@ namespace Chinese.Parts.Dictionary
                         }
                         else
                         {
-                            // The regex is not anchored, so any pinyin-like substring counts. For
-                            // example, "hello" contains "he" and matches, so most Latin text lands
-                            // in the branch below.
-                            var match2 = Regex.Match(searchBar.Text, @"([mM]iu|[pmPM]ou|[bpmBPM](o|e(i|ng?)?|a(ng?|i|o)?|i(e|ng?|a[no])?|u))|" +
+                            // The whole text must be pinyin syllables (spaces allowed): "nihao"
+                            // matches, while "hello" does not and is searched as a translation.
+                            var match2 = Regex.Match(searchBar.Text, @"^(?:([mM]iu|[pmPM]ou|[bpmBPM](o|e(i|ng?)?|a(ng?|i|o)?|i(e|ng?|a[no])?|u))|" +
                                 @"([fF](ou?|[ae](ng?|i)?|u))|" +
                                 @"([dD](e(i|ng?)|i(a[on]?|u))|" +
                                 @"[dtDT](a(i|ng?|o)?|e(i|ng)?|i(a[on]?|e|ng|u)?|o(ng?|u)|u(o|i|an?|n)?))|" +
@@ -80,7 +79,7 @@ namespace Chinese.Parts.Dictionary
                                 @"([jqxJQX](i(a(o|ng?)?|[eu]|ong|ng?)?|u(e|a?n)?))|" +
                                 @"(([aA](i|o|ng?)?|[oO]u?|[eE](i|ng?|r)?))|" +
                                 @"([wW](a(i|ng?)?|o|e(i|ng?)?|u))|" + 
-                                @"[yY](a(o|ng?)?|e|in?g?|o(u|ng)?|u(e|a?n)?)");
+                                @"[yY](a(o|ng?)?|e|in?g?|o(u|ng)?|u(e|a?n)?)|\s)+$");
                             if (match2.Success)
                             {
                                 // Once the user is in translation mode (2), pinyin-like text keeps
@@ -499,6 +498,7 @@ namespace Chinese.Parts.Dictionary
 						// subscription prompt is shown.
 						App.SubscriptionManager.ShowMessage(true);
 						inProgressPaths.Clear ();
+						inProgressMedians.Clear ();
 						completePaths.Clear ();
 						canvasFingerView.InvalidateSurface ();
 					}

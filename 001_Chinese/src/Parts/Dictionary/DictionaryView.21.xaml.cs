@@ -14,7 +14,7 @@ namespace Chinese.Parts.Dictionary
                 Text = "\uF1AB",
                 FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                 TextColor = Color.White,
-                FontFamily = (string)FindStaticResource("fontSolid")
+                FontFamily = (OnPlatform<string>)FindStaticResource("fontSolid")
             };
 
             var iconContainer = new Grid();

@@ -56,9 +56,9 @@ namespace Chinese.Parts.Dictionary
 
             // Row, header and character templates built in code
             listViewDictionary.ItemTemplate = new DataTemplate(() => new EntryTemplateLoader().LoadDataTemplate());
-            listViewDictionary.GroupHeaderTemplate = new DataTemplate(() => new GroupHeaderTemplate().LoadDataTemplate());
+            listViewDictionary.GroupHeaderTemplate = new DataTemplate(() => new GroupHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
             listViewDictionary.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
-            listViewHistory.ItemTemplate = new DataTemplate(() => new jq().LoadDataTemplate());
+            listViewHistory.ItemTemplate = new DataTemplate(() => new jq { parentValues = new object[] { this } }.LoadDataTemplate());
             listViewHistory.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
             listViewFavorites.ItemTemplate = new DataTemplate(() => new EntryTemplateLoader().LoadDataTemplate());
             listViewFavorites.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
@@ -247,7 +247,7 @@ namespace Chinese.Parts.Dictionary
                     HorizontalOptions = LayoutOptions.Start,
                     Margin = new Thickness(0, -1, 0, 0),
                     Text = "\uF02E",
-                    FontFamily = (string)Application.Current.Resources["fontSolid"]
+                    FontFamily = (OnPlatform<string>)Application.Current.Resources["fontSolid"]
                 };
                 // The marker spans every row and column and sits top-left with a negative top
                 // margin, so it overlaps the word label as a corner badge rather than taking its

@@ -82,7 +82,7 @@ namespace Chinese.Parts.Dictionary
                 iosFavorite.SetDynamicResource(Label.TextColorProperty, "pinkTextColor");
                 // Read once while the template is built, unlike the SetDynamicResource calls. A
                 // later change to "fontSolid" will not reach rows that already exist.
-                iosFavorite.FontFamily = (string)FindStaticResource("fontSolid");
+                iosFavorite.FontFamily = (OnPlatform<string>)FindStaticResource("fontSolid");
                 iosFavorite.SetBinding(VisualElement.IsVisibleProperty, new Binding("FAVORITE"));
                 iosFavorite.SetDynamicResource(VisualElement.OpacityProperty, "favoriteOpacity");
                 iosLayout.Children.Add(iosFavorite);
@@ -265,7 +265,7 @@ namespace Chinese.Parts.Dictionary
                 Grid.SetRowSpan(androidFavorite, 2);
                 Grid.SetColumnSpan(androidFavorite, 3);
                 androidFavorite.SetDynamicResource(Label.TextColorProperty, "pinkTextColor");
-                androidFavorite.FontFamily = (string)FindStaticResource("fontSolid");
+                androidFavorite.FontFamily = (OnPlatform<string>)FindStaticResource("fontSolid");
                 androidFavorite.SetBinding(VisualElement.IsVisibleProperty, new Binding("FAVORITE"));
                 androidLayout.Children.Add(androidFavorite);
 

@@ -603,7 +603,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
             // before the view reads it.
             drawingStudy.Pinyin = string.Join(";", mainEntry.ListAudio.Keys.Distinct());
 
-            ItemInformationView view = new ItemInformationView(ParentNavigationPage, cp, drawingStudy, mainEntry);
+            ItemInformationView view = new ItemInformationView(ParentNavigationPage, cp, drawingStudy);
             cp.Content = view;
 
             await Navigation.PushModalAsync(new CustomNavigationPage(cp, false, true) { RemoveSeparator = true, IsFormSheet = true, IsModal = true, IsSmall = true });

@@ -11,7 +11,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
     {
         public DrawingStudy DrawingStudy { get; }
 
-        public ItemInformationView(CustomNavigationPage np, MainContentPage cp, DrawingStudy drawingStudy, DictionaryEntry entry = null)
+        public ItemInformationView(CustomNavigationPage np, MainContentPage cp, DrawingStudy drawingStudy)
         {
             ParentNavigationPage = np;
             ParentContentPage = cp;

@@ -344,7 +344,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                     HorizontalOptions = LayoutOptions.Start,
                     Margin = new Thickness(0, -1, 0, 0),
                     Text = "\uF02E",
-                    FontFamily = (string)Application.Current.Resources["fontSolid"]
+                    FontFamily = (OnPlatform<string>)Application.Current.Resources["fontSolid"]
                 };
                 // A row span of 1 is the default. The icon stays in the single cell of cardGrid.
                 Grid.SetRowSpan(favoriteIcon, 1);

@@ -22,7 +22,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                         Text = "\uF0AE",
                         FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                         TextColor = Color.White,
-                        FontFamily = (string)App.Current.Resources["fontSolid"]
+                        FontFamily = (OnPlatform<string>)App.Current.Resources["fontSolid"]
                     }
                 }
             };
@@ -93,7 +93,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                         Text = "\uF0AE",
                         FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                         TextColor = Color.White,
-                        FontFamily = (string)App.Current.Resources["fontSolid"]
+                        FontFamily = (OnPlatform<string>)App.Current.Resources["fontSolid"]
                     }
                 }
             };

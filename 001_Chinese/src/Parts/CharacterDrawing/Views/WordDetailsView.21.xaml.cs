@@ -75,7 +75,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 HorizontalOptions = LayoutOptions.Center,
                 FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                 TextColor = Color.White,
-                FontFamily = (string)FindStaticResource("fontSolid")
+                FontFamily = (OnPlatform<string>)FindStaticResource("fontSolid")
             };
             label.SetBinding(Label.TextProperty, "FavoriteIcon");
             return label;
