@@ -448,10 +448,9 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
             // Show elements incorrect
             tbReviewTitle.Text = Localization.Language[App.Language].ElementsToReview;
-            // fullList is the same list object as incorrectElements, not a copy, so AddRange
-            // appends the tone elements into incorrectElements itself; after a second pass without
-            // SetSession running first, tone items would be added again.
-            var fullList = incorrectElements;
+            // fullList is a copy, so the tone elements are not appended into incorrectElements,
+            // which is the writing view's own list.
+            var fullList = new List<string>(incorrectElements);
             fullList.AddRange(toneElements);
             // An empty combined list hides the review area.
             if (fullList?.Count > 0)
@@ -462,10 +461,10 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
                 foreach (var current in fullList)
                 {
-                    // An item is shown once only: the running text plus a trailing comma is
-                    // searched for "item,", so duplicates across the incorrect and tone lists
-                    // collapse. For example, "a", "b", "a" gives "a, b".
-                    if (!(displayed?.Trim() + ",").Contains(current + ","))
+                    // An item is shown once only: the items of the running text are searched for
+                    // it, so duplicates across the incorrect and tone lists collapse. For example,
+                    // "a", "b", "a" gives "a, b".
+                    if (!displayed.Split(new[] { ", " }, StringSplitOptions.None).Contains(current))
                     {
                         displayed += (string.IsNullOrEmpty(displayed) ? "" : ", ") + current;
                     }
