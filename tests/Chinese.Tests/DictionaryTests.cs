@@ -154,6 +154,9 @@ namespace Chinese.Tests
                 var definition = Get(() => string.Concat(main.StudyTranslationSpans.Spans.Select(x => x.Text)));
                 Assert.Contains("ài", definition);
                 Assert.Contains("love", definition);
+                Assert.Equal("ài", Get(() => string.Concat(main.PinyinSpans.Spans.Select(x => x.Text))));
+                Assert.Contains("爱", main.Character);
+                Assert.True(Get(() => main.IsExampleVisible));
                 Assert.True(rows.Any(x => x.IsSource));
                 Assert.True(rows.Any(x => x.TRADITIONAL == "愛" && x.IS_VARIANT));
                 Assert.NotEmpty(Get(() => page.FindByName<StackLayout>("StrokesLayout1").Children));
@@ -432,11 +435,12 @@ namespace Chinese.Tests
         }
 
         [Fact]
-        public void WritingSegmentIsLockedForFreeUsers()
+        public void GrammarIsShownAndTheWritingSegmentIsLockedForFreeUsers()
         {
-            var page = Details("大");
+            var page = Details("是");
             try
             {
+                Assert.True(DetailRows(page).Any(x => x.IsGrammar && x.Grammar.Contains("是")));
                 Do(() => page.SetSelectedSegment(2));
                 Assert.True(SubscriptionMessage());
                 Assert.Equal(0, Get(() => page.SelectedSegment));

@@ -402,6 +402,8 @@ namespace Chinese.Parts.Dictionary
                 UpdateCharacterHistory();
 
                 await UpdateCounts();
+                // The first tab's panel is set up as a change of tab would.
+                TabView_SelectionChanged(TabView, null);
             }
         }
 
