@@ -249,14 +249,17 @@ namespace Chinese.Tests
         // Draws a stroke on the handwriting pad, as the touch effect reports it
         private void Draw(SkiaSharp.Views.Forms.SKCanvasView canvas, long id, Point from, Point to)
         {
-            var effect = Get(() => (TouchEffect)canvas.Effects[0]);
-            Do(() => effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Pressed, from, true)));
-            for (var i = 1; i <= 10; i++)
+            Do(() =>
             {
-                var point = new Point(from.X + (to.X - from.X) * i / 10, from.Y + (to.Y - from.Y) * i / 10);
-                Do(() => effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Moved, point, true)));
-            }
-            Do(() => effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Released, to, false)));
+                var effect = (TouchEffect)canvas.Effects[0];
+                effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Pressed, from, true));
+                for (var i = 1; i <= 10; i++)
+                {
+                    var point = new Point(from.X + (to.X - from.X) * i / 10, from.Y + (to.Y - from.Y) * i / 10);
+                    effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Moved, point, true));
+                }
+                effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Released, to, false));
+            });
         }
 
         [Fact]
@@ -409,7 +412,7 @@ namespace Chinese.Tests
         }
 
         [Fact]
-        public void DetailsMenuSignalsAWrongTranslationByMail()
+        public void DetailsMenuSignalsAWrongTranslationAndShowsTheProgress()
         {
             var page = Details("你好");
             try
@@ -418,6 +421,14 @@ namespace Chinese.Tests
                 var menu = Get(() => page.CustomToolbarItems.First(x => x.Text == "dotsmenu"));
                 Do(() => ((IMenuItemController)menu).Activate());
                 Assert.True(app.Host.WaitFor(() => Xamarin.Essentials.Email.Composed.Any(m => m.Subject.EndsWith("你好"))), string.Join("\n", app.Host.Dialogs));
+
+                // The progress button shows the word's study progress
+                var progress = Get(() => page.CustomToolbarItems.First(x => x.Text == "progress"));
+                Do(() => ((IMenuItemController)progress).Activate());
+                var modal = Get(() => Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() as NavigationPage);
+                var view = Get(() => (modal?.CurrentPage as ContentPage)?.Content as ItemInformationView);
+                Do(() => Application.Current.MainPage.Navigation.PopModalAsync(false));
+                Assert.Equal("你好", view?.DrawingStudy.WORD);
             }
             finally
             {
