@@ -59,7 +59,6 @@ namespace Chinese.Parts.Reference
             listViewGrammar.ItemTemplate = (DataTemplate)Resources[GrammarTemplate];
             listViewGrammar.GroupHeaderTemplate = (DataTemplate)Resources[GroupHeaderTemplate];
             listViewGrammar.SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Multiple;
-            listViewGrammar.SetValue(Grid.RowSpacingProperty, 0d);
             listViewGrammar.VerticalOptions = LayoutOptions.Fill;
             listViewGrammar.HorizontalOptions = LayoutOptions.FillAndExpand;
             listViewGrammar.AutoFitMode = Syncfusion.ListView.XForms.AutoFitMode.Height;

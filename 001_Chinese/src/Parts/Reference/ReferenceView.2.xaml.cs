@@ -108,7 +108,6 @@ namespace Chinese.Parts.Reference
 			listViewReference.GroupHeaderTemplate = groupHeaderTemplate;
 			// Selection is disabled. Taps are handled through ItemTapped instead.
 			listViewReference.SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None;
-			listViewReference.SetValue (Grid.RowSpacingProperty, 0d);
 			listViewReference.VerticalOptions = LayoutOptions.Fill;
 			listViewReference.HorizontalOptions = LayoutOptions.FillAndExpand;
 			// Height auto-fit lets each item size itself to its content rather than use a fixed

@@ -361,7 +361,7 @@ namespace Chinese.Parts.Reference
             {
                 // The stored index is used only for paid users; free users always start at the
                 // first item, Pinyin, which has no CanLock flag. LastReferenceIndex must stay
-                // below the item count (18), or the indexer throws; it is written from IndexOf in
+                // below the item count (19), or the indexer throws; it is written from IndexOf in
                 // ShowList, so reordering or removing items here changes which topic a saved index
                 // restores.
                 var selection = viewReference[App.Settings.Subscription == Subscriptions.Free ? 0 : App.Settings.LastReferenceIndex];

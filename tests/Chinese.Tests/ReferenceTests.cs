@@ -1,0 +1,226 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Chinese.Parts.Classes;
+using Chinese.Parts.Reference;
+using Chinese.Parts.Reference.Classes;
+using Syncfusion.ListView.XForms.Control.Helpers;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Chinese.Tests
+{
+    [Collection("App")]
+    public class ReferenceTests
+    {
+        private readonly AppFixture app;
+
+        public ReferenceTests(AppFixture app)
+        {
+            this.app = app;
+        }
+
+        [Fact]
+        public void TablesListTheReferenceItemsAndFilterThemBySearch()
+        {
+            var list = OpenTables();
+            var titles = Run(() => Items(list).Cast<MenuItem>().Select(x => x.Title).ToList());
+            Assert.Equal(19, titles.Count);
+
+            var search = Run(() => list.GetVisualContainer().Children.SelectMany(Descendants).OfType<DoneSearchBar>().First());
+            Run(() => search.Text = "pronoun");
+            var shown = Run(() => Items(list).Cast<MenuItem>().Select(x => x.ReferenceType).ToList());
+            Run(() => search.Text = "");
+            Assert.Equal(6, shown.Count);
+            Assert.All(shown, type => Assert.StartsWith("Pronouns", type.ToString()));
+            Assert.Equal(19, Run(() => Items(list).Count));
+        }
+
+        [Fact]
+        public void TappedItemsOpenTheirTableAndLockedOnesTheSubscriptionMessage()
+        {
+            var list = OpenTables();
+            var page = Open(list, ReferenceType.Pinyin);
+            Assert.IsType<PinyinView>(page.Content);
+            Back();
+
+            Assert.Equal(Subscriptions.Free, App.Settings.Subscription);
+            Run(() => list.TapItem(Item(list, ReferenceType.HSK)));
+            var popup = Run(() => Forms9Patch.PopupBase.VisiblePopups.LastOrDefault());
+            Assert.IsType<Chinese.Parts.Parameters.Views.SubscriptionMessageView>(Run(() => ((GroupView)popup.Content).View));
+            Assert.Single(Run(() => NavigationStack()));
+            Run(() => popup.IsVisible = false);
+        }
+
+        [Fact]
+        public void PinyinTableShowsPinyinOrZhuyinAndPlaysTheChosenTone()
+        {
+            var view = (PinyinView)Open(OpenTables(), ReferenceType.Pinyin).Content;
+            var tones = Get<Syncfusion.XForms.Buttons.SfSegmentedControl>(view, "TabViewZhuyin");
+            var grid1 = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(view, "dataGrid1");
+            try
+            {
+                Assert.True(app.Host.WaitFor(() => grid1.ItemsSource != null));
+                Assert.Equal("ma", Row(grid1, "m").Column1.Trim());
+                Run(() => tones.SelectedIndex = 1);
+                Assert.Equal("ㄇㄚ", Row(grid1, "m").Column1);
+                Run(() => tones.SelectedIndex = 2);
+                Assert.Equal("ma  \r\nㄇㄚ", Row(grid1, "m").Column1);
+                Run(() => tones.SelectedIndex = 0);
+
+                // Tapping "ma" offers its five tones; tapping the third plays it.
+                Run(() => grid1.Tap(Rows(grid1).FindIndex(x => x.RowHeader.Trim() == "m") + 1, 1));
+                var picker = Run(() => (MenuItemPickerView)((GroupView)Forms9Patch.PopupBase.VisiblePopups.Last().Content).View);
+                var taps = Run(() => Descendants(Get<StackLayout>(picker, "StackLayoutPinyin")).OfType<View>()
+                    .SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Select(t => (v, t))).ToList());
+                Assert.Equal(5, taps.Count);
+                Assert.Equal("mǎ", Run(() => ((MenuItem)taps[2].v.BindingContext).Title));
+                Run(() => taps[2].t.SendTapped(taps[2].v));
+                Assert.Equal("ma3", app.Host.Audio.Played.Last());
+                Run(() => Forms9Patch.PopupBase.VisiblePopups.Last().IsVisible = false);
+
+                // Table III has nine finals, "in" and "iu" included.
+                Run(() => Get<Syncfusion.XForms.Buttons.SfSegmentedControl>(view, "TabView").SelectedIndex = 2);
+                var grid3 = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(view, "dataGrid3");
+                Assert.Equal("in", Run(() => grid3.Columns[6].HeaderText));
+                Assert.Equal(("jin", "jiu"), (Row(grid3, "j").Column6.Trim(), Row(grid3, "j").Column9.Trim()));
+            }
+            finally
+            {
+                Run(() => tones.SelectedIndex = 0);
+                Back();
+            }
+        }
+
+        [Fact]
+        public void GrammarTablesShowTheUserLanguageAndOpenATappedWord()
+        {
+            var list = OpenTables();
+            var subscription = App.Settings.Subscription;
+            App.Settings.Subscription = Subscriptions.Monthly;
+            try
+            {
+                var grid = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(Open(list, ReferenceType.PronounsPersonal).Content, "dataGrid");
+                Assert.Equal(("我", "I, me"), (Rows(grid)[0].Column1, Rows(grid)[0].Column2));
+                Run(() => grid.Tap(1, 0));
+                Assert.True(app.Host.WaitFor(() => HomePage.Instance.Navigation.ModalStack.Count > 0));
+                var details = Run(() => ((NavigationPage)HomePage.Instance.Navigation.ModalStack.Last()).CurrentPage);
+                Assert.Equal("我", Run(() => Get<string>(details, "word")));
+                Run(() => HomePage.Instance.Navigation.PopModalAsync(false));
+                Back();
+
+                App.Language = Languages.French;
+                grid = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(Open(list, ReferenceType.PronounsPersonal).Content, "dataGrid");
+                Assert.Equal("je, moi", Rows(grid)[0].Column2);
+                Back();
+
+                grid = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(Open(list, ReferenceType.Numbers).Content, "dataGrid");
+                Assert.Equal(("四 sì", "肆"), (Rows(grid)[4].Column2, Rows(grid)[4].Column3));
+                Back();
+            }
+            finally
+            {
+                App.Language = Languages.English;
+                App.Settings.Subscription = subscription;
+                Back();
+            }
+        }
+
+        [Fact]
+        public void HskGrammarPointsAndExamplesListSearchAndSpeak()
+        {
+            var list = OpenTables();
+            var subscription = App.Settings.Subscription;
+            App.Settings.Subscription = Subscriptions.Monthly;
+            try
+            {
+                var hsk = (HskView)Open(list, ReferenceType.HSK).Content;
+                var grammar = Get<CustomListView>(hsk, "listViewGrammar");
+                Assert.True(app.Host.WaitFor(() => grammar.ItemsSource != null));
+                Assert.Equal(20, Run(() => Records(grammar).Count));
+                Assert.Equal(new object[] { "HSK 1", "HSK 2" }, Run(() => grammar.DataSource.Groups.Select(g => g.Key).ToArray()));
+                Run(() => Get<DoneSearchBar>(hsk, "searchBar").Text = "很");
+                var found = Run(() => Records(grammar));
+                Assert.Equal(2, found.Count);
+                Run(() => grammar.TapItem(found[0]));
+                Assert.Contains(app.Host.Speech.Spoken, s => s.text == found[0].CHINESE);
+                Back();
+
+                var examples = (ExampleView)Open(list, ReferenceType.Examples).Content;
+                var sentences = Get<CustomListView>(examples, "listViewExamples");
+                Assert.True(app.Host.WaitFor(() => sentences.ItemsSource != null));
+                Assert.Equal(23, Run(() => Records(sentences).Count));
+                Run(() => Get<DoneSearchBar>(examples, "searchBar").Text = "drink");
+                Assert.True(app.Host.WaitFor(() => Records(sentences).Count == 3));
+                Run(() => sentences.TapItem(Records(sentences)[0]));
+                Assert.Equal(Run(() => Records(sentences)[0].CHINESE), app.Host.Speech.Spoken.Last().text);
+            }
+            finally
+            {
+                App.Settings.Subscription = subscription;
+                Back();
+            }
+        }
+
+        // Opens the tables tab and waits until its list is loaded.
+        private CustomListView OpenTables()
+        {
+            var list = Run(() =>
+            {
+                HomePage.Instance.CurrentPage = HomePage.Instance.Children[2];
+                return Get<CustomListView>(HomePage.ReferenceView, "listViewReference");
+            });
+            Assert.True(app.Host.WaitFor(() => list.ItemsSource != null));
+            app.Host.Layout();
+            return list;
+        }
+
+        // Taps a reference item and returns the page it pushes on the tab.
+        private MainContentPage Open(CustomListView list, ReferenceType type)
+        {
+            var count = Run(() => NavigationStack().Count);
+            Run(() => list.TapItem(Item(list, type)));
+            Assert.True(app.Host.WaitFor(() => NavigationStack().Count > count));
+            app.Host.Layout();
+            // The host has no renderer to raise Appearing on a pushed page: the test does.
+            var page = (MainContentPage)Run(() => NavigationStack().Last());
+            Run(() => ((IPageController)page).SendAppearing());
+            return page;
+        }
+
+        private void Back() => Run(() => ((NavigationPage)HomePage.Instance.Children[2]).PopToRootAsync(false));
+
+        private static System.Collections.Generic.IReadOnlyList<Page> NavigationStack() =>
+            ((NavigationPage)HomePage.Instance.Children[2]).Navigation.NavigationStack;
+
+        private static MenuItem Item(CustomListView list, ReferenceType type) =>
+            ((System.Collections.Generic.IEnumerable<MenuItem>)list.ItemsSource).First(x => x.ReferenceType == type);
+
+        private static System.Collections.Generic.List<DictionaryEntry> Records(CustomListView list) =>
+            list.DataSource.DisplayItems.OfType<DictionaryEntry>().ToList();
+
+        private System.Collections.Generic.List<TableRow> Rows(Syncfusion.SfDataGrid.XForms.SfDataGrid grid) =>
+            Run(() => grid.View.Records.Cast<TableRow>().ToList());
+
+        private TableRow Row(Syncfusion.SfDataGrid.XForms.SfDataGrid grid, string initial) =>
+            Rows(grid).First(x => x.RowHeader.Split('\r')[0].Trim() == initial);
+
+        private static System.Collections.IList Items(CustomListView list) =>
+            list.DataSource.DisplayItems.Cast<object>().Where(x => x is MenuItem).ToList();
+
+        private T Run<T>(Func<T> func)
+        {
+            var result = app.Host.MainThread.Invoke(func);
+            app.Host.WaitIdle();
+            return result;
+        }
+
+        private void Run(Action action) => Run<object>(() => { action(); return null; });
+
+        private static T Get<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+
+        private static System.Collections.Generic.IEnumerable<Element> Descendants(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
+    }
+}
