@@ -100,13 +100,22 @@ namespace Chinese.Tests
             App.Settings.Subscription = Subscriptions.Monthly;
             try
             {
-                var grid = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(Open(list, ReferenceType.PronounsPersonal).Content, "dataGrid");
+                var view = Open(list, ReferenceType.PronounsPersonal).Content;
+                var grid = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(view, "dataGrid");
                 Assert.Equal(("我", "I, me"), (Rows(grid)[0].Column1, Rows(grid)[0].Column2));
                 Run(() => grid.Tap(1, 0));
-                Assert.True(app.Host.WaitFor(() => HomePage.Instance.Navigation.ModalStack.Count > 0));
-                var details = Run(() => ((NavigationPage)HomePage.Instance.Navigation.ModalStack.Last()).CurrentPage);
-                Assert.Equal("我", Run(() => Get<string>(details, "word")));
-                Run(() => HomePage.Instance.Navigation.PopModalAsync(false));
+                Assert.Equal("我", DetailsWord());
+                Run(() => Get<DoneSearchBar>(view, "searchBar").Text = "ni3");
+                Assert.Equal(new[] { "你", "你们" }, Rows(grid).Select(x => x.Column1));
+                Back();
+
+                // A classifier's translation offers the known words of its examples.
+                grid = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(Open(list, ReferenceType.Classifiers1).Content, "dataGrid");
+                Run(() => grid.Tap(Rows(grid).FindIndex(x => x.Column1.StartsWith("个")) + 1, 1));
+                var picker = Run(() => (MenuItemPickerView)((GroupView)Forms9Patch.PopupBase.VisiblePopups.Last().Content).View);
+                Assert.Equal(new[] { "人", "学生" }, Run(() => Get<System.Collections.Generic.List<MenuItem>>(picker, "menuItems").Select(x => x.Title)));
+                Run(() => ((IButtonController)Get<Button>(picker, "okButton")).SendClicked());
+                Assert.Equal("人", DetailsWord());
                 Back();
 
                 App.Language = Languages.French;
@@ -162,6 +171,78 @@ namespace Chinese.Tests
             }
         }
 
+        [Fact]
+        public void EveryGrammarTableShowsAllItsRows()
+        {
+            var tables = new (ReferenceType type, int count)[]
+            {
+                (ReferenceType.Numbers, Numbers.Rows.Count), (ReferenceType.Locatifs, Locatives.Rows.Count),
+                (ReferenceType.DirectionalVerbs, DirectionalVerbs.Rows.Count), (ReferenceType.Adverbs, Adverbs.Rows1.Count),
+                (ReferenceType.Classifiers1, Classifiers.Rows1.Count), (ReferenceType.Classifiers2, Classifiers.Rows2.Count),
+                (ReferenceType.Classifiers3, Classifiers.Rows3.Count), (ReferenceType.Classifiers4, Classifiers.Rows4.Count),
+                (ReferenceType.Classifiers5, Classifiers.Rows5.Count), (ReferenceType.Classifiers6, Classifiers.Rows6.Count),
+                (ReferenceType.PronounsPersonal, Pronouns.Rows1.Count), (ReferenceType.PronounsPossessive, Pronouns.Rows2.Count),
+                (ReferenceType.PronounsClassical, Pronouns.Rows3.Count), (ReferenceType.PronounsDemonstrative, Pronouns.Rows4.Count),
+                (ReferenceType.PronounsInterrogative, Pronouns.Rows5.Count), (ReferenceType.PronounsIndefinite, Pronouns.Rows6.Count),
+            };
+            var list = OpenTables();
+            var subscription = App.Settings.Subscription;
+            App.Settings.Subscription = Subscriptions.Yearly;
+            try
+            {
+                foreach (var (type, count) in tables)
+                {
+                    var view = Open(list, type).Content;
+                    Assert.Equal((type, count), (type, Rows(Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(view, "dataGrid")).Count));
+                    Assert.False(Run(() => Get<WaitingIndicator>(view, "ActivityIndicator").IsVisible));
+                    Back();
+                }
+            }
+            finally
+            {
+                App.Settings.Subscription = subscription;
+                Back();
+            }
+        }
+
+        [Fact]
+        public void EachReferenceItemSearchesItsOwnTable()
+        {
+            var list = OpenTables();
+            string Search(ReferenceType type) => Run(() => Item(list, type).Reference.Search);
+            Assert.Contains("我 wǒ", Search(ReferenceType.PronounsPersonal));
+            Assert.Contains("我的 wǒde", Search(ReferenceType.PronounsPossessive));
+            Assert.Contains("余 yú", Search(ReferenceType.PronounsClassical));
+            Assert.Contains("这些 zhèxiē", Search(ReferenceType.PronounsDemonstrative));
+            Assert.Contains("whose?", Search(ReferenceType.PronounsInterrogative));
+            Assert.Contains("whoever", Search(ReferenceType.PronounsIndefinite));
+            Assert.StartsWith("白bái", Search(ReferenceType.Adverbs));
+        }
+
+        [Fact]
+        public void HskSearchSkipsEmptyFieldsAndReadsCharactersAsPinyin()
+        {
+            var list = OpenTables();
+            var subscription = App.Settings.Subscription;
+            App.Settings.Subscription = Subscriptions.Monthly;
+            try
+            {
+                var hsk = (HskView)Open(list, ReferenceType.HSK).Content;
+                var grammar = Get<CustomListView>(hsk, "listViewGrammar");
+                Assert.True(app.Host.WaitFor(() => grammar.ItemsSource != null));
+                Run(() => ((System.Collections.ObjectModel.ObservableCollection<DictionaryEntry>)grammar.ItemsSource)
+                    .Add(new DictionaryEntry { GroupName = "HSK 3", STRUCTURE = "Subj. + 比 + Obj.", CHINESE = "我比你大。" }));
+                Run(() => Get<DoneSearchBar>(hsk, "searchBar").Text = "很");
+                Assert.Equal(new[] { "我很好。", "山很大。" }, Run(() => Records(grammar).Select(x => x.CHINESE).ToArray()));
+                Assert.Equal("wǒ shì: hǎo|hào", ChineseToPinyin.Pinyin("我是: 好", false, false, true, true));
+            }
+            finally
+            {
+                App.Settings.Subscription = subscription;
+                Back();
+            }
+        }
+
         // Opens the tables tab and waits until its list is loaded.
         private CustomListView OpenTables()
         {
@@ -186,6 +267,15 @@ namespace Chinese.Tests
             var page = (MainContentPage)Run(() => NavigationStack().Last());
             Run(() => ((IPageController)page).SendAppearing());
             return page;
+        }
+
+        // The word of the details page opened modally over the app; closes it.
+        private string DetailsWord()
+        {
+            Assert.True(app.Host.WaitFor(() => HomePage.Instance.Navigation.ModalStack.Count > 0));
+            var details = Run(() => ((NavigationPage)HomePage.Instance.Navigation.ModalStack.Last()).CurrentPage);
+            Run(() => HomePage.Instance.Navigation.PopModalAsync(false));
+            return Get<string>(details, "word");
         }
 
         private void Back() => Run(() => ((NavigationPage)HomePage.Instance.Children[2]).PopToRootAsync(false));

@@ -256,10 +256,10 @@ namespace Chinese.Parts.Reference
 		{
 			if (!string.IsNullOrEmpty(text))
 			{
-				// Strips Chinese characters as matched by ChineseRegex; if nothing is left, the
-				// text was Chinese only and no popup is shown.
-				string str = new Regex(Utils.ChineseRegex).Replace(text, string.Empty);
-				if (string.IsNullOrEmpty(str))
+				// Keeps the Chinese words: every character ChineseRegex matches (non-Chinese)
+				// becomes a space. Without Chinese, no popup is shown.
+				string str = new Regex(Utils.ChineseRegex).Replace(text, " ");
+				if (string.IsNullOrWhiteSpace(str))
 					return false;
 
 				// Adding a comma guarantees the separator test below passes, so even a single word
