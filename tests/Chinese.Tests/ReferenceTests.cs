@@ -69,7 +69,8 @@ namespace Chinese.Tests
                 Run(() => tones.SelectedIndex = 0);
 
                 // Tapping "ma" offers its five tones; tapping the third plays it.
-                Run(() => grid1.Tap(Rows(grid1).FindIndex(x => x.RowHeader.Trim() == "m") + 1, 1));
+                var m = Rows(grid1).FindIndex(x => x.RowHeader.Trim() == "m") + 1;
+                Run(() => grid1.Tap(m, 1));
                 var picker = Run(() => (MenuItemPickerView)((GroupView)Forms9Patch.PopupBase.VisiblePopups.Last().Content).View);
                 var taps = Run(() => Descendants(Get<StackLayout>(picker, "StackLayoutPinyin")).OfType<View>()
                     .SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Select(t => (v, t))).ToList());
@@ -111,7 +112,8 @@ namespace Chinese.Tests
 
                 // A classifier's translation offers the known words of its examples.
                 grid = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(Open(list, ReferenceType.Classifiers1).Content, "dataGrid");
-                Run(() => grid.Tap(Rows(grid).FindIndex(x => x.Column1.StartsWith("个")) + 1, 1));
+                var ge = Rows(grid).FindIndex(x => x.Column1.StartsWith("个")) + 1;
+                Run(() => grid.Tap(ge, 1));
                 var picker = Run(() => (MenuItemPickerView)((GroupView)Forms9Patch.PopupBase.VisiblePopups.Last().Content).View);
                 Assert.Equal(new[] { "人", "学生" }, Run(() => Get<System.Collections.Generic.List<MenuItem>>(picker, "menuItems").Select(x => x.Title)));
                 Run(() => ((IButtonController)Get<Button>(picker, "okButton")).SendClicked());
