@@ -24,18 +24,17 @@ namespace Chinese.Parts.CharacterDrawing
             if (App.Settings.SessionsIncorrectElements == null)
                 App.Settings.SessionsIncorrectElements = "";
 
-            // Missed and tone-missed words build up across sessions as one comma-separated string.
-            // Contains is a substring test, so a word that is part of one already stored is not
-            // added.
+            // Missed and tone-missed words build up across sessions as one comma-separated string,
+            // each word once.
             foreach (var item in incorrectElements)
-                if (!App.Settings.SessionsIncorrectElements?.Contains(item) ?? false)
+                if (!App.Settings.SessionsIncorrectElements?.Split(',').Contains(item) ?? false)
                     App.Settings.SessionsIncorrectElements += (!string.IsNullOrEmpty(App.Settings.SessionsIncorrectElements) ? "," : "") + item;
 
             if (App.Settings.SessionsToneElements == null)
                 App.Settings.SessionsToneElements = "";
 
             foreach (var item in toneElements)
-                if (!App.Settings.SessionsToneElements?.Contains(item) ?? false)
+                if (!App.Settings.SessionsToneElements?.Split(',').Contains(item) ?? false)
                     App.Settings.SessionsToneElements += (!string.IsNullOrEmpty(App.Settings.SessionsToneElements) ? "," : "") + item;
 
             App.Settings.SessionsCount++;
@@ -44,9 +43,8 @@ namespace Chinese.Parts.CharacterDrawing
             App.Settings.SessionsTotalWritingWrong += totalWritingWrong;
             App.Settings.SessionsTotalPinyinRight += totalPinyinRight;
             App.Settings.SessionsTotalPinyinWrong += totalPinyinWrong;
-            // Stopwatch ticks are added in place, so each session's time is added to the running
-            // total.
-            App.Settings.SessionsTimeElapsed += Stopwatch?.ElapsedTicks ?? 0;
+            // The session's time, in TimeSpan ticks, is added to the running total.
+            App.Settings.SessionsTimeElapsed += Stopwatch?.Elapsed.Ticks ?? 0;
 
             await App.Settings.Save();
         }
@@ -75,7 +73,7 @@ namespace Chinese.Parts.CharacterDrawing
             // The all-time total always grows. The daily counter is reset first when the stored
             // date string differs from today, so time spent across midnight is credited to the new
             // day.
-            App.Settings.ElapsedTimeTotal += Stopwatch?.ElapsedTicks ?? 0;
+            App.Settings.ElapsedTimeTotal += Stopwatch?.Elapsed.Ticks ?? 0;
 
             if (App.Settings.ElapsedTimeDate != DateTime.Today.ToShortDateString())
             {
@@ -83,7 +81,7 @@ namespace Chinese.Parts.CharacterDrawing
                 App.Settings.ElapsedTime = 0;
             }
 
-            App.Settings.ElapsedTime += Stopwatch?.ElapsedTicks ?? 0;
+            App.Settings.ElapsedTime += Stopwatch?.Elapsed.Ticks ?? 0;
 
             await App.Settings.Save();
         }
