@@ -265,7 +265,8 @@ namespace Chinese.Tests
             Run(() => list.TapItem(Item(list, type)));
             Assert.True(app.Host.WaitFor(() => NavigationStack().Count > count));
             app.Host.Layout();
-            // The host has no renderer to raise Appearing on a pushed page: the test does.
+            // The host raises Appearing on pushes only for navigation pages built after it starts;
+            // the tabs' pages exist before, so the test does it (a second call does nothing).
             var page = (MainContentPage)Run(() => NavigationStack().Last());
             Run(() => ((IPageController)page).SendAppearing());
             return page;
