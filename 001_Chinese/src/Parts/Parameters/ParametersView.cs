@@ -92,10 +92,10 @@ public partial class ParametersView : CustomContentView
                 Microsoft.AppCenter.Analytics.Analytics.TrackEvent($"{Localization.Language[Languages.French].Parameters} : Changement de langue");
                 App.Settings.CurrentLanguage = (Languages) index;
                 await App.Settings.Save();
-                // Scroll position is captured before CheckTheme, which rebuilds the UI, so the
-                // list can be put back where the user was.
+                // Scroll position is captured before Reload, which sets the language and rebuilds
+                // the UI, so the list can be put back where the user was.
                 SaveScrollY();
-                App.Instance.CheckTheme(true, true);
+                App.Instance.Reload();
             }
         }
         else if (menuItem.IsThemeItem)

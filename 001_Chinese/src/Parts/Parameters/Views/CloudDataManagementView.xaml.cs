@@ -262,10 +262,11 @@ namespace Chinese.Parts.Parameters.Views
 
                         foreach (var list in dataDocument.lists)
                         {
-                            // LIST_ID is the position in the restored document: 0 for the first
-                            // list, 1 for the second, and so on. The ids written in the backup are
-                            // ignored, and studies are linked through drawingList.LIST_ID.
-                            var drawingList = new DrawingList { LIST_ID = indexProgress, NAME = list.name, GROUP_NAME = list.group_name, GroupName = list.group_name, DESCRIPTION = list.description, 
+                            // LIST_ID is the position in the restored document: 1 for the first
+                            // list, 2 for the second, and so on (0 marks a list not yet stored).
+                            // The ids written in the backup are ignored, and studies are linked
+                            // through drawingList.LIST_ID.
+                            var drawingList = new DrawingList { LIST_ID = indexProgress + 1, NAME = list.name, GROUP_NAME = list.group_name, GroupName = list.group_name, DESCRIPTION = list.description, 
                                 DATE_CREATION = list.date_creation, DATE_UPDATE = list.date_update, STUDY = list.study, UUID = list.uuid ?? ""};
                             App.ADO.InsertDrawingLists(drawingList, true, sqlConnection);
                             var sections = list.sections;
