@@ -192,6 +192,14 @@ namespace Chinese.Tests
             Click(On(() => drawer.FindByName<Button>("ButtonClose")));
             Assert.False(On(() => page.IsPopupOpened));
 
+            // Help closes the drawer and shows the study tutorials.
+            On(() => ((IMenuItemController)page.ToolbarItems.First(x => x.Text == "menu")).Activate());
+            app.Host.WaitIdle();
+            Click(On(() => drawer.FindByName<Button>("ButtonHelp")));
+            Assert.False(On(() => page.IsPopupOpened));
+            Assert.IsType<TutorialView>(ModalView());
+            CloseModals();
+
             On(() => { App.Settings.ShowPinyin = before.ShowPinyin; App.Settings.LearnTone = before.LearnTone; App.Settings.DailyNewWordCount = before.DailyNewWordCount; });
             On(() => App.Settings.Save());
             app.Host.WaitIdle();
@@ -439,7 +447,6 @@ namespace Chinese.Tests
         {
             TapRow(OpenParameters(), key);
             app.Host.Layout();
-            On(() => HomePage.Instance.Navigation.ModalStack.Last().SendAppearing());
             app.Host.WaitIdle();
             return ModalView();
         }
