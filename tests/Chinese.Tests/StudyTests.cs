@@ -40,7 +40,7 @@ namespace Chinese.Tests
             // All counts the included words of the studied lists (and the favourites, if studied).
             int all = Ui(() => AllCount());
             Assert.True(all >= 13);
-            Assert.NotNull(Ui(() => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.ListType == DrawingListType.Current)));
+            Assert.NotNull(Ui(() => Items<DrawingList>(Lists).FirstOrDefault(x => x.ListType == DrawingListType.Current)));
             Assert.Matches("^[0-9]+%$", Ui(() => Header.ProgressLabel1));
             Assert.False(string.IsNullOrEmpty(Ui(() => Header.Label1)));
             // The progress goes to the home-screen widget too.
@@ -115,7 +115,7 @@ namespace Chinese.Tests
             Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
             var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
             Wait(() => characters.DataSource.Items.Count > 0);
-            var shown = Ui(() => characters.DataSource.Items.OfType<DrawingStudy>().Select(x => x.WORD).ToList());
+            var shown = Ui(() => Items<DrawingStudy>(characters).Select(x => x.WORD).ToList());
             Assert.All(shown, x => Assert.Equal(1, x.Length));
             Assert.Equal(shown.Count, shown.Distinct().Count());
             Assert.Contains("你", shown);
@@ -128,7 +128,7 @@ namespace Chinese.Tests
             Wait(() => words.DataSource.DisplayItems.OfType<DrawingStudy>().Count() == 13);
 
             // In edit mode a tap excludes a word, in the database too.
-            var study = Ui(() => words.DataSource.Items.OfType<DrawingStudy>().First(x => x.WORD == "老师"));
+            var study = Ui(() => Items<DrawingStudy>(words).First(x => x.WORD == "老师"));
             Ui(() => Activate(page.ParentContentPage, "check"));
             Ui(() => words.TapItem(study));
             Assert.False(App.ADO.GetDrawingStudiesFromId("老师")[0].INCLUDED);
@@ -149,7 +149,7 @@ namespace Chinese.Tests
             Wait(() => StoredList("First words").STUDY && Header.ButtonEnabled);
 
             // A tap opens the word's details.
-            Ui(() => words.TapItem(words.DataSource.Items.OfType<DrawingStudy>().First()));
+            Ui(() => words.TapItem(Items<DrawingStudy>(words).First()));
             Wait(() => Draw.Navigation.ModalStack.LastOrDefault() is NavigationPage top && top.CurrentPage is WordDetailsView);
             Ui(() => Draw.Navigation.PopModalAsync(false));
             Ui(() => Draw.Navigation.PopAsync(false));
@@ -164,7 +164,7 @@ namespace Chinese.Tests
             Assert.Equal("3", Ui(() => ((HeaderData)server.BindingContext).TodayValue));
 
             // A server list's page shows the words the server sends.
-            var greetings = Ui(() => server.DataSource.Items.OfType<DrawingList>().Single(x => x.NAME == "HSK 1 — Greetings"));
+            var greetings = Ui(() => Items<DrawingList>(server).Single(x => x.NAME == "HSK 1 — Greetings"));
             Assert.False(greetings.IsDownloaded);
             var page = Ui(() =>
             {
@@ -175,7 +175,7 @@ namespace Chinese.Tests
             var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
             Wait(() => words.DataSource.Items.Count == 10);
             Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
-            Wait(() => page.FindByName<CustomListView>("listViewCharacters").DataSource.Items.OfType<DrawingStudy>().Any(x => x.WORD == "谢"));
+            Wait(() => Items<DrawingStudy>(page.FindByName<CustomListView>("listViewCharacters")).Any(x => x.WORD == "谢"));
             Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 0);
             var download = Ui(() => Descendants<Button>(words).Single(x => x.Text == Text.DownloadAudio));
 
@@ -398,8 +398,8 @@ namespace Chinese.Tests
             });
             var view = TopModal<DrawingListSelectionView>();
             var lists = Ui(() => view.FindByName<CustomListView>("listViewLists"));
-            Wait(() => lists.DataSource.Items.OfType<DrawingList>().Any(x => x.NAME == "First words"));
-            var firstWords = Ui(() => lists.DataSource.Items.OfType<DrawingList>().Single(x => x.NAME == "First words"));
+            Wait(() => Items<DrawingList>(lists).Any(x => x.NAME == "First words"));
+            var firstWords = Ui(() => Items<DrawingList>(lists).Single(x => x.NAME == "First words"));
             Assert.True(firstWords.IsToggled);
 
             // Removal asks first; cancelled, the word stays in the list and shown as in it.
@@ -442,7 +442,9 @@ namespace Chinese.Tests
         /// </summary>
         private void Appear(Page page) => Ui(() => ((IPageController)page).SendAppearing());
 
-        private static int AllCount() => Lists.DataSource.Items.OfType<DrawingList>().Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT;
+        private static int AllCount() => Items<DrawingList>(Lists).Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT;
+
+        private static IEnumerable<T> Items<T>(Syncfusion.ListView.XForms.SfListView list) => list.DataSource.Items.OfType<T>();
 
         private static LanguageData Text => Localization.Language[App.Language];
 
@@ -452,7 +454,7 @@ namespace Chinese.Tests
 
         private static HeaderData Header => (HeaderData)Lists.BindingContext;
 
-        private static DrawingList List(string name) => Lists.DataSource.Items.OfType<DrawingList>().FirstOrDefault(x => x.NAME == name);
+        private static DrawingList List(string name) => Items<DrawingList>(Lists).FirstOrDefault(x => x.NAME == name);
 
         private static DrawingList StoredList(string name) => App.ADO.GetDrawingLists().FirstOrDefault(x => x.NAME == name);
 
