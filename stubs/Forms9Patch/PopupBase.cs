@@ -1,10 +1,11 @@
 // Stand-in for Forms9Patch's PopupBase (Forms9Patch), which no registry here serves: the base of
 // the popups. There is no popup layer without a platform renderer, so "showing" a popup means:
 // setting IsVisible to true adds it to VisiblePopups (in the order shown), parents it to the
-// Application (so DynamicResources resolve) and lays it out centred on the main page, as large as
-// it measures; IsVisible = false takes it out again. A host or test finds the popup on screen with
-// VisiblePopups (the last one is on top) and reads its Content; it taps outside the popup with
-// SendBackgroundClicked() and presses back with Popup.SendBackPressed().
+// main page (so DynamicResources resolve and its content's Navigation reaches the app's pages)
+// and lays it out centred on the main page, as large as it measures; IsVisible = false takes it
+// out again. A host or test finds the popup on screen with VisiblePopups (the last one is on top)
+// and reads its Content; it taps outside the popup with SendBackgroundClicked() and presses back
+// with Popup.SendBackPressed().
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -211,8 +212,9 @@ namespace Forms9Patch
                 visiblePopups.Add(this);
             }
 
+            // Under the main page, so the content's Navigation reaches the app's pages.
             if (Parent == null)
-                Parent = Application.Current;
+                Parent = (Element)Application.Current.MainPage ?? Application.Current;
             Arrange();
 
             if (popAfter > TimeSpan.Zero)

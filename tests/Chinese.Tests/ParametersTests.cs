@@ -66,14 +66,15 @@ namespace Chinese.Tests
         [Fact]
         public void LanguageChoiceApplies()
         {
+            var before = On(() => (Localization.CurrentLanguage, App.Settings.CurrentLanguage));
             Segment(OpenParameters(), "language", 1);
 
             Assert.Equal(Languages.French, On(() => Localization.CurrentLanguage));
             Assert.Equal(Localization.Language[Languages.French].Parameters, On(() => HomePage.Instance.Children[3].Title));
             Assert.Equal(Languages.French, Restarted().CurrentLanguage);
 
-            Segment(OpenParameters(), "language", 0);
-            Assert.Equal(Languages.English, On(() => Localization.CurrentLanguage));
+            Segment(OpenParameters(), "language", (int)before.Item2);
+            Assert.Equal(before.Item1, On(() => Localization.CurrentLanguage));
         }
 
         // Job 25: reset scores, once confirmed, clears every score and the counts.
@@ -106,8 +107,10 @@ namespace Chinese.Tests
             TapRow(view, "font");
             var message = Find<SubscriptionMessageView>(VisiblePopup());
             Assert.NotNull(message);
-            Click(Find<Button>(message, x => x.Text == On(() => Localization.Label.Close)));
+            Click(Find<Button>(message, x => x.Text == On(() => Localization.Label.BuySubscription)));
             Assert.Empty(On(() => Forms9Patch.PopupBase.VisiblePopups.ToList()));
+            Assert.IsType<SubscriptionView>(ModalView());
+            CloseModals();
 
             var before = On(() => App.Settings.ChineseFont);
             On(() => App.Settings.Subscription = Subscriptions.Yearly);
@@ -151,6 +154,7 @@ namespace Chinese.Tests
             Assert.Contains("settings", app.Host.Device.Requests);
             Assert.Contains(Xamarin.Essentials.Share.Requests, x => x.Uri.StartsWith("https://play.google.com/"));
 
+            CloseModals();
             TapRow(view, "dictionary");
             Assert.IsType<TutorialView>(ModalView());
             On(() => HomePage.Instance.Navigation.PopModalAsync(false));
@@ -169,6 +173,7 @@ namespace Chinese.Tests
         [Fact]
         public void DrawerOptionsChangeTheWritingSettings()
         {
+            CloseModals();
             On(() => HomePage.Instance.CurrentPage = HomePage.Instance.Children[0]);
             app.Host.WaitIdle();
             var page = On(() => HomePage.DrawView.ParentContentPage);
@@ -197,6 +202,7 @@ namespace Chinese.Tests
             app.Host.WaitIdle();
             Click(On(() => drawer.FindByName<Button>("ButtonHelp")));
             Assert.False(On(() => page.IsPopupOpened));
+            Assert.Equal(1, On(() => HomePage.Instance.Navigation.ModalStack.Count));
             Assert.IsType<TutorialView>(ModalView());
             CloseModals();
 
