@@ -139,11 +139,12 @@ namespace Chinese.Host
                 // Renderers mark each view as backed by the platform, which lets it measure and
                 // lay out its children.
                 App.DescendantAdded += (s, e) => OnDescendantAdded(e.Element);
-                OnDescendantAdded(App);
+                Walk(App, OnDescendantAdded);
                 App.ModalPushed += (s, e) =>
                 {
                     var stack = App.MainPage.Navigation.ModalStack;
                     (stack.Count > 1 ? stack[stack.Count - 2] : App.MainPage).SendDisappearing();
+                    Walk(e.Modal, OnDescendantAdded);
                     e.Modal.SendAppearing();
                     Layout();
                 };
@@ -249,7 +250,14 @@ namespace Chinese.Host
         /// </summary>
         private void OnDescendantAdded(Element element)
         {
-            EnablePlatform(element);
+            if (!handled.Add(element))
+            {
+                return;
+            }
+            if (element is VisualElement visual)
+            {
+                visual.IsPlatformEnabled = true;
+            }
             switch (element)
             {
                 case NavigationPage navigation:
@@ -282,17 +290,24 @@ namespace Chinese.Host
             }
         }
 
-        private static void EnablePlatform(Element element)
+        private readonly HashSet<Element> handled = new HashSet<Element>();
+
+        private static void Walk(Element element, Action<Element> action)
         {
-            if (element is VisualElement visual)
+            action(element);
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            {
+                Walk(child, action);
+            }
+        }
+
+        private static void EnablePlatform(Element element) => Walk(element, e =>
+        {
+            if (e is VisualElement visual)
             {
                 visual.IsPlatformEnabled = true;
             }
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                EnablePlatform(child);
-            }
-        }
+        });
 
         /// <summary>
         /// Waits until the main thread has nothing left to do for a moment.
