@@ -120,7 +120,7 @@ namespace Chinese
 		public bool IsPopupOpened { get; private set; } = false;
 
 		/// <summary>
-		/// Only the writing tab and pages built with no tab get a parameters view, so
+		/// The writing and dictionary tabs and pages built with no tab get a parameters view, so
 		/// OpenNavigationDrawer on any other page has a null card content and a null parametersView
 		/// at ResetSettings.
 		/// </summary>
@@ -135,9 +135,9 @@ namespace Chinese
 			else
 				On<iOS>().SetLargeTitleDisplay(LargeTitleDisplayMode.Never);
 
-			// Dictionary and reference pages skip this view, which keeps them from building
+			// Reference pages skip this view, which keeps them from building
 			// settings controls they never show.
-			if (appTab == AppTab.None || appTab == AppTab.Writing)
+			if (appTab == AppTab.None || appTab == AppTab.Writing || appTab == AppTab.Dictionary)
 				parametersView = new GeneralViewParameters(appTab);
 		}
 
