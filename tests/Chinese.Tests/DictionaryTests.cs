@@ -15,7 +15,7 @@ using Xunit;
 namespace Chinese.Tests
 {
     [Collection("App")]
-    public class DictionaryTests
+    public class DictionaryTests : IDisposable
     {
         private readonly AppFixture app;
 
@@ -23,6 +23,9 @@ namespace Chinese.Tests
         {
             this.app = app;
         }
+
+        // Back to the first tab, where the other tests start
+        public void Dispose() => Do(() => HomePage.Instance.CurrentPage = HomePage.Instance.Children[0]);
 
         private DictionaryView View => HomePage.DictionaryView;
 
@@ -132,12 +135,19 @@ namespace Chinese.Tests
             Do(() => Find<CustomListView>(View, "listViewDictionary").TapItem(entry));
             var page = Get(() => View.ParentNavigationPage.CurrentPage as WordDetailsView);
             Assert.NotNull(page);
+            // What the renderer does for a pushed page (the host misses the tabs' pushes)
+            Do(() => ((IPageController)page).SendAppearing());
             Assert.True(app.Host.WaitFor(() => BindableLayout.GetItemsSource(page.FindByName<StackLayout>("listViewDetails")) != null));
             app.Host.WaitIdle(300);
             return page;
         }
 
-        private void Close() => Do(() => View.ParentNavigationPage.PopToRootAsync(false));
+        private void Close()
+        {
+            var page = Get(() => View.ParentNavigationPage.CurrentPage);
+            Do(() => View.ParentNavigationPage.PopAsync(false));
+            Do(() => ((IPageController)page).SendDisappearing());
+        }
 
         private List<DictionaryEntry> DetailRows(WordDetailsView page) => Get(() => ((IEnumerable<DictionaryEntry>)BindableLayout.GetItemsSource(page.FindByName<StackLayout>("listViewDetails"))).ToList());
 
