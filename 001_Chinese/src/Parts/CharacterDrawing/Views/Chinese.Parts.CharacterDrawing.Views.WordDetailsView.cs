@@ -720,7 +720,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 List = drawingStudy.List
             };
 
-            if (simplified.Contains("/") || simplified.Contains(";") || simplified.Contains(",") || simplified.Contains(" ") || simplified.Contains("、") || simplified.Contains(")") || simplified.Contains(")"))
+            if (simplified.Contains("/") || simplified.Contains(";") || simplified.Contains(",") || simplified.Contains(" ") || simplified.Contains("、") || simplified.Contains("(") || simplified.Contains(")"))
             {
                 // The full-width brackets are removed before the split, and duplicates are
                 // dropped, so each form is listed once.
