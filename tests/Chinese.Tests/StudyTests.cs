@@ -171,7 +171,6 @@ namespace Chinese.Tests
                 server.TapItem(greetings);
                 return (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last());
             });
-            Appear(page.ParentContentPage);
             var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
             Wait(() => words.DataSource.Items.Count == 10);
             Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
@@ -436,12 +435,6 @@ namespace Chinese.Tests
 
         private void Reload() => app.Host.MainThread.Run(async () => { await Draw.LoadLists(null); return 0; });
 
-        /// <summary>
-        /// A page pushed on the study tab appears (the host tells pages pushed on navigation pages
-        /// it saw joining, and the tabs' navigation pages join before it starts).
-        /// </summary>
-        private void Appear(Page page) => Ui(() => ((IPageController)page).SendAppearing());
-
         private static int AllCount() => Items<DrawingList>(Lists).Single(x => x.ListType == DrawingListType.All).ENTRY_COUNT;
 
         private static IEnumerable<T> Items<T>(Syncfusion.ListView.XForms.SfListView list) => list.DataSource.Items.OfType<T>();
@@ -467,7 +460,6 @@ namespace Chinese.Tests
             Wait(() => AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()) is StudyListView);
             app.Host.Layout();
             var page = Ui(() => (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()));
-            Appear(page.ParentContentPage);
             Wait(() => !page.FindByName<WaitingIndicator>("ActivityIndicator1").IsVisible && page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count > 0);
             return page;
         }
