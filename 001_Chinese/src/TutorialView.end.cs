@@ -58,9 +58,9 @@ namespace Chinese
                     iconLabel.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
                     iconLabel.SetBinding(Label.TextColorProperty, "ImageColor");
                     // This font is read once when the template is built, so a later change to
-                    // "fontSolid" does not reach existing rows. A null result leaves the default
-                    // font, while a non-string value makes the cast throw.
-                    iconLabel.FontFamily = (string)FindResource("fontSolid");
+                    // "fontSolid" does not reach existing rows. The resource is the per-platform
+                    // value App.xaml declares.
+                    iconLabel.FontFamily = (string)(OnPlatform<string>)FindResource("fontSolid");
                     iconGrid.Children.Add(iconLabel);
 
                     iconFrame.Content = iconGrid;

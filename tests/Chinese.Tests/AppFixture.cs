@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Chinese.Host;
 using Chinese.Server;
 using Xunit;
@@ -19,11 +21,17 @@ namespace Chinese.Tests
         public ServiceHost Server { get; }
         public AppHost Host { get; }
 
+        /// <summary>
+        /// The views shown over the main page right after the start.
+        /// </summary>
+        public List<string> StartModals { get; }
+
         public AppFixture()
         {
             Server = ServiceHost.Start(Path.Combine(Folder, "server"));
             Host = AppHost.Create(Path.Combine(Folder, "app"), Server.BaseAddress);
             Host.Start(() => new App());
+            StartModals = Host.MainThread.Invoke(() => App.Instance.MainPage.Navigation.ModalStack.Select(page => AppHost.ViewOf(page)?.GetType().Name).ToList());
         }
 
         public void Dispose()

@@ -27,6 +27,7 @@ namespace Chinese.Tests
             var tabs = OnMain(() => HomePage.Instance.Children.Select(page => AppHost.ViewOf(page)?.GetType().Name).ToList());
             Assert.Equal(new[] { "DrawView", "DictionaryView", "ReferenceView", "ParametersView" }, tabs);
             Assert.True(OnMain(() => App.Settings.ReminderAppRating) > 0);
+            Assert.Equal(new[] { "TutorialView" }, app.StartModals);
         }
 
         [Fact]
