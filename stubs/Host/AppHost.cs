@@ -276,6 +276,14 @@ namespace Chinese.Host
                         e.Page.SendDisappearing();
                         navigation.CurrentPage?.SendAppearing();
                     };
+                    navigation.PoppedToRoot += (s, e) =>
+                    {
+                        foreach (var page in ((PoppedToRootEventArgs)e).PoppedPages)
+                        {
+                            page.SendDisappearing();
+                        }
+                        navigation.CurrentPage?.SendAppearing();
+                    };
                     break;
                 case MultiPage<Page> tabs:
                     var current = tabs.CurrentPage;
