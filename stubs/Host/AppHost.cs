@@ -165,6 +165,8 @@ namespace Chinese.Host
                 {
                     if (e.PropertyName == nameof(Application.MainPage) && App.MainPage != null)
                     {
+                        // A page tree built before it became the main page is hooked as at the start.
+                        Walk(App.MainPage, OnDescendantAdded);
                         App.MainPage.SendAppearing();
                         MainThread.BeginInvoke(Layout);
                     }

@@ -22,6 +22,7 @@ namespace Syncfusion.DataSource
         private IEnumerable source;
         private LiveDataUpdateMode liveDataUpdateMode;
         private readonly List<INotifyPropertyChanged> watchedItems = new List<INotifyPropertyChanged>();
+        private bool holdRefreshed;
 
         public DataSource()
         {
@@ -132,7 +133,10 @@ namespace Syncfusion.DataSource
             }
             OnPropertyChanged(nameof(DisplayItems));
             OnPropertyChanged(nameof(Groups));
-            Refreshed?.Invoke(this, EventArgs.Empty);
+            if (!holdRefreshed)
+            {
+                Refreshed?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         public void Dispose()
@@ -153,14 +157,46 @@ namespace Syncfusion.DataSource
 
         private void OnItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only a change that can move the record (or hide it) shapes the data again.
+            // Only a change that can move the record (or hide it) shapes the data again, and the
+            // list hears of it only when what it shows changed: its rows are not built again.
             var name = e.PropertyName;
             if (string.IsNullOrEmpty(name)
                 || Filter != null
                 || SortDescriptors.Any(x => IsOnPath(x.PropertyName, name))
                 || GroupDescriptors.Any(x => x.KeySelector != null || IsOnPath(x.PropertyName, name)))
             {
-                Refresh();
+                var shown = DisplayItems;
+                holdRefreshed = true;
+                try
+                {
+                    Refresh();
+                }
+                finally
+                {
+                    holdRefreshed = false;
+                }
+                if (!shown.SequenceEqual(DisplayItems, ShownComparer.Instance))
+                {
+                    Refreshed?.Invoke(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        /// <summary>Records are the same line when they are the same object, groups when their key, level and size are.</summary>
+        private sealed class ShownComparer : IEqualityComparer<object>
+        {
+            public static readonly ShownComparer Instance = new ShownComparer();
+
+            public new bool Equals(object x, object y)
+            {
+                return x is GroupResult a && y is GroupResult b
+                    ? object.Equals(a.Key, b.Key) && a.Level == b.Level && a.Items.Count == b.Items.Count
+                    : ReferenceEquals(x, y);
+            }
+
+            public int GetHashCode(object obj)
+            {
+                return 0;
             }
         }
 

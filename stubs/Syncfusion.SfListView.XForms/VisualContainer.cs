@@ -46,7 +46,7 @@ namespace Syncfusion.ListView.XForms
     public class VisualContainer : Layout<View>
     {
         private readonly SfListView listView;
-        private readonly List<Line> lines = new List<Line>();
+        private List<Line> lines = new List<Line>();
         private readonly List<Row> rows = new List<Row>();
         private readonly HashSet<ListViewItem> appeared = new HashSet<ListViewItem>();
         private bool arranged;
@@ -97,8 +97,8 @@ namespace Syncfusion.ListView.XForms
             {
                 CloseSwipe();
             }
-            lines.Clear();
-            lines.AddRange(newLines);
+            // A new list, so that a layout going through the old one does not see the change.
+            lines = new List<Line>(newLines);
             foreach (var line in lines)
             {
                 if (line.Item.Parent != this)

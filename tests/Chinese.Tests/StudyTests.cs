@@ -54,6 +54,28 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void TheHomeSearchHidesListsAndBringsThemBack()
+        {
+            var search = Ui(() => Draw.FindByName<DoneSearchBar>("searchBar"));
+            Func<bool> allShown = () => Lists.DataSource.DisplayItems.OfType<DrawingList>().Any(x => x.ListType == DrawingListType.All);
+            Ui(() => search.Text = "first");
+            Assert.False(Ui(allShown));
+            Ui(() => search.Text = "i");
+            Assert.True(Ui(allShown));
+            Ui(() => search.Text = "");
+            Assert.Null(app.Host.MainThread.LastError);
+        }
+
+        [Fact]
+        public void AListOpenedAfterTheAppRebuildsItsPagesLoads()
+        {
+            Ui(() => App.Instance.Reload());
+            Wait(() => Draw.loadedOnce && Lists.DataSource.Items.Count > 0);
+            OpenList("First words");
+            Ui(() => Draw.Navigation.PopAsync(false));
+        }
+
+        [Fact]
         public void ListsAreCreatedFromTypedWordsEditedDuplicatedAndDeleted()
         {
             // Free users meet the subscription message.
@@ -152,6 +174,19 @@ namespace Chinese.Tests
             Ui(() => words.TapItem(Items<DrawingStudy>(words).First()));
             Wait(() => Draw.Navigation.ModalStack.LastOrDefault() is NavigationPage top && top.CurrentPage is WordDetailsView);
             Ui(() => Draw.Navigation.PopModalAsync(false));
+            Ui(() => Draw.Navigation.PopAsync(false));
+        }
+
+        [Fact]
+        public void AListsPageReloadsItsWordsWhileItIsLaidOut()
+        {
+            var page = OpenList("First words");
+            for (int i = 0; i < 100; i++)
+            {
+                app.Host.MainThread.Run(() => page.LoadWords());
+            }
+            app.Host.WaitIdle();
+            Assert.Null(app.Host.MainThread.LastError);
             Ui(() => Draw.Navigation.PopAsync(false));
         }
 
