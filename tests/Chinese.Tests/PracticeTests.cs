@@ -34,7 +34,7 @@ namespace Chinese.Tests
             saved = Main(() =>
             {
                 var s = App.Settings;
-                var before = new object[] { s.Subscription, s.NextCharacterDelay, s.LearnTone, s.HearPinyin, s.ShowPinyin, s.AutomaticCardChangingDelay, s.ShowCardTranslationDelay };
+                var before = new object[] { s.Subscription, s.NextCharacterDelay, s.LearnTone, s.HearPinyin, s.ShowPinyin, s.AutomaticCardChangingDelay, s.ShowCardTranslationDelay, s.AutomaticCardChanging };
                 // A subscriber, so that no free limit ends a session; no waits between characters.
                 s.Subscription = Subscriptions.Monthly;
                 s.NextCharacterDelay = 0;
@@ -67,6 +67,7 @@ namespace Chinese.Tests
                 s.ShowPinyin = (bool)saved[4];
                 s.AutomaticCardChangingDelay = (double)saved[5];
                 s.ShowCardTranslationDelay = (double)saved[6];
+                s.AutomaticCardChanging = (bool)saved[7];
             });
             app.Host.WaitIdle();
         }
@@ -264,6 +265,22 @@ namespace Chinese.Tests
             Main(() => Click(Find<Button>(view, "ButtonChoice" + right)));
             Wait(() => Find<Label>(view, "LabelRightChoice" + right).IsVisible);
             Wait(() => carousel.Position == 1);
+        }
+
+        [Fact]
+        public void ChangingCardsByHandNextAfterAnAnswerShowsTheSecondCard()
+        {
+            Main(() => App.Settings.AutomaticCardChanging = false);
+            var words = Main(() => ADO.GetConnection().QueryScalars<string>("SELECT STUDY_ID FROM DRAWING_LIST_STUDY WHERE LIST_ID = 1"));
+            var view = StartRevision(words.Select(w => Studied(w)[0]).ToList());
+            Wait(() => Find<Grid>(view, "GridChoice4").BindingContext != null);
+            var played = app.Host.Audio.Played.Count;
+
+            // The answered card is read once its answer is shown; the card stays.
+            Main(() => Click(Find<Button>(view, "ButtonChoice1")));
+            Wait(() => app.Host.Audio.Played.Count > played);
+            Main(() => Click(Find<Button>(view, "ButtonNext")));
+            Assert.Equal(1, Main(() => Find<CarouselView>(view, "carousel").Position));
         }
 
         [Fact]

@@ -98,13 +98,7 @@ namespace Chinese.Parts.CharacterDrawing
                     // animations above. Advancing from a stale index would skip or repeat a card.
                     if (index == cardIndex)
                     {
-                        // Wraps to the first card after the last one.
-                        if (index < cardsView.Count - 1)
-                            cardIndex++;
-                        else
-                            cardIndex = 0;
-
-                        // Plays the card that was just answered, not the new cardIndex.
+                        // Plays the card that was just answered.
                         PlayAudio(cardsView[index]);
                         if (!isRunning)
                             return;
@@ -113,6 +107,12 @@ namespace Chinese.Parts.CharacterDrawing
                         // session back to card 0.
                         if (App.Settings.AutomaticCardChanging || index == cardsView.Count - 1)
                         {
+                            // Wraps to the first card after the last one.
+                            if (index < cardsView.Count - 1)
+                                cardIndex++;
+                            else
+                                cardIndex = 0;
+
                             // The setting is in seconds, so 1.5 becomes a 1500 ms delay.
                             await Task.Delay((int)(App.Settings.AutomaticCardChangingDelay * 1000));
 
