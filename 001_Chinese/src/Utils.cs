@@ -470,6 +470,42 @@ namespace Chinese
             return tone == 4 ? zhuyinToneMarks[4] + zhuyin : zhuyin + zhuyinToneMarks[tone];
         }
 
+        /// <summary>
+        /// Pinyin of one zhuyin syllable, with its tone as a digit ("ㄇㄚˊ" gives "ma2", "ㄧㄡ"
+        /// gives "you1"): GetPinyinZhuyin read backwards. Text that is not a syllable comes back
+        /// unchanged.
+        /// </summary>
+        public static string GetZhuyinPinyin(string zhuyin)
+        {
+            var tone = Array.FindLastIndex(zhuyinToneMarks, mark => mark != "" && zhuyin.Contains(mark));
+            var syllable = tone > 0 ? zhuyin.Replace(zhuyinToneMarks[tone], "") : zhuyin;
+            var i = Array.IndexOf(zhuyinInitialSymbols, syllable.Substring(0, 1));
+            var initial = i >= 0 ? zhuyinInitials[i] : "";
+            var symbols = i >= 0 ? syllable.Substring(1) : syllable;
+            // Finals written alike (iu and iou, ui and uei, ...): the short spelling follows an
+            // initial, the long one stands alone.
+            var finals = zhuyinFinals.Where(f => f.Value == symbols).Select(f => f.Key);
+            var final = symbols == "" ? "i" : initial == "" ? finals.LastOrDefault() : finals.FirstOrDefault();
+            if (final == null)
+            {
+                return zhuyin;
+            }
+            // Spelling rules, as GetPinyinZhuyin reads them.
+            if (initial == "")
+            {
+                if (final.StartsWith("ü")) final = "yu" + final.Substring(1);
+                else if (final == "i" || final.StartsWith("in")) final = "y" + final;
+                else if (final.StartsWith("i")) final = "y" + final.Substring(1);
+                else if (final == "u") final = "wu";
+                else if (final.StartsWith("u")) final = "w" + final.Substring(1);
+            }
+            else if (initial == "j" || initial == "q" || initial == "x")
+            {
+                final = final.Replace("ü", "u");
+            }
+            return initial + final + (Math.Max(tone, 0) + 1);
+        }
+
         public static bool IsIn(string value, IEnumerable<string> values) => values.Contains(value);
 
         #endregion
@@ -550,7 +586,9 @@ namespace Chinese
             {
                 player.Stop();
             }
-            var syllables = Regex.Matches(pinyin.ToLowerInvariant().Replace("ü", "v").Replace("u:", "v"), "[a-z]+[1-5]?")
+            // Zhuyin syllables (the pinyin table in zhuyin) are read as their pinyin.
+            pinyin = Regex.Replace(pinyin, "˙?[ㄅ-ㄩ]+[ˊˇˋ˙]?", m => GetZhuyinPinyin(m.Value));
+            var syllables = Regex.Matches(pinyin.ToLowerInvariant().Replace("ü", "v").Replace("u:", "v").Replace("ê", "e"), "[a-z]+[1-5]?")
                                  .Cast<Match>()
                                  .Select(m => m.Value);
             return player.Play(string.Join(",", syllables), 0);

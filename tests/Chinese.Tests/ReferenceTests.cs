@@ -94,6 +94,28 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void ZhuyinSyllablesPlayTheirPinyinSound()
+        {
+            var view = (PinyinView)Open(OpenTables(), ReferenceType.Pinyin).Content;
+            var grid1 = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(view, "dataGrid1");
+            Run(() => Get<Syncfusion.XForms.Buttons.SfSegmentedControl>(view, "TabViewZhuyin").SelectedIndex = 1);
+            try
+            {
+                var m = Rows(grid1).FindIndex(x => x.RowHeader.Trim() == "m") + 1;
+                Run(() => grid1.Tap(m, 1));
+                var picker = Run(() => ((GroupView)Forms9Patch.PopupBase.VisiblePopups.Last().Content).View);
+                Run(() => ((IButtonController)Get<Button>(picker, "buttonAllSyllables")).SendClicked());
+                Assert.Equal("ma1,ma2,ma3,ma4,ma5", app.Host.Audio.Played.Last());
+                Run(() => Forms9Patch.PopupBase.VisiblePopups.Last().IsVisible = false);
+            }
+            finally
+            {
+                Run(() => Get<Syncfusion.XForms.Buttons.SfSegmentedControl>(view, "TabViewZhuyin").SelectedIndex = 0);
+                Back();
+            }
+        }
+
+        [Fact]
         public void GrammarTablesShowTheUserLanguageAndOpenATappedWord()
         {
             var list = OpenTables();
