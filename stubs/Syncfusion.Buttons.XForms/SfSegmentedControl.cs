@@ -77,7 +77,7 @@ namespace Syncfusion.XForms.Buttons
     {
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(SfSegmentedControl), null);
 
-        public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(SfSegmentedControl), -1, BindingMode.TwoWay,
+        public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(SfSegmentedControl), 0, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((SfSegmentedControl)b).OnSelectedIndexChanged((int)n));
 
         public static readonly BindableProperty VisibleSegmentsCountProperty = BindableProperty.Create(nameof(VisibleSegmentsCount), typeof(int), typeof(SfSegmentedControl), 0);
@@ -126,7 +126,7 @@ namespace Syncfusion.XForms.Buttons
             set => SetValue(ItemsSourceProperty, value);
         }
 
-        /// <summary>Index of the selected segment; -1 when none is selected.</summary>
+        /// <summary>Index of the selected segment; the first one (0) from the start.</summary>
         public int SelectedIndex
         {
             get => (int)GetValue(SelectedIndexProperty);

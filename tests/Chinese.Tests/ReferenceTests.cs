@@ -116,6 +116,26 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void PinyinTableOpensAgainInTheChosenScript()
+        {
+            var list = OpenTables();
+            var first = Open(list, ReferenceType.Pinyin).Content;
+            Run(() => Get<Syncfusion.XForms.Buttons.SfSegmentedControl>(first, "TabViewZhuyin").SelectedIndex = 1);
+            Back();
+            var view = Open(list, ReferenceType.Pinyin).Content;
+            try
+            {
+                Assert.Equal(1, App.Settings.PinyinTableSelectedIndex);
+                Assert.Equal("ㄇㄚ", Row(Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(view, "dataGrid1"), "m").Column1);
+            }
+            finally
+            {
+                Run(() => Get<Syncfusion.XForms.Buttons.SfSegmentedControl>(view, "TabViewZhuyin").SelectedIndex = 0);
+                Back();
+            }
+        }
+
+        [Fact]
         public void GrammarTablesShowTheUserLanguageAndOpenATappedWord()
         {
             var list = OpenTables();

@@ -44,8 +44,8 @@ namespace Chinese.Parts.CharacterDrawing.Views
             };
 
             SetElapsedTime();
-            // Selecting the first period loads its charts.
-            TabView.SelectedIndex = 0;
+            // The first period, selected from the start, loads its charts.
+            LoadCharts(0).Forget();
         }
 
         async void TabView_SelectionChanged(object sender, Syncfusion.XForms.Buttons.SelectionChangedEventArgs e)
