@@ -370,6 +370,20 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void HistoryComesByDateNewestFirst()
+        {
+            Details("你好");
+            Close();
+            Details("中国");
+            Close();
+            Search("");
+            Open(2);
+            var rows = Rows("listViewHistory");
+            Assert.True(rows.FindIndex(x => x.SIMPLIFIED == "中国") < rows.FindIndex(x => x.SIMPLIFIED == "你好"));
+            Assert.NotEmpty(Groups("listViewHistory"));
+        }
+
+        [Fact]
         public void CharacterHistorySwipeRemovesTheCharacter()
         {
             Do(() => App.Settings.LastCharacters = "十人");

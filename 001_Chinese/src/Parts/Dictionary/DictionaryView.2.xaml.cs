@@ -218,6 +218,7 @@ namespace Chinese.Parts.Dictionary
 			bool merge = ParentContentPage.SelectedSegment == 0;
 			// Tab 2 lists the history and tab 3 the favourites
 			DictionaryListType dictionaryListType = TabView.SelectedIndex == 2 ? DictionaryListType.History : TabView.SelectedIndex == 3 ? DictionaryListType.Favorites : DictionaryListType.None;
+			SortHistoryAndFavorites (dictionaryListType);
 			// The database query and the filtering run off the UI thread. The loop stops early
 			// when a newer search replaces this one.
 			await Task.Run (() =>

@@ -86,48 +86,7 @@ namespace Chinese.Parts.Dictionary
                             ? DictionaryListType.History
                             : DictionaryListType.Favorites;
 
-                    if (dictionaryListType != DictionaryListType.None)
-                    {
-                        if (dictionaryListType == DictionaryListType.History)
-                        {
-                            var field = App.Settings.SortHistoryByDate ? "HISTORY_DATE" : "PINYIN2";
-
-                            // Descriptors are reset only when the wanted sort field is missing, so
-                            // a repeat search keeps the current order and grouping.
-                            if (currentListView.DataSource.SortDescriptors.ToList().Exists(x => x.PropertyName == field) == false)
-                            {
-                                currentListView.DataSource.SortDescriptors.Clear();
-                                currentListView.DataSource.SortDescriptors.Add(new SortDescriptor (field, App.Settings.SortHistoryByDate ? ListSortDirection.Descending : ListSortDirection.Ascending));
-
-                                // When history is sorted by date, a second ascending sort on the
-                                // group name keeps entries ordered inside each date group.
-                                if (App.Settings.SortHistoryByDate)
-                                {
-                                    currentListView.DataSource.SortDescriptors.Add(new SortDescriptor("GroupNameHistory", ListSortDirection.Ascending));
-                                }
-                            }
-
-                            if (App.Settings.SortHistoryByDate)
-                            {
-                                if (currentListView.DataSource.GroupDescriptors.ToList().Exists(x => x.PropertyName == "GroupNameHistory") == false)
-                                {
-                                    currentListView.DataSource.GroupDescriptors.Clear();
-                                    currentListView.DataSource.GroupDescriptors.Add(new GroupDescriptor("GroupNameHistory"));
-                                }
-                            }
-                        }
-                        else
-                        {
-                            // Favourites follow the history sort setting too, but get no grouping.
-                            var field = App.Settings.SortHistoryByDate ? "FAVORITE_DATE" : "PINYIN2";
-
-                            if (currentListView.DataSource.SortDescriptors.ToList().Exists(x => x.PropertyName == field) == false)
-                            {
-                                currentListView.DataSource.SortDescriptors.Clear();
-                                currentListView.DataSource.SortDescriptors.Add(new SortDescriptor (field, App.Settings.SortHistoryByDate ? ListSortDirection.Descending : ListSortDirection.Ascending));
-                            }
-                        }
-                    }
+                    SortHistoryAndFavorites(dictionaryListType);
 
                     List<string> toFilterList;
 
@@ -204,6 +163,56 @@ namespace Chinese.Parts.Dictionary
                     {
                         currentActivityIndicator.IsVisible = false;
                     });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sorts the history and the favourites by date, newest first, or by pinyin, as
+        /// SortHistoryByDate asks; the history sorted by date is grouped by day.
+        /// </summary>
+        void SortHistoryAndFavorites(DictionaryListType dictionaryListType)
+        {
+            if (dictionaryListType != DictionaryListType.None)
+            {
+                if (dictionaryListType == DictionaryListType.History)
+                {
+                    var field = App.Settings.SortHistoryByDate ? "HISTORY_DATE" : "PINYIN2";
+
+                    // Descriptors are reset only when the wanted sort field is missing, so
+                    // a repeat search keeps the current order and grouping.
+                    if (currentListView.DataSource.SortDescriptors.ToList().Exists(x => x.PropertyName == field) == false)
+                    {
+                        currentListView.DataSource.SortDescriptors.Clear();
+                        currentListView.DataSource.SortDescriptors.Add(new SortDescriptor (field, App.Settings.SortHistoryByDate ? ListSortDirection.Descending : ListSortDirection.Ascending));
+
+                        // When history is sorted by date, a second ascending sort on the
+                        // group name keeps entries ordered inside each date group.
+                        if (App.Settings.SortHistoryByDate)
+                        {
+                            currentListView.DataSource.SortDescriptors.Add(new SortDescriptor("GroupNameHistory", ListSortDirection.Ascending));
+                        }
+                    }
+
+                    if (App.Settings.SortHistoryByDate)
+                    {
+                        if (currentListView.DataSource.GroupDescriptors.ToList().Exists(x => x.PropertyName == "GroupNameHistory") == false)
+                        {
+                            currentListView.DataSource.GroupDescriptors.Clear();
+                            currentListView.DataSource.GroupDescriptors.Add(new GroupDescriptor("GroupNameHistory"));
+                        }
+                    }
+                }
+                else
+                {
+                    // Favourites follow the history sort setting too, but get no grouping.
+                    var field = App.Settings.SortHistoryByDate ? "FAVORITE_DATE" : "PINYIN2";
+
+                    if (currentListView.DataSource.SortDescriptors.ToList().Exists(x => x.PropertyName == field) == false)
+                    {
+                        currentListView.DataSource.SortDescriptors.Clear();
+                        currentListView.DataSource.SortDescriptors.Add(new SortDescriptor (field, App.Settings.SortHistoryByDate ? ListSortDirection.Descending : ListSortDirection.Ascending));
+                    }
                 }
             }
         }
