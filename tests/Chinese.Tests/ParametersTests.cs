@@ -361,7 +361,8 @@ namespace Chinese.Tests
             Assert.Equal(On(() => list.ItemsSource.Cast<object>().Count()), On(() => list.DataSource.DisplayItems.OfType<MenuItem>().Count()));
         }
 
-        // A message the server refuses shows its error; without a connection nothing is sent.
+        // A message the server refuses shows its error; without a connection nothing is sent, and
+        // Send stays ready for a new attempt.
         [Fact]
         public void MessageErrorsAreShown()
         {
@@ -380,6 +381,7 @@ namespace Chinese.Tests
                 On(() => view.FindByName<Editor>("entryCommentary").Text = "Hors ligne");
                 Click(send);
                 Assert.True(app.Host.WaitFor(() => app.Host.Dialogs.Skip(dialogs).Any(x => x.EndsWith(Localization.Label.ConnectionError))));
+                Assert.True(On(() => send.IsEnabled));
             }
             finally
             {

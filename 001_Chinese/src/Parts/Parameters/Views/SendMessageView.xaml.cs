@@ -116,7 +116,7 @@ namespace Chinese.Parts.Parameters.Views
                 if (btn.IsEnabled)
                 {
                     // Disable before the await in SendMessage so a second tap can't start a
-                    // parallel send. The finally block in SendMessage turns it back on.
+                    // parallel send. SendMessage turns it back on when it ends.
                     btn.IsEnabled = false;
                     SendMessage();
                 }
@@ -203,6 +203,7 @@ namespace Chinese.Parts.Parameters.Views
             else
             {
                 Utils.ShowMessage(ParentContentPage, Localization.Language[App.Language].ConnectionError, "");
+                sendButton.IsEnabled = true;
             }
         }
 
