@@ -470,6 +470,22 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void ACharacterWithComponentsShowsThemAndTheRestOfItsDetails()
+        {
+            var page = Details("口");
+            try
+            {
+                Assert.True(app.Host.WaitFor(() => DetailRows(page).Any(x => x.IsSource)));
+                Assert.Contains(DetailRows(page), x => x.IsComponents && x.Components.Length > 0);
+                Assert.False(Get(() => page.FindByName<ActivityIndicator>("ActivityIndicator").IsRunning));
+            }
+            finally
+            {
+                Close();
+            }
+        }
+
+        [Fact]
         public void GrammarIsShownAndTheWritingSegmentIsLockedForFreeUsers()
         {
             var page = Details("是");

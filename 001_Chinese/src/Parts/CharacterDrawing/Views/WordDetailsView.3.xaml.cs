@@ -177,6 +177,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				componentsInList = new DictionaryEntry()
 				{
 					IsComponents = true,
+					Components = components,
 					IsCharacters = true,
 					CharactersAction = CharactersAction,
 					CharactersMoreLessAction = CharacterMoreLessAction,
