@@ -370,6 +370,20 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void HistoryComesByDateNewestFirst()
+        {
+            Details("你好");
+            Close();
+            Details("中国");
+            Close();
+            Search("");
+            Open(2);
+            var rows = Rows("listViewHistory");
+            Assert.True(rows.FindIndex(x => x.SIMPLIFIED == "中国") < rows.FindIndex(x => x.SIMPLIFIED == "你好"));
+            Assert.NotEmpty(Groups("listViewHistory"));
+        }
+
+        [Fact]
         public void CharacterHistorySwipeRemovesTheCharacter()
         {
             Do(() => App.Settings.LastCharacters = "十人");
@@ -453,6 +467,22 @@ namespace Chinese.Tests
             Assert.True(rows.Any(x => x.SIMPLIFIED == "好") && rows.Any(x => x.SIMPLIFIED == "中"));
             Assert.Equal(0, Get(() => App.Settings.SelectedSearch));
             Assert.Equal(rows.Count.ToString(), Get(() => HomePage.Instance.Badges[1]));
+        }
+
+        [Fact]
+        public void ACharacterWithComponentsShowsThemAndTheRestOfItsDetails()
+        {
+            var page = Details("口");
+            try
+            {
+                Assert.True(app.Host.WaitFor(() => DetailRows(page).Any(x => x.IsSource)));
+                Assert.Contains(DetailRows(page), x => x.IsComponents && x.Components.Length > 0);
+                Assert.False(Get(() => page.FindByName<ActivityIndicator>("ActivityIndicator").IsRunning));
+            }
+            finally
+            {
+                Close();
+            }
         }
 
         [Fact]
