@@ -415,6 +415,29 @@ namespace Chinese.Tests
             Ui(() => Draw.Navigation.PopModalAsync(false));
         }
 
+        [Fact]
+        public void TheFavouritesSwitchWorksWhenItsListAppearsAfterTheHome()
+        {
+            // The home loads without favourites; then a word is favourited in the dictionary.
+            Reload();
+            var search = Ui(() => HomePage.DictionaryView.FindByName<DoneSearchBar>("searchBar"));
+            var results = Ui(() => HomePage.DictionaryView.FindByName<CustomListView>("listViewDictionary"));
+            Ui(() => search.Text = "你好");
+            Wait(() => Items<DictionaryEntry>(results).Any(x => x.SIMPLIFIED == "你好"));
+            Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == "你好"), Swipe.Right, 120));
+            Wait(() => Items<DrawingList>(Lists).Any(x => x.ListType == DrawingListType.Favorites));
+            var favorites = Ui(() => Items<DrawingList>(Lists).Single(x => x.ListType == DrawingListType.Favorites));
+            bool study = App.Settings.StudyFavoriteList;
+            foreach (bool toggled in new[] { !study, study })
+            {
+                Ui(() => Descendants<Switch>(ItemView(Lists, favorites)).Single().IsToggled = toggled);
+                Wait(() => App.Settings.StudyFavoriteList == toggled);
+            }
+            Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == "你好"), Swipe.Right, 120));
+            Ui(() => search.Text = "");
+            Assert.Null(app.Host.MainThread.LastError);
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));

@@ -246,7 +246,8 @@ namespace Chinese.Parts.CharacterDrawing
             await LoadCurrentElements();
 			await UpdateCustomDrawingLists(true);
 
-            foreach (DrawingList x in lists) {
+            // favoriteElements too, which UpdateCustomDrawingLists may show later.
+            foreach (DrawingList x in lists.Union(new[] { favoriteElements })) {
                 if (x.ListType == DrawingListType.List || x.ListType == DrawingListType.Favorites) {
                     if (x.ListType != DrawingListType.Favorites) {
                         x.IsToggled = x.STUDY;
