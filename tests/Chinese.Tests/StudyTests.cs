@@ -438,6 +438,19 @@ namespace Chinese.Tests
             Assert.Null(app.Host.MainThread.LastError);
         }
 
+        [Fact]
+        public void AListsCharactersCarryTheirPinyin()
+        {
+            var page = OpenList("First words");
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
+            var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
+            Wait(() => Items<DrawingStudy>(characters).Any(x => x.WORD == "你"));
+            Assert.Equal("nǐ", Ui(() => Items<DrawingStudy>(characters).Single(x => x.WORD == "你").Pinyin));
+            Assert.DoesNotContain(Ui(() => Items<DrawingStudy>(characters).ToList()), x => string.IsNullOrEmpty(x.Pinyin));
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Assert.Null(app.Host.MainThread.LastError);
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));

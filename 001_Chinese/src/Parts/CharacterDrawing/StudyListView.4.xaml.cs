@@ -72,6 +72,13 @@ namespace Chinese.Parts.CharacterDrawing
                             DrawingStudy drawingStudy = dictionary[word][0];
                             dictionary[word].ForEach(ds => {
                                 JoinTranslations(drawingStudy, ds);
+                                // The same choice of pinyin as in LoadWords.
+                                if (!string.IsNullOrEmpty(ds.PINYIN1) && (!ds.PINYIN1.Contains(";") || drawingStudy.PinyinAccents.Contains(";"))
+                                && (!drawingStudy.PinyinAccents.Contains(";") || ds.PinyinAccents.Contains(";"))
+                                ? ds.PinyinAccents.Length > drawingStudy.PinyinAccents.Length : string.IsNullOrEmpty(drawingStudy.PinyinAccents))
+                                {
+                                    drawingStudy.SetPinyin(ds.PinyinAccents);
+                                }
                             });
                             // The other language is appended only when the merged rows gave no
                             // translation at all in the current language.
