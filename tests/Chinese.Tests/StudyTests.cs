@@ -451,6 +451,20 @@ namespace Chinese.Tests
             Assert.Null(app.Host.MainThread.LastError);
         }
 
+        [Fact]
+        public void RemovingAWordFromAListsPageLowersItsWordCount()
+        {
+            var page = OpenList("First words");
+            var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
+            app.Host.Answers.Enqueue(Text.RemoveItem);
+            Ui(() => words.SwipeItem(Items<DrawingStudy>(words).First(x => x.WORD == "老师"), Swipe.Right, 150));
+            Wait(() => page.FindByName<Label>("LabelWordCount").Text == "12");
+            App.ADO.AddDrawingStudy(StoredList("First words").LIST_ID, "老师", null);
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Reload();
+            Assert.Null(app.Host.MainThread.LastError);
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));
