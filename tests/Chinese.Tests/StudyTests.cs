@@ -465,6 +465,34 @@ namespace Chinese.Tests
             Assert.Null(app.Host.MainThread.LastError);
         }
 
+        [Fact]
+        public void ADownloadedListIsStoredUnderTheNameAndGroupTyped()
+        {
+            Segment(1);
+            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
+            Wait(() => server.DataSource.Items.Count == 3);
+            Ui(() => server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == "Nature")));
+            var words = Ui(() => ((StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last())).FindByName<CustomListView>("listViewWords"));
+            Wait(() => words.DataSource.Items.Count == 10);
+            Subscribed(() =>
+            {
+                Ui(() => Click(Descendants<Button>(words).Single(x => x.Text == Text.DownloadAudio)));
+                var dialog = Ui(() => (DownloadStudyListView)((GroupView)Forms9Patch.PopupBase.VisiblePopups.Last().Content).View);
+                Ui(() =>
+                {
+                    dialog.FindByName<Entry>("entryListName").Text = "My nature";
+                    dialog.FindByName<Entry>("entryGroupeName").Text = "Mine";
+                    Click(dialog.FindByName<Button>("okButton"));
+                });
+                Wait(() => StoredList("My nature")?.GROUP_NAME == "Mine" && List("My nature") != null);
+            });
+            Assert.Null(app.Host.MainThread.LastError);
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Segment(0);
+            App.ADO.DeleteDrawingList(StoredList("My nature").LIST_ID);
+            Reload();
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));

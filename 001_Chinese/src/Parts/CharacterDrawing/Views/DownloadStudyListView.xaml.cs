@@ -124,7 +124,12 @@ namespace Chinese.Parts.CharacterDrawing.Views
                     overwrite?.Invoke(dl);
                 }
                 else
+                {
+                    // The add path stores this very list, so it takes the edited name and group.
+                    drawingList.NAME = entryListName.Text.Trim();
+                    drawingList.GROUP_NAME = entryGroupeName.Text.Trim();
                     add?.Invoke(CheckBoxIsEditable.IsChecked == true);
+                }
             }
             else if (btn == cancelButton)
                 cancel?.Invoke();
