@@ -493,6 +493,23 @@ namespace Chinese.Tests
             Reload();
         }
 
+        [Fact]
+        public void AServerListsCharactersAreTranslatedInTheAppsLanguage()
+        {
+            Segment(1);
+            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
+            Wait(() => server.DataSource.Items.Count == 3);
+            var page = Ui(() => { server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == "Family and friends")); return (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()); });
+            Wait(() => page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count == 11);
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
+            var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
+            Wait(() => Items<DrawingStudy>(characters).Any(x => x.WORD == "爱"));
+            Assert.Equal("to love,love", Ui(() => Items<DrawingStudy>(characters).Single(x => x.WORD == "爱").Translations));
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Segment(0);
+            Assert.Null(app.Host.MainThread.LastError);
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));

@@ -59,13 +59,14 @@ namespace Chinese.Parts.CharacterDrawing
                         foreach (string sCharacter in dicoCharacters.Keys)
                         {
                             // Same merge rule as in LoadWords: the row with the smallest PINYIN2
-                            // is kept and takes the best pinyin and the highest WordType from its
-                            // duplicates.
+                            // is kept and takes the best pinyin, the highest WordType and the
+                            // translations from its duplicates.
                             dicoCharacters[sCharacter].Sort((x, y) => String.Compare(x.PINYIN2, y.PINYIN2));
                             DrawingStudy study = dicoCharacters[sCharacter][0];
                             dicoCharacters[sCharacter].ForEach(ds =>
                             {
                                 study.WordType = (WordType)Math.Max((int)study.WordType, (int)ds.WordType);
+                                JoinTranslations(study, ds);
                                 if (!string.IsNullOrEmpty(ds.PINYIN1) && (!ds.PINYIN1.Contains(";") || study.PinyinAccents.Contains(";"))
                                 && (!study.PinyinAccents.Contains(";") || ds.PinyinAccents.Contains(";"))
                                 ? ds.PinyinAccents.Length > study.PinyinAccents.Length : string.IsNullOrEmpty(study.PinyinAccents))
