@@ -510,6 +510,20 @@ namespace Chinese.Tests
             Assert.Null(app.Host.MainThread.LastError);
         }
 
+        [Fact]
+        public void TheDrawersToneOptionsRedrawTheHomesProgressBars()
+        {
+            Ui(() => Activate(Draw.ParentContentPage, "menu"));
+            var drawer = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Select(x => x.Content).OfType<Frame>().Last().Content);
+            foreach (string option in new[] { "switchCombineProgression", "switchCombineProgression", "switchLearnTone", "switchLearnTone" })
+            {
+                Ui(() => drawer.FindByName<SfCheckBox>(option).Tap());
+                Wait(() => Header.Progress2Visible == (App.Settings.LearnTone && !App.Settings.CombineProgression));
+            }
+            Ui(() => Click(drawer.FindByName<Button>("ButtonClose")));
+            Assert.Null(app.Host.MainThread.LastError);
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));

@@ -390,6 +390,13 @@ namespace Chinese.Parts.Parameters.Views
 				// Saved once after whichever branch ran; a sender that matches no branch still
 				// triggers a save.
 				await App.Settings.Save();
+
+				// Tones and combined progression change how the Study home draws its progress.
+				if (sender == switchLearnTone || sender == switchCombineProgression)
+				{
+					HomePage.DrawView?.SetProgressBars();
+					if (HomePage.DrawView != null) await HomePage.DrawView.UpdateProgress();
+				}
 			}
 			catch (Exception ex)
 			{
