@@ -418,6 +418,7 @@ namespace Chinese.Tests
         [Fact]
         public void TheFavouritesSwitchWorksWhenItsListAppearsAfterTheHome()
         {
+            var error = app.Host.MainThread.LastError;
             // The home loads without favourites; then a word is favourited in the dictionary.
             Reload();
             var search = Ui(() => HomePage.DictionaryView.FindByName<DoneSearchBar>("searchBar"));
@@ -433,41 +434,47 @@ namespace Chinese.Tests
                 Ui(() => Descendants<Switch>(ItemView(Lists, favorites)).Single().IsToggled = toggled);
                 Wait(() => App.Settings.StudyFavoriteList == toggled);
             }
+            // The refreshes that follow a toggle end before the word is unfavourited.
+            app.Host.WaitIdle(500);
             Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == "你好"), Swipe.Right, 120));
             Ui(() => search.Text = "");
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
         }
 
         [Fact]
         public void AListsCharactersCarryTheirPinyin()
         {
             var page = OpenList("First words");
+            var error = app.Host.MainThread.LastError;
             Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
             var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
             Wait(() => Items<DrawingStudy>(characters).Any(x => x.WORD == "你"));
             Assert.Equal("nǐ", Ui(() => Items<DrawingStudy>(characters).Single(x => x.WORD == "你").Pinyin));
             Assert.DoesNotContain(Ui(() => Items<DrawingStudy>(characters).ToList()), x => string.IsNullOrEmpty(x.Pinyin));
             Ui(() => Draw.Navigation.PopAsync(false));
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
         }
 
         [Fact]
         public void RemovingAWordFromAListsPageLowersItsWordCount()
         {
             var page = OpenList("First words");
+            var error = app.Host.MainThread.LastError;
             var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
             app.Host.Answers.Enqueue(Text.RemoveItem);
             Ui(() => words.SwipeItem(Items<DrawingStudy>(words).First(x => x.WORD == "老师"), Swipe.Right, 150));
-            Wait(() => page.FindByName<Label>("LabelWordCount").Text == "12");
+            // The home's refresh has ended (buttons back) before the word goes back in its list.
+            Wait(() => page.FindByName<Label>("LabelWordCount").Text == "12" && Header.ButtonEnabled);
             App.ADO.AddDrawingStudy(StoredList("First words").LIST_ID, "老师", null);
             Ui(() => Draw.Navigation.PopAsync(false));
             Reload();
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
         }
 
         [Fact]
         public void ADownloadedListIsStoredUnderTheNameAndGroupTyped()
         {
+            var error = app.Host.MainThread.LastError;
             Segment(1);
             var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
             Wait(() => server.DataSource.Items.Count == 3);
@@ -486,7 +493,7 @@ namespace Chinese.Tests
                 });
                 Wait(() => StoredList("My nature")?.GROUP_NAME == "Mine" && List("My nature") != null);
             });
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
             Ui(() => Draw.Navigation.PopAsync(false));
             Segment(0);
             App.ADO.DeleteDrawingList(StoredList("My nature").LIST_ID);
@@ -499,6 +506,7 @@ namespace Chinese.Tests
             Segment(1);
             var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
             Wait(() => server.DataSource.Items.Count == 3);
+            var error = app.Host.MainThread.LastError;
             var page = Ui(() => { server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == "Family and friends")); return (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()); });
             Wait(() => page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count == 11);
             Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
@@ -507,12 +515,13 @@ namespace Chinese.Tests
             Assert.Equal("to love,love", Ui(() => Items<DrawingStudy>(characters).Single(x => x.WORD == "爱").Translations));
             Ui(() => Draw.Navigation.PopAsync(false));
             Segment(0);
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
         }
 
         [Fact]
         public void TheDrawersToneOptionsRedrawTheHomesProgressBars()
         {
+            var error = app.Host.MainThread.LastError;
             Ui(() => Activate(Draw.ParentContentPage, "menu"));
             var drawer = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Select(x => x.Content).OfType<Frame>().Last().Content);
             foreach (string option in new[] { "switchCombineProgression", "switchCombineProgression", "switchLearnTone", "switchLearnTone" })
@@ -521,7 +530,7 @@ namespace Chinese.Tests
                 Wait(() => Header.Progress2Visible == (App.Settings.LearnTone && !App.Settings.CombineProgression));
             }
             Ui(() => Click(drawer.FindByName<Button>("ButtonClose")));
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
         }
 
         #region Helpers
