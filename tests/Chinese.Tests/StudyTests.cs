@@ -450,6 +450,124 @@ namespace Chinese.Tests
             Ui(() => Draw.Navigation.PopModalAsync(false));
         }
 
+        [Fact]
+        public void TheFavouritesSwitchWorksWhenItsListAppearsAfterTheHome()
+        {
+            var error = app.Host.MainThread.LastError;
+            // The home loads without favourites; then a word is favourited in the dictionary.
+            Reload();
+            var search = Ui(() => HomePage.DictionaryView.FindByName<DoneSearchBar>("searchBar"));
+            var results = Ui(() => HomePage.DictionaryView.FindByName<CustomListView>("listViewDictionary"));
+            Ui(() => search.Text = "你好");
+            Wait(() => Items<DictionaryEntry>(results).Any(x => x.SIMPLIFIED == "你好"));
+            Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == "你好"), Swipe.Right, 120));
+            Wait(() => Items<DrawingList>(Lists).Any(x => x.ListType == DrawingListType.Favorites));
+            var favorites = Ui(() => Items<DrawingList>(Lists).Single(x => x.ListType == DrawingListType.Favorites));
+            bool study = App.Settings.StudyFavoriteList;
+            foreach (bool toggled in new[] { !study, study })
+            {
+                Ui(() => Descendants<Switch>(ItemView(Lists, favorites)).Single().IsToggled = toggled);
+                Wait(() => App.Settings.StudyFavoriteList == toggled);
+            }
+            // The refreshes that follow a toggle end before the word is unfavourited.
+            app.Host.WaitIdle(500);
+            Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == "你好"), Swipe.Right, 120));
+            Ui(() => search.Text = "");
+            Assert.Same(error, app.Host.MainThread.LastError);
+        }
+
+        [Fact]
+        public void AListsCharactersCarryTheirPinyin()
+        {
+            var page = OpenList("First words");
+            var error = app.Host.MainThread.LastError;
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
+            var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
+            Wait(() => Items<DrawingStudy>(characters).Any(x => x.WORD == "你"));
+            Assert.Equal("nǐ", Ui(() => Items<DrawingStudy>(characters).Single(x => x.WORD == "你").Pinyin));
+            Assert.DoesNotContain(Ui(() => Items<DrawingStudy>(characters).ToList()), x => string.IsNullOrEmpty(x.Pinyin));
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Assert.Same(error, app.Host.MainThread.LastError);
+        }
+
+        [Fact]
+        public void RemovingAWordFromAListsPageLowersItsWordCount()
+        {
+            var page = OpenList("First words");
+            var error = app.Host.MainThread.LastError;
+            var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
+            app.Host.Answers.Enqueue(Text.RemoveItem);
+            Ui(() => words.SwipeItem(Items<DrawingStudy>(words).First(x => x.WORD == "老师"), Swipe.Right, 150));
+            // The home's refresh has ended (buttons back) before the word goes back in its list.
+            Wait(() => page.FindByName<Label>("LabelWordCount").Text == "12" && Header.ButtonEnabled);
+            App.ADO.AddDrawingStudy(StoredList("First words").LIST_ID, "老师", null);
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Reload();
+            Assert.Same(error, app.Host.MainThread.LastError);
+        }
+
+        [Fact]
+        public void ADownloadedListIsStoredUnderTheNameAndGroupTyped()
+        {
+            var error = app.Host.MainThread.LastError;
+            Segment(1);
+            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
+            Wait(() => server.DataSource.Items.Count == 3);
+            Ui(() => server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == "Nature")));
+            var words = Ui(() => ((StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last())).FindByName<CustomListView>("listViewWords"));
+            Wait(() => words.DataSource.Items.Count == 10);
+            Subscribed(() =>
+            {
+                Ui(() => Click(Descendants<Button>(words).Single(x => x.Text == Text.DownloadAudio)));
+                var dialog = Ui(() => (DownloadStudyListView)((GroupView)Forms9Patch.PopupBase.VisiblePopups.Last().Content).View);
+                Ui(() =>
+                {
+                    dialog.FindByName<Entry>("entryListName").Text = "My nature";
+                    dialog.FindByName<Entry>("entryGroupeName").Text = "Mine";
+                    Click(dialog.FindByName<Button>("okButton"));
+                });
+                Wait(() => StoredList("My nature")?.GROUP_NAME == "Mine" && List("My nature") != null);
+            });
+            Assert.Same(error, app.Host.MainThread.LastError);
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Segment(0);
+            App.ADO.DeleteDrawingList(StoredList("My nature").LIST_ID);
+            Reload();
+        }
+
+        [Fact]
+        public void AServerListsCharactersAreTranslatedInTheAppsLanguage()
+        {
+            Segment(1);
+            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
+            Wait(() => server.DataSource.Items.Count == 3);
+            var error = app.Host.MainThread.LastError;
+            var page = Ui(() => { server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == "Family and friends")); return (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()); });
+            Wait(() => page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count == 11);
+            Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
+            var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
+            Wait(() => Items<DrawingStudy>(characters).Any(x => x.WORD == "爱"));
+            Assert.Equal("to love,love", Ui(() => Items<DrawingStudy>(characters).Single(x => x.WORD == "爱").Translations));
+            Ui(() => Draw.Navigation.PopAsync(false));
+            Segment(0);
+            Assert.Same(error, app.Host.MainThread.LastError);
+        }
+
+        [Fact]
+        public void TheDrawersToneOptionsRedrawTheHomesProgressBars()
+        {
+            var error = app.Host.MainThread.LastError;
+            Ui(() => Activate(Draw.ParentContentPage, "menu"));
+            var drawer = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Select(x => x.Content).OfType<Frame>().Last().Content);
+            foreach (string option in new[] { "switchCombineProgression", "switchCombineProgression", "switchLearnTone", "switchLearnTone" })
+            {
+                Ui(() => drawer.FindByName<SfCheckBox>(option).Tap());
+                Wait(() => Header.Progress2Visible == (App.Settings.LearnTone && !App.Settings.CombineProgression));
+            }
+            Ui(() => Click(drawer.FindByName<Button>("ButtonClose")));
+            Assert.Same(error, app.Host.MainThread.LastError);
+        }
+
         #region Helpers
 
         private void Wait(Func<bool> condition) => Assert.True(app.Host.WaitFor(condition));
