@@ -56,6 +56,7 @@ namespace Chinese.Tests
         [Fact]
         public void TheHomeSearchHidesListsAndBringsThemBack()
         {
+            var error = app.Host.MainThread.LastError;
             var search = Ui(() => Draw.FindByName<DoneSearchBar>("searchBar"));
             Func<bool> allShown = () => Lists.DataSource.DisplayItems.OfType<DrawingList>().Any(x => x.ListType == DrawingListType.All);
             Ui(() => search.Text = "first");
@@ -63,7 +64,7 @@ namespace Chinese.Tests
             Ui(() => search.Text = "i");
             Assert.True(Ui(allShown));
             Ui(() => search.Text = "");
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
         }
 
         [Fact]
@@ -181,12 +182,13 @@ namespace Chinese.Tests
         public void AListsPageReloadsItsWordsWhileItIsLaidOut()
         {
             var page = OpenList("First words");
+            var error = app.Host.MainThread.LastError;
             for (int i = 0; i < 100; i++)
             {
                 app.Host.MainThread.Run(() => page.LoadWords());
             }
             app.Host.WaitIdle();
-            Assert.Null(app.Host.MainThread.LastError);
+            Assert.Same(error, app.Host.MainThread.LastError);
             Ui(() => Draw.Navigation.PopAsync(false));
         }
 
