@@ -67,12 +67,7 @@ namespace Chinese.Parts.CharacterDrawing
                             {
                                 study.WordType = (WordType)Math.Max((int)study.WordType, (int)ds.WordType);
                                 JoinTranslations(study, ds);
-                                if (!string.IsNullOrEmpty(ds.PINYIN1) && (!ds.PINYIN1.Contains(";") || study.PinyinAccents.Contains(";"))
-                                && (!study.PinyinAccents.Contains(";") || ds.PinyinAccents.Contains(";"))
-                                ? ds.PinyinAccents.Length > study.PinyinAccents.Length : string.IsNullOrEmpty(study.PinyinAccents))
-                                {
-                                    study.SetPinyin(ds.PinyinAccents);
-                                }
+                                JoinPinyin(study, ds);
                             });
                             if (string.IsNullOrEmpty(study.Translations))
                             {
@@ -473,18 +468,7 @@ namespace Chinese.Parts.CharacterDrawing
                             // example, rows with types 1 and 3 leave the kept entry at 3.
                             study.WordType = (WordType)Math.Max((int)study.WordType, (int)ds.WordType);
                             JoinTranslations(study, ds);
-                            // A candidate's PinyinAccents replaces the kept one only when it is
-                            // longer and the two agree on carrying ';'. A ';' form may replace a
-                            // plain one, but a plain form never replaces one with ';'. If the
-                            // guard fails, the candidate is used only when the kept entry has no
-                            // pinyin at all. Because the kept row is also in the loop, it is
-                            // compared against itself first, which never changes it.
-                            if (!string.IsNullOrEmpty(ds.PINYIN1) && (!ds.PINYIN1.Contains(";") || study.PinyinAccents.Contains(";"))
-                                && (!study.PinyinAccents.Contains(";") || ds.PinyinAccents.Contains(";"))
-                                ? ds.PinyinAccents.Length > study.PinyinAccents.Length : string.IsNullOrEmpty(study.PinyinAccents))
-                            {
-                                study.SetPinyin(ds.PinyinAccents);
-                            }
+                            JoinPinyin(study, ds);
                         });
                         // A translation in the other language is added only when the rows gave none
                         // in the current one.

@@ -72,13 +72,7 @@ namespace Chinese.Parts.CharacterDrawing
                             DrawingStudy drawingStudy = dictionary[word][0];
                             dictionary[word].ForEach(ds => {
                                 JoinTranslations(drawingStudy, ds);
-                                // The same choice of pinyin as in LoadWords.
-                                if (!string.IsNullOrEmpty(ds.PINYIN1) && (!ds.PINYIN1.Contains(";") || drawingStudy.PinyinAccents.Contains(";"))
-                                && (!drawingStudy.PinyinAccents.Contains(";") || ds.PinyinAccents.Contains(";"))
-                                ? ds.PinyinAccents.Length > drawingStudy.PinyinAccents.Length : string.IsNullOrEmpty(drawingStudy.PinyinAccents))
-                                {
-                                    drawingStudy.SetPinyin(ds.PinyinAccents);
-                                }
+                                JoinPinyin(drawingStudy, ds);
                             });
                             // The other language is appended only when the merged rows gave no
                             // translation at all in the current language.
@@ -169,6 +163,23 @@ namespace Chinese.Parts.CharacterDrawing
             if (!string.IsNullOrEmpty(translation) && !study.Translations.ToLower().Contains(translation.ToLower()))
             {
                 study.Translations += (!string.IsNullOrEmpty(study.Translations) ? " ; " : "") + translation;
+            }
+        }
+
+        /// <summary>
+        /// A candidate's PinyinAccents replaces the kept one only when it is longer and the two
+        /// agree on carrying ';'. A ';' form may replace a plain one, but a plain form never
+        /// replaces one with ';'. If the guard fails, the candidate is used only when the kept
+        /// entry has no pinyin at all. Because the kept row is also in the loop, it is compared
+        /// against itself first, which never changes it.
+        /// </summary>
+        private void JoinPinyin(DrawingStudy study, DrawingStudy ds)
+        {
+            if (!string.IsNullOrEmpty(ds.PINYIN1) && (!ds.PINYIN1.Contains(";") || study.PinyinAccents.Contains(";"))
+                && (!study.PinyinAccents.Contains(";") || ds.PinyinAccents.Contains(";"))
+                ? ds.PinyinAccents.Length > study.PinyinAccents.Length : string.IsNullOrEmpty(study.PinyinAccents))
+            {
+                study.SetPinyin(ds.PinyinAccents);
             }
         }
 
