@@ -512,12 +512,8 @@ namespace Chinese.Tests
         public void ADownloadedListIsStoredUnderTheNameAndGroupTyped()
         {
             var error = app.Host.MainThread.LastError;
-            Segment(1);
-            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
-            Wait(() => server.DataSource.Items.Count == 3);
-            Ui(() => server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == "Nature")));
-            var words = Ui(() => ((StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last())).FindByName<CustomListView>("listViewWords"));
-            Wait(() => words.DataSource.Items.Count == 10);
+            var page = OpenServerList("Nature", 10);
+            var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
             Subscribed(() =>
             {
                 Ui(() => Click(Descendants<Button>(words).Single(x => x.Text == Text.DownloadAudio)));
@@ -540,12 +536,8 @@ namespace Chinese.Tests
         [Fact]
         public void AServerListsCharactersAreTranslatedInTheAppsLanguage()
         {
-            Segment(1);
-            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
-            Wait(() => server.DataSource.Items.Count == 3);
             var error = app.Host.MainThread.LastError;
-            var page = Ui(() => { server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == "Family and friends")); return (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()); });
-            Wait(() => page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count == 11);
+            var page = OpenServerList("Family and friends", 11);
             Ui(() => page.FindByName<SfSegmentedControl>("TabView").SelectedIndex = 1);
             var characters = Ui(() => page.FindByName<CustomListView>("listViewCharacters"));
             Wait(() => Items<DrawingStudy>(characters).Any(x => x.WORD == "爱"));
@@ -616,6 +608,20 @@ namespace Chinese.Tests
             app.Host.Layout();
             var page = Ui(() => (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()));
             Wait(() => !page.FindByName<WaitingIndicator>("ActivityIndicator1").IsVisible && page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count > 0);
+            return page;
+        }
+
+        /// <summary>
+        /// Taps a list of the server segment and returns its page, once its words are loaded.
+        /// </summary>
+        private StudyListView OpenServerList(string name, int wordCount)
+        {
+            Segment(1);
+            var server = Ui(() => Draw.FindByName<CustomListView>("listViewServerLists"));
+            Wait(() => server.DataSource.Items.Count == 3);
+            Ui(() => server.TapItem(Items<DrawingList>(server).Single(x => x.NAME == name)));
+            var page = Ui(() => (StudyListView)AppHost.ViewOf(Draw.Navigation.NavigationStack.Last()));
+            Wait(() => page.FindByName<CustomListView>("listViewWords").DataSource.Items.Count == wordCount);
             return page;
         }
 
