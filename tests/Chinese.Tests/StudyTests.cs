@@ -509,6 +509,34 @@ namespace Chinese.Tests
         }
 
         [Fact]
+        public void RemovingAFavouriteLowersTheFavouritesPagesWordCount()
+        {
+            var error = app.Host.MainThread.LastError;
+            var search = Ui(() => HomePage.DictionaryView.FindByName<DoneSearchBar>("searchBar"));
+            var results = Ui(() => HomePage.DictionaryView.FindByName<CustomListView>("listViewDictionary"));
+            Action<string> toggleFavourite = word =>
+            {
+                Ui(() => search.Text = word);
+                Wait(() => Items<DictionaryEntry>(results).Any(x => x.SIMPLIFIED == word));
+                Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == word), Swipe.Right, 120));
+                Wait(() => Header.ButtonEnabled);
+            };
+            toggleFavourite("山");
+            toggleFavourite("水");
+            var page = OpenList(Text.StudyFavorites);
+            var count = Ui(() => page.FindByName<Label>("LabelWordCount").Text);
+            Assert.Equal(App.ADO.GetFavoriteCount().ToString(), count);
+            var words = Ui(() => page.FindByName<CustomListView>("listViewWords"));
+            app.Host.Answers.Enqueue(Text.DeleteItem);
+            Ui(() => words.SwipeItem(Items<DrawingStudy>(words).First(x => x.WORD == "水"), Swipe.Right, 150));
+            Wait(() => page.FindByName<Label>("LabelWordCount").Text == (int.Parse(count) - 1).ToString() && Header.ButtonEnabled);
+            Ui(() => Draw.Navigation.PopAsync(false));
+            toggleFavourite("山");
+            Ui(() => search.Text = "");
+            Assert.Same(error, app.Host.MainThread.LastError);
+        }
+
+        [Fact]
         public void ADownloadedListIsStoredUnderTheNameAndGroupTyped()
         {
             var error = app.Host.MainThread.LastError;

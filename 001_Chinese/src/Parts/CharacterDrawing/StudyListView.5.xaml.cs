@@ -243,6 +243,8 @@ namespace Chinese.Parts.CharacterDrawing
 
                 wordsView?.Remove(words.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
                 charactersView?.Remove(characters?.FirstOrDefault(x => x.STUDY_ID == drawingStudy.STUDY_ID));
+                words.RemoveAll(x => x.STUDY_ID == drawingStudy.STUDY_ID);
+                LabelWordCount.Text = words.Count.ToString();
 
                 if (HomePage.DrawView != null)
                 {
