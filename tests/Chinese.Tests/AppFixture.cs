@@ -31,6 +31,9 @@ namespace Chinese.Tests
             Server = ServiceHost.Start(Path.Combine(Folder, "server"));
             Host = AppHost.Create(Path.Combine(Folder, "app"), Server.BaseAddress);
             Host.Start(() => new App());
+            // The first-run tutorial is pushed after the Study tab's first load, which runs off the
+            // main thread; its flag is saved once the push is done.
+            Host.WaitFor(() => App.Settings.TutorialDrawView);
             StartModals = Host.MainThread.Invoke(() => App.Instance.MainPage.Navigation.ModalStack.Select(page => AppHost.ViewOf(page)?.GetType().Name).ToList());
         }
 

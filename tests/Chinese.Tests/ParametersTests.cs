@@ -388,7 +388,9 @@ namespace Chinese.Tests
                 Plugin.Connectivity.CrossConnectivity.Current.IsConnected = true;
                 CloseModals();
             }
-            Assert.DoesNotContain("Hors ligne", File.ReadAllText(app.Server.Service.MessagesFile));
+            // The messages file exists only once the server has stored a message.
+            var messages = app.Server.Service.MessagesFile;
+            Assert.DoesNotContain("Hors ligne", File.Exists(messages) ? File.ReadAllText(messages) : "");
         }
 
         // The stored settings as the next start reads them: the settings file read into a fresh
