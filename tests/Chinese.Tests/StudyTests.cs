@@ -459,10 +459,7 @@ namespace Chinese.Tests
             // The home loads without favourites; then a word is favourited in the dictionary.
             Reload();
             var search = Ui(() => HomePage.DictionaryView.FindByName<DoneSearchBar>("searchBar"));
-            var results = Ui(() => HomePage.DictionaryView.FindByName<CustomListView>("listViewDictionary"));
-            Ui(() => search.Text = "你好");
-            Wait(() => Items<DictionaryEntry>(results).Any(x => x.SIMPLIFIED == "你好"));
-            Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == "你好"), Swipe.Right, 120));
+            ToggleFavourite("你好");
             Wait(() => Items<DrawingList>(Lists).Any(x => x.ListType == DrawingListType.Favorites));
             var favorites = Ui(() => Items<DrawingList>(Lists).Single(x => x.ListType == DrawingListType.Favorites));
             bool study = App.Settings.StudyFavoriteList;
@@ -473,7 +470,7 @@ namespace Chinese.Tests
             }
             // The refreshes that follow a toggle end before the word is unfavourited.
             app.Host.WaitIdle(500);
-            Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == "你好"), Swipe.Right, 120));
+            ToggleFavourite("你好");
             Ui(() => search.Text = "");
             Assert.Same(error, app.Host.MainThread.LastError);
         }
@@ -513,16 +510,8 @@ namespace Chinese.Tests
         {
             var error = app.Host.MainThread.LastError;
             var search = Ui(() => HomePage.DictionaryView.FindByName<DoneSearchBar>("searchBar"));
-            var results = Ui(() => HomePage.DictionaryView.FindByName<CustomListView>("listViewDictionary"));
-            Action<string> toggleFavourite = word =>
-            {
-                Ui(() => search.Text = word);
-                Wait(() => Items<DictionaryEntry>(results).Any(x => x.SIMPLIFIED == word));
-                Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == word), Swipe.Right, 120));
-                Wait(() => Header.ButtonEnabled);
-            };
-            toggleFavourite("山");
-            toggleFavourite("水");
+            ToggleFavourite("山");
+            ToggleFavourite("水");
             var page = OpenList(Text.StudyFavorites);
             var count = Ui(() => page.FindByName<Label>("LabelWordCount").Text);
             Assert.Equal(App.ADO.GetFavoriteCount().ToString(), count);
@@ -531,7 +520,7 @@ namespace Chinese.Tests
             Ui(() => words.SwipeItem(Items<DrawingStudy>(words).First(x => x.WORD == "水"), Swipe.Right, 150));
             Wait(() => page.FindByName<Label>("LabelWordCount").Text == (int.Parse(count) - 1).ToString() && Header.ButtonEnabled);
             Ui(() => Draw.Navigation.PopAsync(false));
-            toggleFavourite("山");
+            ToggleFavourite("山");
             Ui(() => search.Text = "");
             Assert.Same(error, app.Host.MainThread.LastError);
         }
@@ -604,6 +593,20 @@ namespace Chinese.Tests
         {
             Assert.True(Ui(() => Forms9Patch.PopupBase.VisiblePopups.Any(x => x.Content is GroupView group && group.View is Parts.Parameters.Views.SubscriptionMessageView)));
             Ui(() => Forms9Patch.PopupBase.VisiblePopups.ToList().ForEach(x => x.IsVisible = false));
+        }
+
+        /// <summary>
+        /// Searches a word in the Dictionary tab and swipes its result right, which favourites or
+        /// unfavourites it; waits for the Study home's refresh to end.
+        /// </summary>
+        private void ToggleFavourite(string word)
+        {
+            var search = Ui(() => HomePage.DictionaryView.FindByName<DoneSearchBar>("searchBar"));
+            var results = Ui(() => HomePage.DictionaryView.FindByName<CustomListView>("listViewDictionary"));
+            Ui(() => search.Text = word);
+            Wait(() => Items<DictionaryEntry>(results).Any(x => x.SIMPLIFIED == word));
+            Ui(() => results.SwipeItem(Items<DictionaryEntry>(results).First(x => x.SIMPLIFIED == word), Swipe.Right, 120));
+            Wait(() => Header.ButtonEnabled);
         }
 
         private void Segment(int index) => Ui(() => Draw.ParentContentPage.SetSelectedSegment(index));
