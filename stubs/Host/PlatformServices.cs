@@ -94,11 +94,15 @@ namespace Chinese.Host
             Timer timer = null;
             timer = new Timer(_ => mainThread.BeginInvoke(() =>
             {
-                if (!callback())
+                if (callback())
+                {
+                    timer.Change(interval, Timeout.InfiniteTimeSpan);
+                }
+                else
                 {
                     timer.Dispose();
                 }
-            }), null, interval, interval);
+            }), null, interval, Timeout.InfiniteTimeSpan);
         }
 
         public void QuitApplication() => QuitRequested = true;
