@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using Chinese.Host;
 using Chinese.Server;
+using SQLite;
+using Xamarin.Forms;
 using Xunit;
 
 // Xamarin.Forms keeps one application and one platform per process, so the tests run one at a time.
@@ -35,6 +37,19 @@ namespace Chinese.Tests
             // main thread; its flag is saved once the push is done.
             Host.WaitFor(() => App.Settings.TutorialDrawView);
             StartModals = Host.MainThread.Invoke(() => App.Instance.MainPage.Navigation.ModalStack.Select(page => AppHost.ViewOf(page)?.GetType().Name).ToList());
+        }
+
+        /// <summary>
+        /// Reads the app's database through a connection of its own, outside the app's shared cache,
+        /// so that a write the app makes off the main thread waits for the read instead of failing
+        /// with "database table is locked".
+        /// </summary>
+        public T Read<T>(Func<SQLiteConnection, T> query)
+        {
+            using (var connection = new SQLiteConnection(((Database)DependencyService.Get<Interfaces.IDatabase>()).DictionaryPath, SQLiteOpenFlags.ReadOnly))
+            {
+                return query(connection);
+            }
         }
 
         public void Dispose()

@@ -353,7 +353,7 @@ namespace Chinese.Tests
             return new List<DrawingStudy> { study };
         }
 
-        private long DrawnRightToday() => Main(() => ADO.GetConnection().ExecuteScalar<long>("SELECT COALESCE(SUM(DRAWN_RIGHT), 0) FROM DRAWING_HISTORY_DAY WHERE HISTORY_DAY = ?", DateTime.Today.Ticks));
+        private long DrawnRightToday() => app.Read(connection => connection.ExecuteScalar<long>("SELECT COALESCE(SUM(DRAWN_RIGHT), 0) FROM DRAWING_HISTORY_DAY WHERE HISTORY_DAY = ?", DateTime.Today.Ticks));
 
         private Character Glyph(string symbol) => Main(() => new Character(symbol, JObject.Parse(App.ADO.CharacterStrokes(symbol, false)[0].DATA)));
 

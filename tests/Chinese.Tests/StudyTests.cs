@@ -223,7 +223,7 @@ namespace Chinese.Tests
                 var popup = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Last());
                 var dialog = Ui(() => (DownloadStudyListView)((GroupView)popup.Content).View);
                 Ui(() => Click(dialog.FindByName<Button>("okButton")));
-                Wait(() => App.ADO.GetDrawingLists().Any(x => x.UUID == greetings.UUID) && List("HSK 1 — Greetings") != null);
+                Wait(() => app.Read(connection => connection.ExecuteScalar<int>("SELECT COUNT(*) FROM DRAWING_LIST WHERE UUID = ?", greetings.UUID)) > 0 && List("HSK 1 — Greetings") != null);
             });
             var stored = App.ADO.GetDrawingLists().Single(x => x.UUID == greetings.UUID);
             Assert.Equal(10, App.ADO.GetDrawingStudies(stored, true).Select(x => x.WORD).Distinct().Count());
