@@ -239,7 +239,7 @@ namespace Chinese.Tests
                 Plugin.FilePicker.FilePickerImplementation.PickedFilePath = file;
                 app.Host.Answers.Enqueue(On(() => Localization.Label.CloudReplace));
                 Click(On(() => cloud.FindByName<Button>("ButtonLoadFile")));
-                Assert.True(app.Host.WaitFor(() => app.Read(connection => connection.ExecuteScalar<int>("SELECT COUNT(*) FROM DRAWING_LIST")) == lists.Count, 20000));
+                Assert.True(app.Host.WaitFor(() => app.Read(connection => App.ADO.GetDrawingLists(-1, connection)).Count == lists.Count, 20000));
                 app.Host.WaitIdle();
 
                 Assert.Equal(lists, On(() => App.ADO.GetDrawingLists().Select(x => (x.NAME, App.ADO.GetDrawingStudiesForCloud(x).Count)).ToList()));

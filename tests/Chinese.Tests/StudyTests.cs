@@ -223,7 +223,7 @@ namespace Chinese.Tests
                 var popup = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Last());
                 var dialog = Ui(() => (DownloadStudyListView)((GroupView)popup.Content).View);
                 Ui(() => Click(dialog.FindByName<Button>("okButton")));
-                Wait(() => app.Read(connection => connection.ExecuteScalar<int>("SELECT COUNT(*) FROM DRAWING_LIST WHERE UUID = ?", greetings.UUID)) > 0 && List("HSK 1 — Greetings") != null);
+                Wait(() => StoredLists().Any(x => x.UUID == greetings.UUID) && List("HSK 1 — Greetings") != null);
             });
             var stored = App.ADO.GetDrawingLists().Single(x => x.UUID == greetings.UUID);
             Assert.Equal(10, App.ADO.GetDrawingStudies(stored, true).Select(x => x.WORD).Distinct().Count());
@@ -627,7 +627,13 @@ namespace Chinese.Tests
 
         private static DrawingList List(string name) => Items<DrawingList>(Lists).FirstOrDefault(x => x.NAME == name);
 
-        private static DrawingList StoredList(string name) => App.ADO.GetDrawingLists().FirstOrDefault(x => x.NAME == name);
+        private DrawingList StoredList(string name) => StoredLists().FirstOrDefault(x => x.NAME == name);
+
+        /// <summary>
+        /// The lists in the database, read outside the app's shared cache: the app stores some
+        /// (a downloaded list) off the main thread while a test polls.
+        /// </summary>
+        private List<DrawingList> StoredLists() => app.Read(connection => App.ADO.GetDrawingLists(-1, connection));
 
         /// <summary>
         /// Taps a list of the home and returns its page, once loaded.
@@ -716,8 +722,8 @@ namespace Chinese.Tests
             Ui(() => Click(drawer.FindByName<Button>("ButtonStatistics")));
         }
 
-        private static List<string> Words(string list) =>
-            App.ADO.GetDrawingStudies(StoredList(list), true).Select(x => x.WORD).Distinct().OrderBy(x => x).ToList();
+        private List<string> Words(string list) =>
+            app.Read(connection => App.ADO.GetDrawingStudies(StoredList(list), true, connection)).Select(x => x.WORD).Distinct().OrderBy(x => x).ToList();
 
         /// <summary>
         /// Runs the action with a paid subscription, then sets the free plan back.
