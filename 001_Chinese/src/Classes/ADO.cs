@@ -3273,11 +3273,14 @@ namespace Chinese.Classes
 				// When the step would pass 10 it shrinks to 1. For example, level 8 with score 3
 				// correct moves to 9. The right/wrong counter grows by the same reduced step.
 				if (drawingStudyOk && drawingStudy.DRAWING_LEVEL + score > 10) newScore = 1;
+				if (drawingStudyOk && !correct && drawingStudy.DRAWING_LEVEL - score < 0) newScore = 1;
 
 				if (pinyinCorrect && drawingStudy.PINYIN_LEVEL >= 10) pinyinOk = false;
 				else if (!pinyinCorrect && drawingStudy.PINYIN_LEVEL <= 0) pinyinOk = false;
 
 				if (pinyinOk && drawingStudy.PINYIN_LEVEL + score > 10)
+					newScorePinyin = 1;
+				if (pinyinOk && !pinyinCorrect && drawingStudy.PINYIN_LEVEL - score < 0)
 					newScorePinyin = 1;
 			}
 
@@ -3355,11 +3358,14 @@ namespace Chinese.Classes
 				else if (!correct && drawingStudy.DRAWING_LEVEL <= 0) drawingStudyOk = false;
 
 				if (drawingStudyOk && drawingStudy.DRAWING_LEVEL + score > 10) newScore = 1;
+				if (drawingStudyOk && !correct && drawingStudy.DRAWING_LEVEL - score < 0) newScore = 1;
 
 				if (pinyinCorrect && drawingStudy.PINYIN_LEVEL >= 10) pinyinOk = false;
 				else if (!pinyinCorrect && drawingStudy.PINYIN_LEVEL <= 0) pinyinOk = false;
 
 				if (pinyinOk && drawingStudy.PINYIN_LEVEL + score > 10)
+					newScorePinyin = 1;
+				if (pinyinOk && !pinyinCorrect && drawingStudy.PINYIN_LEVEL - score < 0)
 					newScorePinyin = 1;
 			}
 
@@ -4439,10 +4445,10 @@ namespace Chinese.Classes
 						// CR/LF become "/r" and "/n". The restore loop reverses these.
 						lines.Add("INSERT INTO DRAWING_LIST (LIST_ID, NAME, DESCRIPTION, STUDY, GROUP_NAME, DATE_CREATION, DATE_UPDATE, UUID) VALUES (?, ?, ?, ?, ?, ?, ?, ?);" +
 						string.Format("|{0}", l.LIST_ID) +
-						"|" + l.GetName()?.Replace("'", "''").Replace("|", "§") +
-						"|" + l.GetDescription()?.Replace("'", "''").Replace("|", "§").Replace("\r", "/r").Replace("\n", "/n") +
+						"|" + l.GetName()?.Replace("|", "§") +
+						"|" + l.GetDescription()?.Replace("|", "§").Replace("\r", "/r").Replace("\n", "/n") +
 						"|" + (l.STUDY ? "1" : "0") +
-						"|" + l.GetGroupName()?.Replace("'", "''").Replace("|", "§") +
+						"|" + l.GetGroupName()?.Replace("|", "§") +
 						string.Format("|{0}", l.DATE_CREATION)+
 						string.Format("|{0}", l.DATE_UPDATE) +
 						"|" + l.UUID);
@@ -4458,7 +4464,7 @@ namespace Chinese.Classes
 							lines.Add("INSERT INTO DRAWING_LIST_STUDY (LIST_ID, STUDY_ID, SECTION) VALUES (?, ?, ?);" +
 							string.Format("|{0}", l.LIST_ID) +
 							"|" + t.STUDY_ID +
-							"|" + t.SECTION?.Replace("'", "''"));
+							"|" + t.SECTION);
 
 							// The progress UPDATE is written once per study even when it belongs
 							// to several lists. Favorites and history below may write it again
@@ -4711,9 +4717,13 @@ namespace Chinese.Classes
 						}
 						catch (Exception e)
 						{
-							// A failing line stops the loop, but the rows run before it are still
-							// committed below.
+							// A failing line stops the loop and the whole replay is rolled back,
+							// so the export file is kept for the next start.
 							Crashes.TrackError(e, new Dictionary<string, string> {{"Mise à jour de la base de données", "Erreur"}});
+
+							connection.Rollback();
+
+							return;
 						}
 
 						connection.Commit();
