@@ -832,7 +832,7 @@ namespace Chinese.Classes
 
             if (!Application.Current.Properties.ContainsKey("LastSessionTimeElapsed"))
             {
-                Application.Current.Properties.Add("LastSessionTimeElapsed", 0);
+                Application.Current.Properties.Add("LastSessionTimeElapsed", 0L);
             }
             else
             {
@@ -904,7 +904,7 @@ namespace Chinese.Classes
 
             if (!Application.Current.Properties.ContainsKey("SessionsTimeElapsed"))
             {
-                Application.Current.Properties.Add("SessionsTimeElapsed", 0);
+                Application.Current.Properties.Add("SessionsTimeElapsed", 0L);
             }
             else
             {
@@ -952,7 +952,7 @@ namespace Chinese.Classes
 
             if (!Application.Current.Properties.ContainsKey("ElapsedTime"))
             {
-                Application.Current.Properties.Add("ElapsedTime", 0);
+                Application.Current.Properties.Add("ElapsedTime", 0L);
             }
             else
             {
@@ -972,7 +972,7 @@ namespace Chinese.Classes
 
             if (!Application.Current.Properties.ContainsKey("ElapsedTimeTotal"))
             {
-                Application.Current.Properties.Add("ElapsedTimeTotal", 0);
+                Application.Current.Properties.Add("ElapsedTimeTotal", 0L);
             }
             else
             {
