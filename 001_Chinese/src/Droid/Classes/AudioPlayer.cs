@@ -23,6 +23,7 @@ namespace Chinese.Droid.Classes
         MediaPlayer _mediaPlayer;
         private List<string> syllables;
         private int currentIndex;
+        private EventHandler currentCompletion;
 
         public void Stop()
         {
@@ -158,7 +159,7 @@ namespace Chinese.Droid.Classes
                 {
                     if (currentIndex < syllables.Count - 1)
                     {
-                        await Play("", ++currentIndex);
+                        tcs.TrySetResult(await Play("", ++currentIndex));
                     }
                     else
                     {
@@ -178,18 +179,17 @@ namespace Chinese.Droid.Classes
                 if (_mediaPlayer == null)
                 {
                     _mediaPlayer = new MediaPlayer();
-                    // The Prepared handler is attached once and captures only the first completion
-                    // handler, which it adds again on each later prepare.
+                    // The Prepared handler is attached once and only starts playback.
                     _mediaPlayer.Prepared += (sender, args) =>
                     {
                         _mediaPlayer.Start();
-                        _mediaPlayer.Completion += onCompletion;
                     };
                 }
-                else
-                {
-                    _mediaPlayer.Completion += onCompletion;
-                }
+
+                if (currentCompletion != null)
+                    _mediaPlayer.Completion -= currentCompletion;
+                currentCompletion = onCompletion;
+                _mediaPlayer.Completion += onCompletion;
 
                 // Reset is required before SetDataSource so the player can be reused for the next
                 // syllable.
