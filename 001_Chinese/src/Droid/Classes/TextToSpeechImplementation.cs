@@ -16,6 +16,7 @@ namespace Chinese.Droid.Classes
     {
 		TextToSpeech speaker;
 		string toSpeak;
+		bool ready;
 
 		/// <summary>
 		/// The language argument is ignored; the engine's language is set to Chinese on init. The
@@ -41,21 +42,20 @@ namespace Chinese.Droid.Classes
             else
                 tcs.TrySetResult(true);
 
-            // On first use the engine may still be initialising, so this first request can be
-            // dropped and the task may never complete.
-            speaker.Speak(toSpeak, QueueMode.Flush, null, null);
+            // On first use the engine may still be initialising; the text is then spoken once
+            // initialisation completes.
+            if (ready)
+                speaker.Speak(toSpeak, QueueMode.Flush, null, "utterance");
 
             return tcs.Task;
 		}
 
         /// <summary>
-        /// Each sentence is spoken with Flush, so every sentence replaces the one before it and
-        /// only the last is certain to be heard.
+        /// The sentences are joined and spoken as a single utterance, so each one is heard.
         /// </summary>
         public void Speak(List<string> text)
         {
-            foreach(var sentence in text)
-                Speak(sentence, "zh-CN");
+            Speak(string.Join(" ", text), "zh-CN");
         }
 
 		public void Stop()
@@ -74,6 +74,9 @@ namespace Chinese.Droid.Classes
             if (status.Equals(OperationResult.Success))
             {
                 speaker.SetLanguage(Java.Util.Locale.Chinese);
+                ready = true;
+                if (toSpeak != null)
+                    speaker.Speak(toSpeak, QueueMode.Flush, null, "utterance");
             }
         }
     }
