@@ -49,7 +49,7 @@ namespace Chinese.Droid {
             if (start >= 0 && start < control.Text.Length) {
                 if (!editor.Characters) {
                     // Tapping a break character moves to the following character.
-                    if (Utils.Breaks.Contains(control.Text[start].ToString())) {
+                    if (Utils.Breaks.Contains(control.Text[start].ToString()) && start + 1 < control.Text.Length) {
                         start++;
                     }
 
