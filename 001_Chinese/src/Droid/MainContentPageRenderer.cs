@@ -19,6 +19,7 @@ namespace Chinese.Droid
         CustomSegmentedControl segmentedControl;
         List<Button> buttons;
         Label labelTitle;
+        Xamarin.Forms.ToolbarItem[] savedToolbarItems;
 
         public MainContentPageRenderer(Context context) : base(context)
         {
@@ -30,6 +31,7 @@ namespace Chinese.Droid
             base.OnElementChanged(e);
             
 			contentPage = Element as MainContentPage;
+            savedToolbarItems = null;
 
             if (contentPage != null)
             {
@@ -272,7 +274,8 @@ namespace Chinese.Droid
             }
 
             // Cleared so the native toolbar does not draw the same items next to the custom
-            // buttons.
+            // buttons. They are kept so that a build on re-attach can give them back.
+            savedToolbarItems = contentPage.ToolbarItems.ToArray();
             contentPage.ToolbarItems.Clear();
 
             // Pulls the grid left to offset the toolbar's inset when there is a left button.
@@ -495,6 +498,9 @@ namespace Chinese.Droid
             // without a custom title view.
             try
             {
+                if (contentPage?.ToolbarItems.Count == 0 && savedToolbarItems != null)
+                    foreach (var item in savedToolbarItems)
+                        contentPage.ToolbarItems.Add(item);
                 CreateNavigationBar();
             }
             catch { }
