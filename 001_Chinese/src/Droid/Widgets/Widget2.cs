@@ -109,6 +109,7 @@ namespace Chinese.Droid.Widgets
 
         public override void OnReceive(Context context, Intent intent)
         {
+            base.OnReceive(context, intent);
         }
     }
 }
