@@ -434,7 +434,7 @@ namespace Chinese
             if (!string.IsNullOrEmpty(Title))
             {
                 TitleLabel.Text = Title;
-                RowTitleSeparator = new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) };
+                RowTitleSeparator.Height = new GridLength(1, GridUnitType.Auto);
                 TitleBackground.IsVisible = true;
                 TitleLabel.IsVisible = true;
                 ContentViewRight.IsVisible = true;
@@ -448,7 +448,7 @@ namespace Chinese
             {
                 // With a null or empty title the icon and right slot are hidden too. The content
                 // spans all four rows from row 0, so NoMargin has no effect until a title is set.
-                RowTitleSeparator = new RowDefinition { Height = new GridLength(0)};
+                RowTitleSeparator.Height = new GridLength(0);
                 TitleBackground.IsVisible = false;
                 TitleLabel.IsVisible = false;
                 IconImage.IsVisible = false;
@@ -466,9 +466,9 @@ namespace Chinese
         private void SetAutoHeight()
         {
             if (AutoHeight)
-                RowContent = new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) };
+                RowContent.Height = new GridLength(1, GridUnitType.Auto);
             else
-                RowContent = new RowDefinition { Height = new GridLength(1, GridUnitType.Star) };
+                RowContent.Height = new GridLength(1, GridUnitType.Star);
         }
 
         /// <summary>
@@ -477,6 +477,8 @@ namespace Chinese
         /// </summary>
         private void SetNoMargin()
         {
+            if (string.IsNullOrEmpty(Title))
+                return;
             if (NoMargin)
             {
                 Grid.SetRow(ContentView, 1);
