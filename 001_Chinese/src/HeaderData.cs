@@ -320,6 +320,7 @@ namespace Chinese
             {
                 button2Visible = value;
                 NotifyPropertyChanged(nameof(Button2Visible));
+                NotifyPropertyChanged(nameof(Element1Visible));
             }
         }
         string button3Label = "...";
@@ -506,8 +507,7 @@ namespace Chinese
         public bool Element1Visible
         {
             // Hidden whenever Button2Visible is true, whatever was assigned. Changing
-            // Button2Visible raises no notification for this property, so bindings see the change
-            // only on the next Element1Visible assignment.
+            // Button2Visible also raises a notification for this property.
             get { return (element1Visible && !Button2Visible); }
             set
             {
