@@ -542,8 +542,8 @@ namespace Chinese.Parts.CharacterDrawing
                                     // Punctuation placeholders have no pinyin, so idx steps past a
                                     // skipped slot while i keeps counting syllables. This lets a
                                     // syllable land on the next real character.
-                                    if (i < PlaceHolders.Children.Count &&
-                                            (PlaceHolders.Children[i] as CharacterPlaceHolderView).Skip)
+                                    while (idx < PlaceHolders.Children.Count &&
+                                            (PlaceHolders.Children[idx] as CharacterPlaceHolderView).Skip)
                                         idx++;
 
                                     if (idx < PlaceHolders.Children.Count)
