@@ -558,6 +558,7 @@ namespace Chinese.Parts.CharacterDrawing
                     canvasAnimationView.InvalidateSurface();
 
                     System.Threading.Timer timerShow = null;
+                    int shownWordIndex = currentWordIndex;
 
                     // The timer disposes of itself from its own callback, which runs off the UI
                     // thread. That is why the redraw is posted.
@@ -574,8 +575,12 @@ namespace Chinese.Parts.CharacterDrawing
                             else
                             {
                                 showOutline = false;
-                                currentErrors = 4;
-                                wordError = true;
+
+                                if (currentWordIndex == shownWordIndex)
+                                {
+                                    currentErrors = 4;
+                                    wordError = true;
+                                }
                             }
 
                             Device.BeginInvokeOnMainThread(() =>
