@@ -73,6 +73,8 @@ namespace Chinese.Parts.CharacterDrawing
             }
             catch (Exception exep)
             {
+                ButtonKnown.Opacity = 1;
+                ButtonUnknown.Opacity = 1;
                 try
                 {
                     Crashes.TrackError(exep, new Dictionary<string, string>
@@ -88,7 +90,7 @@ namespace Chinese.Parts.CharacterDrawing
                 {
                     Crashes.TrackError(exep2, new Dictionary<string, string>
                     {
-                        { "Élément en cours", words[currentWordIndex].WORD },
+                        { "Élément en cours", currentWordIndex >= 0 && currentWordIndex < words.Count ? words[currentWordIndex].WORD : "" },
                         { "Nombre de caractères en titre", this.PlaceHolders.Children.Count.ToString() },
                         { "Index du caractère en cours", currentCharacterIndex.ToString() },
                         { "Nombre d'éléments", words.Count.ToString() },
