@@ -403,9 +403,9 @@ namespace Chinese.Parts.CharacterDrawing
 				// moves.
 				if (App.Settings.Subscription != Subscriptions.Free)
 				{
-					if (App.Settings.ReminderCloudSaving < 20) { App.Settings.ReminderCloudSaving++; await App.Settings.Save(); }
-					// The counter stops rising at 20, so the reminder alert comes up when this
-					// session summary brings it to exactly 10 or 20.
+					if (App.Settings.ReminderCloudSaving <= 100) { App.Settings.ReminderCloudSaving++; await App.Settings.Save(); }
+					// The counter stops rising past 100, so the reminder alert comes up when this
+					// session summary brings it to exactly 10, 20, 50 or 100.
 					if (App.Settings.ReminderCloudSaving == 10 |
 					   App.Settings.ReminderCloudSaving == 20 |
 					   App.Settings.ReminderCloudSaving == 50 |
