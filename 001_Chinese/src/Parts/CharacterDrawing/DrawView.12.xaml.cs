@@ -46,7 +46,7 @@ namespace Chinese.Parts.CharacterDrawing
             {
                 // The flag is cleared only when the zoom-out animation completes, so it stays set
                 // for the whole zoomed-in period and through the return to scale 1.
-                this.ScaleTo(1, complete: () => { zoomIsInProgress = false; });
+                this.ScaleTo(1).ContinueWith(t => { zoomIsInProgress = false; });
             }
         }
 
