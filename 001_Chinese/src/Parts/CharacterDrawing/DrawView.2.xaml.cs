@@ -366,15 +366,15 @@ namespace Chinese.Parts.CharacterDrawing
                 denominator = 20;
             // The widget's denominator depends on LearnTone alone, not on CombineProgression. So
             // the widget can show a different figure than the header.
-            totalWidgetProgress = totalWidget * 1.0 / (words.Count * (App.Settings.LearnTone ? 20 : 10)) * 100;
+            totalWidgetProgress = words.Count == 0 ? 0 : totalWidget * 1.0 / (words.Count * (App.Settings.LearnTone ? 20 : 10)) * 100;
 
-            listsHeaderData.Progress1 = (double)totalProgress / (words.Count * denominator) * 100;
+            listsHeaderData.Progress1 = words.Count == 0 ? 0 : (double)totalProgress / (words.Count * denominator) * 100;
             // Only the label is clamped to 0–100. Progress1 keeps the raw value, and the widget's
             // "writing" field is cast from it.
             listsHeaderData.ProgressLabel1 = ((int)listsHeaderData.Progress1).Clamp(0, 100).ToString() + "%";
             // Tone progress uses the same denominator as writing, so with combined progression a
             // word's tone level is out of 20.
-            listsHeaderData.Progress2 = (double)pinyinProgress / (words.Count * denominator) * 100;
+            listsHeaderData.Progress2 = words.Count == 0 ? 0 : (double)pinyinProgress / (words.Count * denominator) * 100;
             listsHeaderData.ProgressLabel2 = ((int)listsHeaderData.Progress2).Clamp(0, 100).ToString() + "%";
 
             // Save progress and words in app widget
