@@ -136,9 +136,9 @@ namespace Chinese.Parts.CharacterDrawing
             };
             Grid.SetColumnSpan(studyStateBox, 3);
             Grid.SetRowSpan(studyStateBox, 2);
-            // The dot's color is looked up as a resource keyed "StudyStateColor", not bound to the
-            // item like the other color properties.
-            studyStateBox.SetDynamicResource(VisualElement.BackgroundColorProperty, "StudyStateColor");
+            // The dot's color is bound to the item's "StudyStateColor", like the other color
+            // properties.
+            studyStateBox.SetBinding(VisualElement.BackgroundColorProperty, "StudyStateColor");
             studyStateBox.SetBinding(VisualElement.OpacityProperty, "StudyStateOpacity");
             content.Children.Add(studyStateBox);
 
