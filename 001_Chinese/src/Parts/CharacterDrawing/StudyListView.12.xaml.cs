@@ -107,15 +107,14 @@ namespace Chinese.Parts.CharacterDrawing
 							BindingContext = (context as StudyListViewModel);
 
 							// The grid at index 1 of the ScrollControl's views is the one
-							// animated. scrollList.Content holds the last row the template built,
-							// so the animation goes to that row.
-							Grid grid = ((ScrollControl)((ScrollCell)((ScrollView)scrollList.Content).Content).View).Views[1] as Grid;
+							// animated. The row is the one whose cell holds this swipe item.
+							Grid grid = ((ScrollControl)((ScrollCell)((ScrollView)viewCell.View).Content).View).Views[1] as Grid;
 
 							// A negative width slides the grid off to the left by one full page
 							// width.
 							ResetAnimation animation = new ResetAnimation(view: grid, translationX: -Application.Current.MainPage.Width);
 
-							animation.ExecuteIFN((ScrollCell)((ScrollView)scrollList.Content).Content);
+							animation.ExecuteIFN((ScrollCell)((ScrollView)viewCell.View).Content);
 
 							// The save runs after the animation starts, so a failing save is
 							// reported only after the row has moved.
@@ -151,13 +150,13 @@ namespace Chinese.Parts.CharacterDrawing
 							BindingContext = null;
 							BindingContext = (context as StudyListViewModel);
 
-							Grid grid = ((ScrollControl)((ScrollCell)((ScrollView)scrollList.Content).Content).View).Views[1] as Grid;
+							Grid grid = ((ScrollControl)((ScrollCell)((ScrollView)viewCell.View).Content).View).Views[1] as Grid;
 
 							// A positive width slides the grid back in from the right, mirroring
 							// the exclude animation.
 							ResetAnimation animation = new ResetAnimation(view: grid, translationX: Application.Current.MainPage.Width);
 
-							animation.ExecuteIFN((ScrollCell)((ScrollView)scrollList.Content).Content);
+							animation.ExecuteIFN((ScrollCell)((ScrollView)viewCell.View).Content);
 						}
 						catch (Exception ex)
 						{
@@ -214,8 +213,7 @@ namespace Chinese.Parts.CharacterDrawing
 						Orientation = ScrollOrientation.Horizontal,
 					};
 
-					// scrollList.Content is overwritten each time a row is built, so the swipe
-					// handlers above reach the most recently built row.
+					// scrollList.Content is overwritten each time a row is built.
 					scrollList.Content = scrollView;
 
 					Force.ScrollInitialize(scrollView, forceScroller: false);
@@ -276,7 +274,7 @@ namespace Chinese.Parts.CharacterDrawing
 								// For a normal tap, the opacities are refreshed from the study
 								// state, and then the tapped row is selected again. This happens
 								// because resetting the BindingContext clears the selection.
-								var view = (View)scrollList.SelectedItem;
+								var selectedItem = scrollList.SelectedItem;
 
 								var context = BindingContext;
 								BindingContext = null;
@@ -284,9 +282,10 @@ namespace Chinese.Parts.CharacterDrawing
 
 								UpdateStudyListOpacity();
 
-								view.Opacity = ((DrawingStudy)view.BindingContext).StudyStateOpacity;
+								var view = scrollList.GetScrollViewFromItemSource(selectedItem);
+								view.Opacity = ((DrawingStudy)selectedItem).StudyStateOpacity;
 
-								scrollList.SelectedItem = view;
+								scrollList.SelectedItem = selectedItem;
 							}
 						}
 					}
@@ -302,7 +301,7 @@ namespace Chinese.Parts.CharacterDrawing
 					{
 						// The long press reacts only on the study screen, and only when every
 						// entry still has the default background, meaning none is highlighted.
-						if (atStudyScreen && !((System.Collections.IEnumerable)scrollList.ItemsSource).Cast<View>().Select(study => ((DrawingStudy)study.BindingContext).BackgroundColor)
+						if (atStudyScreen && !((System.Collections.IEnumerable)scrollList.ItemsSource).Cast<DrawingStudy>().Select(study => study.BackgroundColor)
 								.Any(color => color != Application.Current.GetBackgroundColor(new Style(typeof(View)), out _)))
 						{
 							// The touch effect of a freshly created template tells which mode is
@@ -353,7 +352,7 @@ namespace Chinese.Parts.CharacterDrawing
 								isMultiSelectionEnabled.InputTransparent = false;
 								isMultiSelectionAllEnabled.InputTransparent = false;
 
-								scrollList.ItemTemplate = ScrollListView;
+								scrollList.ItemTemplate = ScrollMultiSelectionListView;
 
 								scrollList.SelectedItem = MainPage.Study;
 							}
