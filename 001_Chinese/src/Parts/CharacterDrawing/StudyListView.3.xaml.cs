@@ -514,19 +514,22 @@ namespace Chinese.Parts.CharacterDrawing
                         // Descriptors are cleared on every load of a List-type list. This stops
                         // grouping from a previous load or setting from carrying over when
                         // grouping is now off or no entry has a SECTION.
-                        listViewWords.DataSource.GroupDescriptors.Clear();
-                        listViewWords.DataSource.SortDescriptors.Clear();
-                        if (App.Settings.IsGroupingDrawingStudies)
+                        Device.InvokeOnMainThreadAsync(() =>
                         {
-                            // Grouping by SECTION is added only if at least one entry has a
-                            // non-blank section. Otherwise the list would show a single empty
-                            // group header.
-                            if (words.Exists(x => !string.IsNullOrEmpty(x.SECTION?.Trim())))
+                            listViewWords.DataSource.GroupDescriptors.Clear();
+                            listViewWords.DataSource.SortDescriptors.Clear();
+                            if (App.Settings.IsGroupingDrawingStudies)
                             {
-                                listViewWords.DataSource.GroupDescriptors.Add(new GroupDescriptor("SECTION"));
-                                listViewWords.DataSource.SortDescriptors.Add(new SortDescriptor("SECTION"));
+                                // Grouping by SECTION is added only if at least one entry has a
+                                // non-blank section. Otherwise the list would show a single empty
+                                // group header.
+                                if (words.Exists(x => !string.IsNullOrEmpty(x.SECTION?.Trim())))
+                                {
+                                    listViewWords.DataSource.GroupDescriptors.Add(new GroupDescriptor("SECTION"));
+                                    listViewWords.DataSource.SortDescriptors.Add(new SortDescriptor("SECTION"));
+                                }
                             }
-                        }
+                        }).Wait();
                         if (App.Settings.SortWordsByPinyin)
                             words.Sort((x, y) => String.Compare(x.PINYIN2, y.PINYIN2));
                     }
