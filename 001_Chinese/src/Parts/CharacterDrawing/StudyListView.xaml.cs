@@ -257,9 +257,8 @@ namespace Chinese.Parts.CharacterDrawing
             await SetDrawingListInformations(false);
             SetListViewColumns();
 
-            // Element1Visible is set back to true here unconditionally, overriding the false given
-            // to server lists above.
-            headerData.Element1Visible = true;
+            // Element1Visible is shown for local lists and stays hidden for server lists.
+            headerData.Element1Visible = DrawingList.IsLocalList;
             headerData.Icon = DrawingList.Icon;
             headerData.IconText = DrawingList.IconText;
             headerData.TintColor = DrawingList.TintColor;
