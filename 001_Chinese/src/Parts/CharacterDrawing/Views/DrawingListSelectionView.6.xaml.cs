@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Chinese.Parts.CharacterDrawing.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DrawingListSelectionView : CustomContentView
     {
-        public DrawingListSelectionView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// The factory runs once per realized template, so each call builds a fresh grid with its
         /// own buttons and Clicked handlers.
