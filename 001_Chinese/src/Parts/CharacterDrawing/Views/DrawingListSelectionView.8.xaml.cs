@@ -32,7 +32,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 var swipeFrame = new CustomListViewItemFrame
                 {
                     Margin = new Thickness(0),
-                    Direction = SwipeDirection.Left
+                    Direction = Syncfusion.ListView.XForms.SwipeDirection.Left
                 };
                 // Dynamic resources follow theme changes at runtime instead of copying values
                 // once.
