@@ -10,7 +10,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 		{
 			InitializeComponent();
 		}
-		void ListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+		void ListView_OnItemTapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
 		{
 			// Runs the command only when CanExecute returns true; a null BindingContext, a
 			// non-DrawingListViewModel context or a null command skips the tap.
