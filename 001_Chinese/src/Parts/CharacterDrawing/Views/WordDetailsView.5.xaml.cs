@@ -20,7 +20,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
         /// </summary>
         async void SetGridVisibility()
         {
-            ScrollViewDetails.IsVisible = true;
+            ScrollViewDetails.IsVisible = false;
             GridExamples.IsVisible = false;
             GridWriting.IsVisible = false;
 
