@@ -24,13 +24,13 @@ namespace Chinese.Parts.CharacterDrawing.Views
 		/// </summary>
 		async Task GetDataAsync(SQLiteConnection connection = null)
 		{
+			bool disposeConnection = false;
+
 			try
 			{
 				LabelWord.Text = word;
 				Device.BeginInvokeOnMainThread(() => LoadingVerticalOptions = LayoutOptions.FillAndExpand);
 				Color backgroundColor = (Color)Application.Current.Resources[Device.RuntimePlatform == "iOS" && (showClose || isModal) ? "modalBackgroundColor" : "backgroundColor"];
-
-				bool disposeConnection = false;
 
 				if (connection == null)
 				{
@@ -307,7 +307,10 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				finally
 				{
 					if (disposeConnection && connection != null)
+					{
 						Utils.CloseConnection(connection);
+						disposeConnection = false;
+					}
 				}
 			}
 			catch (Exception ex)
@@ -316,6 +319,11 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				// Errors are written to the console only, so a failure leaves the page partly
 				// filled.
 				Console.WriteLine("-------------------------------" + ex.ToString());
+			}
+			finally
+			{
+				if (disposeConnection && connection != null)
+					Utils.CloseConnection(connection);
 			}
 		}
 	}
