@@ -223,9 +223,9 @@ namespace Chinese.Parts.Classes
 				{
 					return englishUpdated;
 				}
-				// Unlike FRENCH, pipes become "," with no space. The French variant phrases are
-				// also applied to the English text.
-				string e = english?.Replace("|", ",").Replace("#", ",").Replace(" , ", ", ").Replace("old variant of", "ancienne variante de").Replace("variant of", "variante de").Trim();
+				// Unlike FRENCH, pipes become "," with no space. The variant phrases are
+				// kept in English.
+				string e = english?.Replace("|", ",").Replace("#", ",").Replace(" , ", ", ").Trim();
 				if (e?.EndsWith(",") == true)
 				{
 					e = e.Substring(0, e.Length - 1).Trim();
