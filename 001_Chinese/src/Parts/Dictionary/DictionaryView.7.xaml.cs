@@ -204,7 +204,7 @@ namespace Chinese.Parts.Dictionary {
 
 			// If a result has been sent back :
 			while (m_oData == null)
-				System.Threading.Thread.Sleep(50);	// Wait for m_oData asynchroneous state to be given !
+				await System.Threading.Tasks.Task.Delay(50);	// Wait for m_oData asynchroneous state to be given !
 			// The view closes only after the pushed page has set m_oData to a non-null value.
 			Close();                
 		}
