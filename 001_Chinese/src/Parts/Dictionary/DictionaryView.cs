@@ -192,9 +192,10 @@ namespace Chinese.Parts.Dictionary
                         if (inProgressPaths.ContainsKey(args.Id))
                         {
                             // This call is not awaited so the touch handler returns at once. The
-                            // path stays in inProgressPaths until CheckStrokes clears that
-                            // dictionary at its end.
-                            CheckStrokes(inProgressPaths[args.Id]).Forget();
+                            // touch id is freed first so the next press can start a new path.
+                            SKPath releasedPath = inProgressPaths[args.Id];
+                            inProgressPaths.Remove(args.Id);
+                            CheckStrokes(releasedPath).Forget();
                         }
                         break;
                     case TouchActionType.Cancelled:
@@ -245,20 +246,25 @@ namespace Chinese.Parts.Dictionary
 
             // Matching runs off the UI thread. After the await, execution resumes on the captured
             // UI context, so the list and labels below can be updated.
+            var medians = inProgressMedians.ToList();
+            Dictionary<string, CharacterStrokes> found = new Dictionary<string, CharacterStrokes>();
             await Task.Run(() =>
             {
-                List<Median> chars = Matcher.Match(inProgressMedians, 20);
+                List<Median> chars = Matcher.Match(medians, 20);
                 // The dictionary is replaced rather than cleared, and only matches found in
                 // App.ADO.Characters are kept. A match with no stroke data is dropped.
-                selectedCharacters = new Dictionary<string, CharacterStrokes>();
                 foreach (Median median in chars)
                 {
                     if (App.ADO.Characters.TryGetValue(median.Character, out CharacterStrokes strokes))
                     {
-                        selectedCharacters.Add(median.Character, strokes);
+                        found.Add(median.Character, strokes);
                     }
                 }
             });
+            // A stroke added, undone or cleared while matching leaves this result stale.
+            if (!medians.SequenceEqual(inProgressMedians))
+                return;
+            selectedCharacters = found;
             var items = selectedCharacters.Select(x => x.Value).ToList();
             if (items.Count > 0)
             {
@@ -279,9 +285,10 @@ namespace Chinese.Parts.Dictionary
             {
                 completePaths.Add(path);
             }
-            // Once the stroke has been checked, no path is in progress any more. This also drops a
-            // path still held by another finger.
-            inProgressPaths.Clear();
+            // A checked stroke's path was freed at its release. A check without a path drops every
+            // path in progress.
+            if (path == null)
+                inProgressPaths.Clear();
             canvasFingerView.InvalidateSurface();
         }
 
