@@ -22,7 +22,15 @@ namespace Chinese.Parts.Parameters.Views
             }
             else
             {
-                var dataDocument = JObject.Parse(data).ToObject<CloudData>();
+                CloudData dataDocument = null;
+                try
+                {
+                    dataDocument = JObject.Parse(data).ToObject<CloudData>();
+                }
+                catch (Exception e)
+                {
+                    await ParentContentPage.DisplayAlert("Error", e.ToString(), "OK");
+                }
 
                 if (dataDocument is not null)
                 {
