@@ -185,12 +185,13 @@ namespace Chinese.Parts.Parameters.Views
                             }
                             }
                         }
-                        catch
+                        catch (Exception fex)
                         {
+                            await ParentContentPage.DisplayAlert("ERREUR", fex.ToString(), "OK");
                         }
 
                         // This runs whether the file load succeeded, was cancelled or threw,
-                        // because the inner catch swallows every error from picking and restoring.
+                        // because the inner catch shows every error from picking and restoring.
                         cloudPopup.IsVisible = false;
                         ButtonSave.IsEnabled = true;
                         ButtonLoad.IsEnabled = true;
@@ -238,8 +239,8 @@ namespace Chinese.Parts.Parameters.Views
 
                             // The database is read off the UI thread, so progress updates must go
                             // back through BeginInvokeOnMainThread. Any error in here is
-                            // swallowed, and the backup then holds whatever was collected before
-                            // the failure.
+                            // passed on, and the save then stops without writing or sending
+                            // anything.
                             await Task.Run(async () =>
                                 {
                                     try
@@ -325,32 +326,45 @@ namespace Chinese.Parts.Parameters.Views
                                     }
                                     catch
                                     {
+                                        throw;
                                     }
                                 });
                         }
                         catch (Exception cex)
                         {
                             await ParentContentPage.DisplayAlert("ERREUR------------", cex.ToString(), "OK");
+                            cloudPopup.IsVisible = false;
+                            TabView_SelectionChanged(null, null);
+                            ButtonSave.IsEnabled = true;
+                            ButtonLoad.IsEnabled = true;
+                            SetToolbarItems(false, false);
+                            return;
                         }
 
                         string jsonString = "";
                         try
                         {
-                            // If serialization fails, jsonString stays empty and that empty string
-                            // is still what gets written or sent below.
+                            // If serialization fails, the error is shown and the save stops
+                            // before anything is written or sent below.
                             JObject json = JObject.FromObject(data);
                             jsonString = json.ToString();
                         }
                         catch (Exception ctex)
                         {
                             await ParentContentPage.DisplayAlert("ERREUR------------", ctex.ToString(), "OK");
+                            cloudPopup.IsVisible = false;
+                            TabView_SelectionChanged(null, null);
+                            ButtonSave.IsEnabled = true;
+                            ButtonLoad.IsEnabled = true;
+                            SetToolbarItems(false, false);
+                            return;
                         }
 
                         string infoJsonString = "";
                         try
                         {
-                            // This uses data.device and data.date, which are set even when
-                            // collecting from the database failed, so the displayed backup
+                            // This uses data.device and data.date, which are set as soon as
+                            // data is created, so the displayed backup
                             // identity is always filled in.
                             var info = new CloudInformationData { device = data.device, date = data.date };
                             JObject infoJson = JObject.FromObject(info);
