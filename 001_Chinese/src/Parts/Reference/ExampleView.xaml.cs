@@ -23,6 +23,7 @@ namespace Chinese.Parts.Reference
     public partial class ExampleView : CustomContentView
     {
         ObservableCollection<DictionaryEntry> _viewExamples;
+        int fetchedCount;
         string strSearch;
         bool loadedOnce;
 
@@ -136,10 +137,9 @@ namespace Chinese.Parts.Reference
 
             if (itemData == itemDataVisibleSelected)
             {
-                // The offset is the number of entries already held. Duplicates dropped by LoadMore
-                // are not counted, so this offset can trail the rows the query has already
-                // returned.
-                await LoadMore(_viewExamples.Count);
+                // The offset is the number of rows the query has already returned, including
+                // duplicates dropped by LoadMore.
+                await LoadMore(fetchedCount);
             }
         }
 
@@ -148,10 +148,14 @@ namespace Chinese.Parts.Reference
             ActivityIndicator.IsVisible = true;
             // A fresh collection replaces the old one, so a new search starts from offset 0.
             // ItemsSource is reassigned only after the first page has loaded.
-            _viewExamples = new ObservableCollection<DictionaryEntry>();
+            var current = new ObservableCollection<DictionaryEntry>();
+            _viewExamples = current;
+            fetchedCount = 0;
 
             await LoadMore(0);
 
+            if (current != _viewExamples)
+                return;
             listViewExamples.ItemsSource = _viewExamples;
             ActivityIndicator.IsVisible = false;
         }
@@ -163,12 +167,17 @@ namespace Chinese.Parts.Reference
             try
             {
                 List<DictionaryEntry> examples = null;
+                var target = _viewExamples;
                 // The examples query runs off the UI thread. The collection is only changed after
                 // the await, back on the calling context.
                 await Task.Run(() =>
                 {
                     examples = App.ADO.GetExamples(from, strSearch);
                 });
+
+                if (target != _viewExamples)
+                    return;
+                fetchedCount += examples?.Count ?? 0;
 
                 var listTempExamples = new List<DictionaryEntry>();
                 var ids = new List<string>();
@@ -198,7 +207,7 @@ namespace Chinese.Parts.Reference
 
                     // The whole batch is added in one call after filtering, not row by row as it
                     // is built.
-                    _viewExamples.AddRange(listTempExamples);
+                    target.AddRange(listTempExamples);
                 }
             }
             catch (Exception ex)
