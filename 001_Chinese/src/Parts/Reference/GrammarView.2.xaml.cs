@@ -38,9 +38,10 @@ namespace Chinese.Parts.Reference
 				else if (referenceType == ReferenceType.DirectionalVerbs)
 					columnCount = 3;
 
-				// Called on every layout change, so old definitions are cleared first; the labels
-				// already in Children are not removed.
+				// Called on every layout change, so old definitions and the labels already in
+				// Children are cleared first.
 				GridHeaderRow.ColumnDefinitions.Clear();
+				GridHeaderRow.Children.Clear();
 				for (int i = 0; i < columnCount; i++)
 				{
 					// The first column sizes to its content and the rest share the remaining
