@@ -38,11 +38,11 @@ namespace Chinese.Parts.Reference
 				Navigation.PushPopupAsync(new 句型Popup(innerlist, false));
 
 			}
-			else
+			else if (selectedItem is List<句型模式> group)
 			{
-				// Anything tapped that is not a single pattern is taken to be a group's list of
-				// patterns; the copy keeps the popup from sharing the group's list.
-				var innerList = (selectedItem as List<句型模式>).ToList();
+				// A tapped group's list of patterns is shown whole; the copy keeps the popup from
+				// sharing the group's list.
+				var innerList = group.ToList();
 				Navigation.PushPopupAsync(new 句型Popup(innerList, false));
 			}
 		}
