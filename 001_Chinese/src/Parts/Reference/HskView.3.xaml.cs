@@ -63,9 +63,8 @@ namespace Chinese.Parts.Reference
 
                     queryBuilder.AppendLine("FROM grammar d");
 
-                    // The three placeholders in this clause are filled in order from parentValues.
-                    // That array holds only two values, the current and native group ids, so the
-                    // order of parentNames decides what each placeholder receives.
+                    // The three placeholders in this clause are filled in order with the current
+                    // group id and then the level number twice.
                     queryBuilder.AppendLine(@"LEFT JOIN ""grammar_translated"" p0
                             ON d.ID = p0.""grammarId"" 
                             AND p0.""langId"" = ? 
@@ -84,18 +83,14 @@ namespace Chinese.Parts.Reference
                     for (var j = 0; j < parent.Length; j++)
                     {
                         // Each parent holds one id, so this inner loop runs once per parent.
-                        // Because parentValues keeps the value set on the previous pass, the
-                        // second query runs with both ids filled in, and its rows are added after
-                        // the first query's rows.
                         for (var k = 0; k < parent[j].Length; k++)
                         {
                             parentValues[j] = parent[j][k];
-
-                            var listTmp = await dictConnexion.QueryAsync<Classes.Grammar>(query, parentValues);
-                            list.AddRange(listTmp);
-
                         }
                     }
+
+                    var listTmp = await dictConnexion.QueryAsync<Classes.Grammar>(query, parentValues[0], i, i);
+                    list.AddRange(listTmp);
                 }
                 catch (Exception e)
                 {
@@ -150,9 +145,9 @@ namespace Chinese.Parts.Reference
                     oneSign = true;
                 }
 
-                // Rows are matched on Rank only. A heading or spacer clone added earlier in this
-                // pass can match here too, since they carry a Rank as well.
-                var existing = listDir.Where(l => l.Rank == g.Rank).FirstOrDefault();
+                // Rows are matched on Rank, heading clones aside. A spacer clone added earlier in
+                // this pass can match here too, since it carries a Rank as well.
+                var existing = listDir.Where(l => l.Rank == g.Rank && l.Sign == null).FirstOrDefault();
                 if (existing == null)
                     listDir.Add(g);
                 else
@@ -172,9 +167,9 @@ namespace Chinese.Parts.Reference
                     }
                     else
                     {
-                        tmpGram.History = tmpGram.Grammar_internal;
+                        existing.History = existing.Grammar_internal;
                         var joker = g.Grammar_internal + ", " + existing.Grammar_internal;
-                        tmpGram.Grammar_internal = joker;
+                        existing.Grammar_internal = joker;
                     }
                 }
             }
