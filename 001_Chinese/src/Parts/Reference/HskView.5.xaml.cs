@@ -347,6 +347,7 @@ namespace Chinese.Parts.Reference
                 HskLevel level = (bindable as HskView).HskLevel;
                 (bindable as HskView).Results = HskList.Hsk(level).Take((bindable as HskView).VisibleEntries);
                 }
+            PrepareHskCollection((IEnumerable<object>)bindable.GetValue(ResultsProperty));
             }
         #endregion
 
