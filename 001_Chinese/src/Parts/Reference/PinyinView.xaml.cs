@@ -186,7 +186,7 @@ namespace Chinese.Parts.Reference
 
       if (selected != null)
       {
-        if (e.RowColumnIndex.RowIndex > 1) // Ignore click on the header
+        if (e.RowColumnIndex.RowIndex > 0) // Ignore click on the header
         {
           string pinyin1 = "";
           string pinyin2 = "";
