@@ -60,7 +60,7 @@ namespace Chinese
 		public ToolbarItemOrder Order
 		{
 			get { return (ToolbarItemOrder)GetValue(OrderProperty); }
-			set { SetValue(OrderProperty, value); }
+			set { SetValue(OrderProperty, value); base.Order = value; }
 		}
 
 		static readonly BindableProperty PriorityProperty =
