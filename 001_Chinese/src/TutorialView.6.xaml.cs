@@ -4,12 +4,21 @@ namespace Chinese
 {
     public partial class TutorialView : CustomContentView
     {
+        private static TutorialView current;
+
         public TutorialView()
         {
             Start();
-            // The lambda captures this view, so the controller event keeps it reachable, and each
-            // new instance adds one more handler.
-            FSApp.Controller.BackTriggeredTutorialForm += () => GoBack();
+            // Only the most recently created view stays subscribed to the controller event.
+            if (current != null)
+                FSApp.Controller.BackTriggeredTutorialForm -= current.OnBackTriggered;
+            current = this;
+            FSApp.Controller.BackTriggeredTutorialForm += OnBackTriggered;
+        }
+
+        private void OnBackTriggered()
+        {
+            GoBack();
         }
 
         private static DataTemplate CreatePartTemplate()
