@@ -117,7 +117,7 @@ namespace Chinese.Parts.CharacterDrawing {
             // stacking: dot, level ring, pinyin ring, editing box, checkbox.
             Grid.SetColumnSpan (studyStateBox, 3);
             Grid.SetRowSpan (studyStateBox, 2);
-            studyStateBox.SetDynamicResource (VisualElement.BackgroundColorProperty, "StudyStateColor");
+            studyStateBox.SetBinding (VisualElement.BackgroundColorProperty, "StudyStateColor");
             studyStateBox.SetBinding (VisualElement.OpacityProperty, new Binding ("StudyStateOpacity"));
             grid.Children.Add (studyStateBox);
 
