@@ -6,11 +6,6 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
 	public partial class DrawingListSelectionView : CustomContentView
 	{
-        public DrawingListSelectionView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the row template; each call of the factory makes a fresh visual tree, so no view
         /// is shared between rows.

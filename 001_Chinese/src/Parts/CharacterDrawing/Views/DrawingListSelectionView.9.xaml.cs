@@ -6,10 +6,6 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
 	public partial class DrawingListSelectionView : CustomContentView
 	{
-		public DrawingListSelectionView()
-		{
-			InitializeComponent();
-		}
 		void ListView_OnItemTapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
 		{
 			// Runs the command only when CanExecute returns true; a null BindingContext, a
