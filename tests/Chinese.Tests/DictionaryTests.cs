@@ -235,6 +235,7 @@ namespace Chinese.Tests
                     Assert.Equal("2 画 ", Get(() => page.FindByName<Button>("ButtonShow").Text));
                     var canvas = Find<SkiaSharp.Views.Forms.SKCanvasView>(page, "canvasFingerView");
                     Assert.True(app.Host.WaitFor(() => canvas.Snapshot != null && Inked(canvas.Snapshot) > 0));
+                    Assert.False(Get(() => page.FindByName<ScrollView>("ScrollViewDetails").IsVisible));
 
                     Do(() => page.SetSelectedSegment(1));
                     Do(() => page.FindByName<CustomSegmentedControl>("TabViewExamples").SelectedIndex = 1);
@@ -257,19 +258,18 @@ namespace Chinese.Tests
         }
 
         // Draws a stroke on the handwriting pad, as the touch effect reports it
-        private void Draw(SkiaSharp.Views.Forms.SKCanvasView canvas, long id, Point from, Point to)
+        private void Draw(SkiaSharp.Views.Forms.SKCanvasView canvas, long id, Point from, Point to) => Do(() => Stroke(canvas, id, from, to));
+
+        private static void Stroke(SkiaSharp.Views.Forms.SKCanvasView canvas, long id, Point from, Point to)
         {
-            Do(() =>
+            var effect = (TouchEffect)canvas.Effects[0];
+            effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Pressed, from, true));
+            for (var i = 1; i <= 10; i++)
             {
-                var effect = (TouchEffect)canvas.Effects[0];
-                effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Pressed, from, true));
-                for (var i = 1; i <= 10; i++)
-                {
-                    var point = new Point(from.X + (to.X - from.X) * i / 10, from.Y + (to.Y - from.Y) * i / 10);
-                    effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Moved, point, true));
-                }
-                effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Released, to, false));
-            });
+                var point = new Point(from.X + (to.X - from.X) * i / 10, from.Y + (to.Y - from.Y) * i / 10);
+                effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Moved, point, true));
+            }
+            effect.OnTouchAction(canvas, new TouchActionEventArgs(id, TouchActionType.Released, to, false));
         }
 
         [Fact]
@@ -302,6 +302,19 @@ namespace Chinese.Tests
                 Assert.Equal("十", Get(() => Find<SearchBar>(View, "searchBar").Text));
                 Assert.StartsWith("十", Get(() => App.Settings.LastCharacters));
             });
+
+            // A finger lifted and put down at once keeps its touch id, as a phone's first pointer does
+            Do(() => ((IButtonController)Find<Button>(View, "ButtonClear")).SendClicked());
+            Do(() =>
+            {
+                Stroke(canvas, 5, new Point(40, 150), new Point(260, 150));
+                Stroke(canvas, 5, new Point(150, 30), new Point(150, 270));
+            });
+            Assert.True(app.Host.WaitFor(() => (list.ItemsSource as IEnumerable<CharacterStrokes>)?.First().CHARACTER == "十"));
+            // Undo takes back the second stroke alone
+            Do(() => ((IButtonController)Find<Button>(View, "ButtonCancel")).SendClicked());
+            Assert.True(app.Host.WaitFor(() => ((IEnumerable<CharacterStrokes>)list.ItemsSource).First().CHARACTER != "十"));
+            Assert.True(Get(() => Find<Button>(View, "ButtonClear").IsEnabled));
         }
 
         [Fact]

@@ -80,6 +80,12 @@ namespace Chinese.Tests
                 Assert.Equal("ma3", app.Host.Audio.Played.Last());
                 Run(() => Forms9Patch.PopupBase.VisiblePopups.Last().IsVisible = false);
 
+                // The first row's "a" offers its tones too.
+                Assert.Equal("a", Rows(grid1)[0].Column1.Trim());
+                Run(() => grid1.Tap(1, 1));
+                Assert.Single(Run(() => Forms9Patch.PopupBase.VisiblePopups.Select(p => ((GroupView)p.Content).View).OfType<MenuItemPickerView>().ToList()));
+                Run(() => Forms9Patch.PopupBase.VisiblePopups.Last().IsVisible = false);
+
                 // Table III has nine finals, "in" and "iu" included.
                 Run(() => Get<Syncfusion.XForms.Buttons.SfSegmentedControl>(view, "TabView").SelectedIndex = 2);
                 var grid3 = Get<Syncfusion.SfDataGrid.XForms.SfDataGrid>(view, "dataGrid3");

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Chinese.Classes;
 using Chinese.Host;
+using Chinese.Parts.Classes;
 using Xamarin.Forms;
 using Xunit;
 
@@ -94,6 +95,9 @@ namespace Chinese.Tests
                 connection.Execute("INSERT INTO DRAWING_LIST (NAME, DESCRIPTION, GROUP_NAME, DATE_CREATION, DATE_UPDATE, STUDY, UUID) VALUES ('Animaux|Animals', '', '', 1, 1, 1, NULL)");
                 connection.Execute("INSERT INTO DRAWING_LIST_STUDY (LIST_ID, STUDY_ID, SECTION) SELECT MAX(LIST_ID), '火', '' FROM DRAWING_LIST");
                 connection.Execute("UPDATE DRAWING_STUDY SET DRAWING_LEVEL = 7 WHERE STUDY_ID = '火'");
+                // A list named and sectioned with an apostrophe, stored as the app stores it
+                App.ADO.InsertDrawingLists(new DrawingList { NAME = "Summer's words", DESCRIPTION = "", GROUP_NAME = "", UUID = "" }, connection: connection);
+                connection.Execute("INSERT INTO DRAWING_LIST_STUDY (LIST_ID, STUDY_ID, SECTION) SELECT MAX(LIST_ID), '你好', 'Summer''s' FROM DRAWING_LIST");
                 connection.CloseConnection();
 
                 await App.ADO.CheckDatabase();
@@ -105,6 +109,8 @@ namespace Chinese.Tests
             Assert.Equal(App.DatabaseVersion, connection.ExecuteScalar<string>("SELECT DB_VERSION FROM DB_INFORMATION"));
             Assert.Equal(1, connection.ExecuteScalar<int>("SELECT COUNT(*) FROM DRAWING_LIST L JOIN DRAWING_LIST_STUDY S ON S.LIST_ID = L.LIST_ID WHERE S.STUDY_ID = '火'"));
             Assert.Equal(7, connection.ExecuteScalar<int>("SELECT DRAWING_LEVEL FROM DRAWING_STUDY WHERE STUDY_ID = '火'"));
+            Assert.Equal(1, connection.ExecuteScalar<int>("SELECT COUNT(*) FROM DRAWING_LIST_STUDY WHERE SECTION = 'Summer''s'"));
+            Assert.Contains(App.ADO.GetDrawingLists(-1, connection), list => list.NAME == "Summer's words");
             connection.CloseConnection();
             Assert.False(app.Host.Database.DatabaseFileExists());
             Assert.IsType<HomePage>(OnMain(() => App.Instance.MainPage));
