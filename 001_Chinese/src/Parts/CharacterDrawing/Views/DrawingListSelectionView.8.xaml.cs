@@ -6,11 +6,6 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
 	public partial class DrawingListSelectionView : CustomContentView
 	{
-        public DrawingListSelectionView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the row template; each call of the factory makes a fresh visual tree, so no view
         /// is shared between rows.
@@ -32,7 +27,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 var swipeFrame = new CustomListViewItemFrame
                 {
                     Margin = new Thickness(0),
-                    Direction = SwipeDirection.Left
+                    Direction = Syncfusion.ListView.XForms.SwipeDirection.Left
                 };
                 // Dynamic resources follow theme changes at runtime instead of copying values
                 // once.
