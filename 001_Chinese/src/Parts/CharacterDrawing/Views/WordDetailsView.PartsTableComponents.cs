@@ -19,7 +19,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
             On<iOS>().SetUseSafeArea(true);
         }
 
-        // From WordDetailsView.4.xaml.cs: a tab handler of another design (HanziWriter,
+        // From WordDetailsView.SwipeAndFavorites.cs: a tab handler of another design (HanziWriter,
         // SelectionChangedEventArgs.NewIndex/PreviousIndex, CHARACTER_REFERENCE_DEFINITION).
         async void TabView_SelectionChanged(object sender, Syncfusion.XForms.Buttons.SelectionChangedEventArgs e)
         {
@@ -53,7 +53,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
             }
         }
 
-        // From WordDetailsView.7.xaml.cs: components read from a `parts` table of another
+        // From WordDetailsView.ExamplesTab.cs: components read from a `parts` table of another
         // design (ComponentParts, Settings.InvertSimplifiedTraditional); unused.
 		#region "LoadComponents"
 

@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
-namespace Chinese.Parts.CharacterDrawing.Views
-{
-    public partial class DrawingListSelectionView : CustomContentView
-    {
-    }
-}
