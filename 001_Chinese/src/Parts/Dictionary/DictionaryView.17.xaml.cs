@@ -1,9 +1,0 @@
-using System.Collections.Generic;
-using Xamarin.Forms;
-
-namespace Chinese.Parts.Dictionary
-{ 
-    public partial class DictionaryView : CustomContentView
-    {
-    }
-}

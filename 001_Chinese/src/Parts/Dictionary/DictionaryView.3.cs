@@ -1,6 +1,0 @@
-namespace Chinese.Parts.Dictionary
-{
-    public partial class DictionaryView : CustomContentView
-    {
-    }
-}
