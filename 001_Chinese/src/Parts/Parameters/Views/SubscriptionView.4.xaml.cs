@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
-namespace Chinese.Parts.Parameters.Views
-{
-    public partial class SubscriptionView : CustomContentView
-    {
-    }
-}
