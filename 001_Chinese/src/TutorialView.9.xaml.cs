@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace Chinese
-{
-	public partial class TutorialView : CustomContentView
-	{
-	}
-}
