@@ -49,9 +49,9 @@ namespace Chinese
         }
         private static void OnTitleChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetTitle();
+                groupView.SetTitle();
             }
         }
 
@@ -83,9 +83,9 @@ namespace Chinese
         }
         private static void OnAutoHeightChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetAutoHeight();
+                groupView.SetAutoHeight();
             }
         }
 
@@ -99,9 +99,9 @@ namespace Chinese
         }
         private static void OnNoMarginChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetNoMargin();
+                groupView.SetNoMargin();
             }
         }
 
@@ -116,9 +116,9 @@ namespace Chinese
         }
         private static void IsSeparatorVisibleChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetSeparatorVisibility();
+                groupView.SetSeparatorVisibility();
             }
         }
 
@@ -134,9 +134,9 @@ namespace Chinese
         }
         private static void HasShadowChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetHasShadow();
+                groupView.SetHasShadow();
             }
         }
 
@@ -151,9 +151,9 @@ namespace Chinese
         }
         private static void OnInnerMarginChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetInnerMargin();
+                groupView.SetInnerMargin();
             }
         }
 
@@ -168,9 +168,9 @@ namespace Chinese
         }
         private static void OnTitleMarginChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetTitleMargin();
+                groupView.SetTitleMargin();
             }
         }
 
@@ -185,9 +185,9 @@ namespace Chinese
         }
         private static void IsFavoriteChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetIsFavorite();
+                groupView.SetIsFavorite();
             }
         }
 
@@ -202,9 +202,9 @@ namespace Chinese
         }
         private static void OnTitleAlignmentChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetTitleAlignment();
+                groupView.SetTitleAlignment();
             }
         }
 
@@ -219,9 +219,9 @@ namespace Chinese
         }
         private static void OnLightTitleChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetLightTitle();
+                groupView.SetLightTitle();
             }
         }
 
@@ -236,9 +236,9 @@ namespace Chinese
         }
         private static void OnKeepBrushChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is GroupView gridView)
+            if (bindable is GroupView groupView)
             {
-                gridView.SetBrush();
+                groupView.SetBrush();
             }
         }
         #endregion

@@ -4,9 +4,9 @@ namespace Chinese
 {
 	public partial class TutorialView : CustomContentView
 	{
-		private sealed partial class aj
+		private sealed partial class TutorialTemplates
 		{
-			internal sealed partial class al
+			internal sealed partial class BigPartTemplate
 			{
 				internal object LoadDataTemplate()
 				{
@@ -128,7 +128,7 @@ namespace Chinese
 					frame.SetDynamicResource(VisualElement.BackgroundColorProperty, "separatorColor");
 					frame.SetDynamicResource(Frame.BorderColorProperty, "separatorColor");
 
-					var the_Grid1 = new GroupView {
+					var cardGroup = new GroupView {
 						Margin = 0,
 						View = new Grid {
 							ColumnDefinitions = {
@@ -145,10 +145,10 @@ namespace Chinese
 							}
 						}
 					};
-					Grid.SetRow(the_Grid1, 1);
-					Grid.SetColumn(the_Grid1, 0);
-					the_Grid1.SetDynamicResource(GroupView.BrushProperty, "cardTopBrush2");
-					the_Grid.Children.Add(the_Grid1);
+					Grid.SetRow(cardGroup, 1);
+					Grid.SetColumn(cardGroup, 0);
+					cardGroup.SetDynamicResource(GroupView.BrushProperty, "cardTopBrush2");
+					the_Grid.Children.Add(cardGroup);
 					return the_Grid;
 				}
 			}

@@ -133,7 +133,7 @@ namespace Chinese
             // Margin comes from the model, so spacing around the big parts can vary per tutorial.
             bigPartsLayout.SetBinding(View.MarginProperty, "BigPartsMargin");
             bigPartsLayout.SetBinding(VisualElement.IsVisibleProperty, "IsVisibleBigParts");
-            BindableLayout.SetItemTemplate(bigPartsLayout, new DataTemplate(new aj.al().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(bigPartsLayout, new DataTemplate(new TutorialTemplates.BigPartTemplate().LoadDataTemplate));
             contentGrid.Children.Add(bigPartsLayout);
 
             // Parts card

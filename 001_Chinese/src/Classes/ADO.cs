@@ -1889,7 +1889,7 @@ namespace Chinese.Classes
 		/// COUNT FOR TODAY'S LIST (ON HOME)
 		/// </summary>
 		/// <returns></returns>
-		public int GetTodayCountCount()
+		public int GetTodayStudiedCount()
 		{
 			var connection = ADO.GetConnection();
 
@@ -2517,7 +2517,7 @@ namespace Chinese.Classes
 
 							var date1 = DateTime.Now;
 
-							// Same start time as GetTodayCountCount: the current hour is removed
+							// Same start time as GetTodayStudiedCount: the current hour is removed
 							// and minutes and seconds are kept.
 							var date = date1.AddHours(DateTime.Now.Hour * -1);
 

@@ -342,7 +342,7 @@ namespace Chinese.Parts.CharacterDrawing
 
                             // The daily written count and the element count both take the same
                             // stored total for today.
-                            int todayCount = App.ADO.GetTodayCountCount();
+                            int todayCount = App.ADO.GetTodayStudiedCount();
                             App.Settings.TodayDate = DateTime.Today.ToShortDateString();
                             App.Settings.TodayWritten = todayCount;
                             App.Settings.TodayElementsCount = todayCount;

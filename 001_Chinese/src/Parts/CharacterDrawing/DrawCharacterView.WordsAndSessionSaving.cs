@@ -210,23 +210,23 @@ namespace Chinese.Parts.CharacterDrawing
         {
             // Only one not-yet-added word is taken per tap. It goes straight after the current
             // word so it comes up next.
-            var dwords = availableWords.Where(x => x.ADDED == false).Take(1).FirstOrDefault();
+            var newWord = availableWords.Where(x => x.ADDED == false).Take(1).FirstOrDefault();
 
-            if (dwords != null)
+            if (newWord != null)
             {
-                dwords.ADDED = true;
-                dwords.ADDED_DATE = DateTime.Today.Ticks;
-                App.ADO.AddWord(dwords.STUDY_ID, !dwords.IS_TRADITIONAL);
-                availableWords.Remove(dwords);
+                newWord.ADDED = true;
+                newWord.ADDED_DATE = DateTime.Today.Ticks;
+                App.ADO.AddWord(newWord.STUDY_ID, !newWord.IS_TRADITIONAL);
+                availableWords.Remove(newWord);
 
                 try
                 {
                     // If the insert position is out of range, the word is appended instead.
-                    words.Insert(currentWordIndex + 1, dwords);
+                    words.Insert(currentWordIndex + 1, newWord);
                 }
                 catch
                 {
-                    words.Add(dwords);
+                    words.Add(newWord);
                 }
 
                 ProgressBarIndex.Maximum = words.Count;

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace Chinese.Parts.CharacterDrawing {
     public partial class DrawView {
-        private sealed partial class nf {
+        private sealed partial class GroupHeaderCountTemplateLoader {
             /// <summary>
             /// Builds one group header: a row holding the group key and its count, and under it a
             /// platform-specific bottom element. The three converters are looked up once, here, and

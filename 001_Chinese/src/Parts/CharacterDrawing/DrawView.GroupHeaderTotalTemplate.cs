@@ -5,7 +5,7 @@ namespace Chinese.Parts.CharacterDrawing
 {
     public partial class DrawView : CustomContentView
     {
-        private sealed partial class ng
+        private sealed partial class GroupHeaderTotalTemplateLoader
         {
             /// <summary>
             /// Looks the converter up by key, nearest parent resources first, then application

@@ -9,7 +9,7 @@ namespace Chinese.Parts.CharacterDrawing {
     /// </summary>
     public partial class StudyCharacterView : global::Chinese.CustomContentView {
         
-        private sealed partial class rr {
+        private sealed partial class CardTemplateLoader {
             
             // The values the generated template code reads: the view whose handlers it joins, and
             // the elements above the template, for its markup extensions.
@@ -425,7 +425,7 @@ namespace Chinese.Parts.CharacterDrawing {
                 namespaceResolver.Add("f9p", "clr-namespace:Forms9Patch;assembly=Forms9Patch");
                 namespaceResolver.Add("classes", "clr-namespace:Chinese.Parts.Classes");
                 // Unprefixed type names resolve against the assembly that contains this class.
-                serviceProvider.Add(typeof(global::Xamarin.Forms.Xaml.IXamlTypeResolver), new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(namespaceResolver, global::System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(StudyCharacterView.rr)).Assembly));
+                serviceProvider.Add(typeof(global::Xamarin.Forms.Xaml.IXamlTypeResolver), new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(namespaceResolver, global::System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(StudyCharacterView.CardTemplateLoader)).Assembly));
                 serviceProvider.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(lineNumber, linePosition)));
                 return serviceProvider;
             }

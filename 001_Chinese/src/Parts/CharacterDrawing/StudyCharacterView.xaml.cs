@@ -139,8 +139,8 @@ namespace Chinese.Parts.CharacterDrawing
 
             // Swiping is turned off, so the card changes only in code.
             carousel.IsSwipeEnabled = false;
-            // Each card is built by the card template, StudyCharacterView.rr.
-            carousel.ItemTemplate = new DataTemplate(() => new rr { parentValues = new object[] { carousel, this }, root = this }.LoadDataTemplate());
+            // Each card is built by the card template, StudyCharacterView.CardTemplateLoader.
+            carousel.ItemTemplate = new DataTemplate(() => new CardTemplateLoader { parentValues = new object[] { carousel, this }, root = this }.LoadDataTemplate());
 
 
 

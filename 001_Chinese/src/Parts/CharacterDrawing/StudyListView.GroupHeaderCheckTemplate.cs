@@ -7,7 +7,7 @@ namespace Chinese.Parts.CharacterDrawing
 {
 	public partial class StudyListView : CustomContentView
 	{
-		private sealed partial class qf
+		private sealed partial class GroupHeaderCheckTemplateLoader
 		{
 			internal StudyListView root;
 

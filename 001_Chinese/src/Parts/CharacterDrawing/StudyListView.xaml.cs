@@ -65,7 +65,7 @@ namespace Chinese.Parts.CharacterDrawing
 
             // The group headers, items and swipe panel that the code builds.
             Resources["GroupHeaderTemplate"] = new DataTemplate(LoadDataTemplate);
-            Resources["GroupHeaderCheckTemplate"] = new DataTemplate(() => new qf { root = this }.LoadDataTemplate());
+            Resources["GroupHeaderCheckTemplate"] = new DataTemplate(() => new GroupHeaderCheckTemplateLoader { root = this }.LoadDataTemplate());
             var itemTemplate = new DataTemplate(() => new StudyItemTemplate().LoadDataTemplate());
             Resources["AndroidWordTemplate"] = itemTemplate;
             Resources["iOSWordTemplate"] = itemTemplate;

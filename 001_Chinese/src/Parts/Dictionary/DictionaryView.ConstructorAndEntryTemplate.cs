@@ -57,11 +57,11 @@ namespace Chinese.Parts.Dictionary
             // Row, header and character templates built in code
             listViewDictionary.ItemTemplate = new DataTemplate(() => new EntryTemplateLoader().LoadDataTemplate());
             listViewDictionary.GroupHeaderTemplate = new DataTemplate(() => new GroupHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
-            listViewDictionary.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
-            listViewHistory.ItemTemplate = new DataTemplate(() => new jq { parentValues = new object[] { this } }.LoadDataTemplate());
-            listViewHistory.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
+            listViewDictionary.LeftSwipeTemplate = new DataTemplate(() => new FavoriteSwipeTemplateLoader { root = this }.LoadDataTemplate());
+            listViewHistory.ItemTemplate = new DataTemplate(() => new HistoryItemTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate());
+            listViewHistory.LeftSwipeTemplate = new DataTemplate(() => new FavoriteSwipeTemplateLoader { root = this }.LoadDataTemplate());
             listViewFavorites.ItemTemplate = new DataTemplate(() => new EntryTemplateLoader().LoadDataTemplate());
-            listViewFavorites.LeftSwipeTemplate = new DataTemplate(() => new jy { root = this }.LoadDataTemplate());
+            listViewFavorites.LeftSwipeTemplate = new DataTemplate(() => new FavoriteSwipeTemplateLoader { root = this }.LoadDataTemplate());
             listViewRadicals.ItemTemplate = new DataTemplate(CreateRadicalItemView);
             listViewRadicalCharacters.ItemTemplate = new DataTemplate(CreateRadicalItemView);
             listViewCharacters.ItemTemplate = new DataTemplate(LoadCharacterItemTemplate);

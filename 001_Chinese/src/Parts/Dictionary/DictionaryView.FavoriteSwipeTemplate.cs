@@ -7,7 +7,7 @@ namespace Chinese.Parts.Dictionary
 {
     public partial class DictionaryView : CustomContentView
     {
-        private sealed partial class jy
+        private sealed partial class FavoriteSwipeTemplateLoader
         {
             // The view whose handlers and resources the rows use
             internal DictionaryView root;

@@ -8,7 +8,7 @@ namespace Chinese.Parts.Dictionary
 {
     public partial class DictionaryView : CustomContentView
     {
-        private sealed partial class jq
+        private sealed partial class HistoryItemTemplateLoader
         {
             // Resource holders searched before the application's resources
             internal object[] parentValues = new object[0];

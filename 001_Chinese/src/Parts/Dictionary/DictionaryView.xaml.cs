@@ -195,17 +195,17 @@ namespace Chinese.Parts.Dictionary
             }
             else
             {
-                var fontAwesome4 = "FontAwesome5ProSolid.otf#FontAwesome5Pro-Solid";
+                var fontAwesomeSolid = "FontAwesome5ProSolid.otf#FontAwesome5Pro-Solid";
                 var iconSize = (double) Application.Current.Resources["segmentFont"];
                 var iconColor = App.IsDarkTheme ? ( Color ) Application.Current.Resources [ "defaultTextColor" ] : Color.FromHex( "#666666" );
                 segmentItems2 = new List<SfSegmentItem>() {
-                    new SfSegmentItem() { IconFont = "\uf002", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesome4, FontIconFontSize = iconSize },
-                    new SfSegmentItem() { IconFont = "\uf02d", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesome4, FontIconFontSize = iconSize },
-                    new SfSegmentItem() { IconFont = "\uf1da", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesome4, FontIconFontSize = iconSize },
-                    new SfSegmentItem() { IconFont = "\uf004", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesome4, FontIconFontSize = iconSize },
+                    new SfSegmentItem() { IconFont = "\uf002", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesomeSolid, FontIconFontSize = iconSize },
+                    new SfSegmentItem() { IconFont = "\uf02d", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesomeSolid, FontIconFontSize = iconSize },
+                    new SfSegmentItem() { IconFont = "\uf1da", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesomeSolid, FontIconFontSize = iconSize },
+                    new SfSegmentItem() { IconFont = "\uf004", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesomeSolid, FontIconFontSize = iconSize },
                 };
                 TabView.DisplayMode = SegmentDisplayMode.Text;
-                TabView.FontIconFontFamily = fontAwesome4;
+                TabView.FontIconFontFamily = fontAwesomeSolid;
                 TabView.CornerRadius = 0;
             }
             TabView.ItemsSource = new ObservableCollection<SfSegmentItem>(segmentItems2);
@@ -222,15 +222,15 @@ namespace Chinese.Parts.Dictionary
             }
             else
             {
-                var fontAwesome4 = "FontAwesome5ProSolid.otf#FontAwesome5Pro-Solid";
+                var fontAwesomeSolid = "FontAwesome5ProSolid.otf#FontAwesome5Pro-Solid";
                 var iconSize = (double) Application.Current.Resources["segmentFont"];
                 var iconColor = App.IsDarkTheme ? ( Color ) Application.Current.Resources [ "defaultTextColor" ] : Color.FromHex( "#666666" );
                 segmentItems3 = new List<SfSegmentItem>() {
-                    new SfSegmentItem() { IconFont = "\uf084", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesome4, FontIconFontSize = iconSize },
-                    new SfSegmentItem() { IconFont = "\uf0a6", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesome4, FontIconFontSize = iconSize },
+                    new SfSegmentItem() { IconFont = "\uf084", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesomeSolid, FontIconFontSize = iconSize },
+                    new SfSegmentItem() { IconFont = "\uf0a6", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesomeSolid, FontIconFontSize = iconSize },
                 };
                 TabViewSearch.DisplayMode = SegmentDisplayMode.Text;
-                TabViewSearch.FontIconFontFamily = fontAwesome4;
+                TabViewSearch.FontIconFontFamily = fontAwesomeSolid;
                 TabViewSearch.CornerRadius = 0;
             }
             TabViewSearch.ItemsSource = new ObservableCollection<SfSegmentItem>(segmentItems3);
@@ -246,11 +246,11 @@ namespace Chinese.Parts.Dictionary
             }
             else
             {
-                var fontAwesome4 = "FontAwesome5ProSolid.otf#FontAwesome5Pro-Solid";
+                var fontAwesomeSolid = "FontAwesome5ProSolid.otf#FontAwesome5Pro-Solid";
                 var iconSize = (double) Application.Current.Resources["segmentFont"];
                 var iconColor = App.IsDarkTheme ? ( Color ) Application.Current.Resources [ "defaultTextColor" ] : Color.FromHex( "#666666" );
                 segmentItems4 = new List<SfSegmentItem>() {
-                    new SfSegmentItem() { IconFont = "\uf084", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesome4, FontIconFontSize = iconSize },
+                    new SfSegmentItem() { IconFont = "\uf084", FontIconFontColor = iconColor, FontColor = iconColor, FontAttributes = FontAttributes.Bold, FontIconFontFamily = fontAwesomeSolid, FontIconFontSize = iconSize },
                 };
 
                 GridRadicalButtons.HeightRequest = 50;
@@ -258,7 +258,7 @@ namespace Chinese.Parts.Dictionary
                 TabViewRadicals.VerticalOptions = LayoutOptions.Center;
 
                 TabViewRadicals.DisplayMode = SegmentDisplayMode.Text;
-                TabViewRadicals.FontIconFontFamily = fontAwesome4;
+                TabViewRadicals.FontIconFontFamily = fontAwesomeSolid;
                 TabViewRadicals.CornerRadius = 0;
                 TabViewRadicals.BackgroundColor = Color.Transparent;
                 TabViewRadicals.BorderColor = Color.Transparent;

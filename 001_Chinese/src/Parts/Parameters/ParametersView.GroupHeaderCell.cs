@@ -5,14 +5,14 @@ namespace Chinese.Parts.Parameters
 {
     public partial class ParametersView : CustomContentView
     {
-        class GeneratedParametersCell : Grid
+        class GroupHeaderCell : Grid
         {
             /// <summary>
             /// The header is two children sharing one cell of this outer grid: the title grid and a
             /// separator pinned to the bottom edge. The separator is added last, so it draws over
             /// the title grid.
             /// </summary>
-            public GeneratedParametersCell(ParametersView root)
+            public GroupHeaderCell(ParametersView root)
             {
                 Grid grid = new Grid();
                 grid.SetValue(Grid.RowSpacingProperty, 0.0);

@@ -27,7 +27,7 @@ namespace Chinese.Parts.Parameters
             var templateSelector = (ParameterViewTemplateSelector)Resources["listViewTemplateSelector"];
             templateSelector.MenuItemTemplate = new DataTemplate(() => new MenuItemTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate());
             templateSelector.SegmentItemTemplate = CreateMenuItemTemplate();
-            tableView.GroupHeaderTemplate = new DataTemplate(() => new GeneratedParametersCell(this));
+            tableView.GroupHeaderTemplate = new DataTemplate(() => new GroupHeaderCell(this));
             tableView.HeaderTemplate = new DataTemplate(() => new HeaderTemplate { root = this }.LoadDataTemplate());
             ParentNavigationPage = np;
             ParentContentPage = cp;

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace Chinese.Parts.Reference {
 	public partial class HskView : global::Chinese.CustomContentView {
-		private sealed partial class ea {
+		private sealed partial class GroupHeaderTemplateLoader {
 			internal object[] parentValues;
 
 			internal object LoadDataTemplate()

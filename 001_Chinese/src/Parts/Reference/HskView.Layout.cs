@@ -29,7 +29,7 @@ namespace Chinese.Parts.Reference
             Resources = new ResourceDictionary();
             Resources.Add("countConverter", new GroupCountConverter());
             Resources.Add(GrammarTemplate, new DataTemplate(new EntryTemplate().LoadDataTemplate));
-            Resources.Add(GroupHeaderTemplate, new DataTemplate(new ea { parentValues = new object[] { this } }.LoadDataTemplate));
+            Resources.Add(GroupHeaderTemplate, new DataTemplate(new GroupHeaderTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate));
 
             SetDynamicResource(BackgroundColorProperty, "backgroundColor");
             IsClippedToBounds = true;

@@ -11,7 +11,7 @@ namespace Chinese.Parts.Reference
 {
 	public partial class ReferenceView : CustomContentView
 	{
-		private sealed partial class da
+		private sealed partial class ItemTemplateLoader
 		{
 			internal object[] parentValues;
 			internal ReferenceView root;
@@ -527,9 +527,9 @@ namespace Chinese.Parts.Reference
 					namespaceResolver.Add("x", "http://schemas.microsoft.com/winfx/2009/xaml");
 					namespaceResolver.Add("controls", "clr-namespace:Chinese");
 					namespaceResolver.Add("system", "clr-namespace:System;assembly=mscorlib");
-					// Types are resolved against the assembly that contains da, where the
+					// Types are resolved against the assembly that contains ItemTemplateLoader, where the
 					// "controls" prefix maps to the Chinese namespace.
-					serviceProvider.Add(typeof(global::Xamarin.Forms.Xaml.IXamlTypeResolver), new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(namespaceResolver, System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(global::Chinese.Parts.Reference.ReferenceView.da)).Assembly));
+					serviceProvider.Add(typeof(global::Xamarin.Forms.Xaml.IXamlTypeResolver), new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(namespaceResolver, System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(global::Chinese.Parts.Reference.ReferenceView.ItemTemplateLoader)).Assembly));
 					serviceProvider.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(lineNumber, linePosition)));
 					return serviceProvider;
 				}

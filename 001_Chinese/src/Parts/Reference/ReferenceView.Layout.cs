@@ -70,13 +70,13 @@ namespace Chinese.Parts.Reference
 			this.SeparatorDivider = SeparatorDivider;
 
 			var itemTemplate = new DataTemplate ();
-			((IDataTemplate)itemTemplate).LoadTemplate = new da {
+			((IDataTemplate)itemTemplate).LoadTemplate = new ItemTemplateLoader {
 				parentValues = new object [] { itemTemplate, resources, this },
 				root = this,
 			}.LoadDataTemplate;
 			var groupHeaderTemplate = CreateKeyHeaderTemplate ();
 			var headerTemplate = new DataTemplate ();
-			((IDataTemplate)headerTemplate).LoadTemplate = new dd {
+			((IDataTemplate)headerTemplate).LoadTemplate = new SearchHeaderTemplateLoader {
 				parentValues = new object [] { headerTemplate, listViewReference, GridReference, GridMain, this },
 				root = this,
 			}.LoadDataTemplate;

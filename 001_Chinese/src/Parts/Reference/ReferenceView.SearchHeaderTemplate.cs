@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace Chinese.Parts.Reference {
 	public partial class ReferenceView : CustomContentView {
-		private sealed partial class dd {
+		private sealed partial class SearchHeaderTemplateLoader {
 			internal object[] parentValues;
 			internal ReferenceView root;
 

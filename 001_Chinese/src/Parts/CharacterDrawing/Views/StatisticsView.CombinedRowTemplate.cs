@@ -6,7 +6,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
     public partial class StatisticsView : CustomContentView
 	{
-		private sealed partial class wc
+		private sealed partial class CombinedRowTemplateLoader
 		{
 			/// <summary>
 			/// Builds one row per item: key text, then the framed score badge, side by side.

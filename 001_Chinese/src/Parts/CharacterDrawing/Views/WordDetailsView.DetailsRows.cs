@@ -62,8 +62,8 @@ namespace Chinese.Parts.CharacterDrawing.Views
 				// before the next, heavier step.
 				await Task.Delay(1);
 
-				componentVisibilityseparator = new DictionaryEntry() { IsComponentVisibilitySeparator = true, IsComponentVisibleChecked = App.Settings.DecompositionExpanded, ModalBackgroundColor = backgroundColor };
-				viewDetails.Add(componentVisibilityseparator);
+				componentVisibilitySeparator = new DictionaryEntry() { IsComponentVisibilitySeparator = true, IsComponentVisibleChecked = App.Settings.DecompositionExpanded, ModalBackgroundColor = backgroundColor };
+				viewDetails.Add(componentVisibilitySeparator);
 
 				foreach (char c in drawingStudy.WORD)
 				{

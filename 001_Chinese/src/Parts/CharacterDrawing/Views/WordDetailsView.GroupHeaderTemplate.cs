@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml.Diagnostics;
 
 namespace Chinese.Parts.CharacterDrawing.Views {
     public partial class WordDetailsView : Chinese.MainContentPage {
-        sealed partial class vm {
+        sealed partial class ListGroupHeaderTemplateLoader {
             // Resource holders searched before the application's resources
             internal object[] parentValues = new object[0];
 

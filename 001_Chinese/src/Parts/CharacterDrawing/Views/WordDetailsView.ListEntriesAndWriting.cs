@@ -477,7 +477,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 					// The timer stops itself as soon as the writing tab (segment 2) is left or the
 					// page goes to the background; returning to the tab must call UpdateWriting
 					// again to restart it.
-					if (SelectedSegment != 2 || inBackgorund)
+					if (SelectedSegment != 2 || inBackground)
 					{
 						timerWriting.Dispose();
 						return;

@@ -611,7 +611,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 
         /// <summary>
         /// Opens a full-screen drawing page for this word. Its content is set when it appears and
-        /// dropped when it disappears, and inBackgorund stops the writing tab from drawing while it
+        /// dropped when it disappears, and inBackground stops the writing tab from drawing while it
         /// is open.
         /// </summary>
         async Task ShowDrawCharacterView()
@@ -630,7 +630,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
             cp.Disappearing += (s, ev) =>
             {
                 cp.Content = null;
-                inBackgorund = false;
+                inBackground = false;
                 // On return, the writing shown in segment 2 is updated to reflect what was
                 // practised.
                 if (SelectedSegment == 2)
@@ -639,7 +639,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 }
             };
 
-            inBackgorund = true;
+            inBackground = true;
 
             if (Device.Idiom == TargetIdiom.Tablet && (!App.IsSplitView || App.IsWideSplitView))
             {

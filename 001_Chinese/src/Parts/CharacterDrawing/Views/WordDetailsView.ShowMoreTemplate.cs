@@ -6,7 +6,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 {
     public partial class WordDetailsView : MainContentPage
     {
-        private sealed partial class vi
+        private sealed partial class ShowMoreTemplateLoader
         {
             // The page whose handlers the tile uses
             internal WordDetailsView root;

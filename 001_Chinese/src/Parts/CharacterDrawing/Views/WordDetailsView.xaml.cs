@@ -37,7 +37,7 @@ namespace Chinese.Parts.CharacterDrawing.Views {
 		DictionaryEntry charactersInList;
 		DictionaryEntry radicalsInList;
 		DictionaryEntry componentsInList;
-		DictionaryEntry componentVisibilityseparator;
+		DictionaryEntry componentVisibilitySeparator;
 
 		public bool HasCloseButton =>
 			showClose && Navigation.NavigationStack.Count <= 1; //show close button only for first page
@@ -70,7 +70,7 @@ namespace Chinese.Parts.CharacterDrawing.Views {
 		bool writingDone;
 		int strokeIndex;
 		int characterIndex;
-		bool inBackgorund;
+		bool inBackground;
 		int exampleCount;
 		bool strokePinyinPlayed;
 		bool showOutline = true;
@@ -168,7 +168,7 @@ namespace Chinese.Parts.CharacterDrawing.Views {
 				CharactersSeparatorTemplate = CharacterHeaderTemplate,
 				ListSeparatorTemplate = CharacterHeaderTemplate,
 				ComponentVisibilityTemplate = ComponentVisibilityHeaderTemplate,
-				MoreListSeparatorTemplate = new DataTemplate(() => new vi {root = this}.LoadDataTemplate()),
+				MoreListSeparatorTemplate = new DataTemplate(() => new ShowMoreTemplateLoader {root = this}.LoadDataTemplate()),
 				GrammarTemplate = CreateGrammarItemTemplate(),
 				SourceTemplate = new DataTemplate(LoadDictionarySourcesTemplate)
 			};
@@ -232,10 +232,10 @@ namespace Chinese.Parts.CharacterDrawing.Views {
 				// The label height is copied from the first search bar that exists on a home page
 				// view, so the word header lines up with the search bar area. If none has a
 				// height, the label keeps its default size.
-				var heitghSearchBar = HomePage.DrawView?.doneSearchBar?.Height ??
+				var searchBarHeight = HomePage.DrawView?.doneSearchBar?.Height ??
 				                      HomePage.DictionaryView?.doneSearchBar?.Height ?? HomePage.ReferenceView
 					                      ?.searchBar?.Height ?? HomePage.ParametersView?.searchBar?.Height ?? 0;
-				if (heitghSearchBar != 0) LabelWord.HeightRequest = heitghSearchBar;
+				if (searchBarHeight != 0) LabelWord.HeightRequest = searchBarHeight;
 			}
 
 			SetExamplesListView();

@@ -14,7 +14,7 @@ namespace Chinese.Parts.Parameters.Views
 {
     public partial class CloudDataManagementView : CustomContentView
     {
-        private async void btv(string data)
+        private async void ConfirmAndRestoreBackup(string data)
         {
             if (data is null)
             {
@@ -247,7 +247,7 @@ namespace Chinese.Parts.Parameters.Views
                     if (file != null)
                     {
                         var content = System.Text.Encoding.UTF8.GetString(file.DataArray);
-                        btv(content);
+                        ConfirmAndRestoreBackup(content);
                     }
                     else Device.BeginInvokeOnMainThread(() =>
                     {
