@@ -659,7 +659,7 @@ namespace Chinese.Parts.CharacterDrawing
                                         if (pathProgress >= character.Strokes.Count)
                                         {
                                             if (!App.Settings.LearnTone)
-                                                Utils.Forget(NextCharacter((int)currentErrors, true, false, false, false, true));
+                                                Utils.Forget(NextCharacter(currentErrors, true, false, false, false, true));
                                             else
                                                 SetPinyinButtons();
                                         }
@@ -738,7 +738,7 @@ namespace Chinese.Parts.CharacterDrawing
                                             if (pathProgress >= character.Strokes.Count)
                                             {
                                                 if (!App.Settings.LearnTone)
-                                                    Utils.Forget(NextCharacter((int)currentErrors, true, false, false, false, true));
+                                                    Utils.Forget(NextCharacter(currentErrors, true, false, false, false, true));
                                                 else
                                                     SetPinyinButtons();
                                             }
@@ -868,7 +868,7 @@ namespace Chinese.Parts.CharacterDrawing
 
                                     // A wrong tone is still passed on to NextCharacter, with the
                                     // failure flagged by the third argument.
-                                    Utils.Forget(NextCharacter((int)currentErrors, true, !correctValidate, false, false, true));
+                                    Utils.Forget(NextCharacter(currentErrors, true, !correctValidate, false, false, true));
                                 }
                             }
                         }
@@ -971,7 +971,7 @@ namespace Chinese.Parts.CharacterDrawing
             if (nextCharacter && pathProgress == character.Strokes.Count)
             {
                 if (!App.Settings.LearnTone)
-                    Utils.Forget(NextCharacter((int)currentErrors, true, false, false, false, true));
+                    Utils.Forget(NextCharacter(currentErrors, true, false, false, false, true));
                 else
                     SetPinyinButtons();
             }

@@ -44,7 +44,7 @@ namespace Chinese.Parts.CharacterDrawing
                     try {
                         listsServer = new List<DrawingList>();
 
-                        foreach (JToken j in result["lists"].Children().Select((j) => { return j; })) {
+                        foreach (JToken j in result["lists"].Children()) {
                             var dl = new DrawingList() {
                                 IsLocalList = false,
                                 NAME = j.Value<string>("title"),

@@ -550,7 +550,7 @@ namespace Chinese.Parts.CharacterDrawing
                 {
                     LabelCharacterCount2.TextColor = countColorSelected;
                 }
-                HandleScroll(((ScrollView)listViewWords.GetScrollView()).ScrollY);
+                HandleScroll(listViewWords.GetScrollView().ScrollY);
             }
             else
             {
@@ -575,7 +575,7 @@ namespace Chinese.Parts.CharacterDrawing
                 GridCharacters.IsVisible = true;
                 LabelCharacterCount.TextColor = countColorSelected;
                 LabelCharacterCount2.TextColor = countColorSelected;
-                HandleScroll(((ScrollView)listViewCharacters.GetScrollView()).ScrollY);
+                HandleScroll(listViewCharacters.GetScrollView().ScrollY);
             }
             // Each list view has its own filter, so the search is reapplied to whichever list is
             // now visible.

@@ -14,7 +14,7 @@ namespace Chinese.Parts.Dictionary
         /// Static, so every DictionaryView instance shares this one value; changing it affects all
         /// of them at once.
         /// </summary>
-        static double _ButtonSize = _ButtonSize = 36;
+        static double _ButtonSize = 36;
 
         #endregion Properties
     }

@@ -173,9 +173,8 @@ namespace Chinese.Parts.Dictionary //Dictionnaire
                 // offset, which is the reverse of the dictionary branch. Each branch gives
                 // HandleScroll the live offset only for the list it is showing.
                 HandleScroll(listViewDictionary, 0);
-                // The cast to ScrollView throws if the helper returns some other type, and the
-                // property read throws if it returns null.
-                HandleScroll(listViewCharacters, ((ScrollView)SfListViewHelper.GetScrollView(listViewCharacters)).ScrollY);
+                // The property read throws if the helper returns null.
+                HandleScroll(listViewCharacters, SfListViewHelper.GetScrollView(listViewCharacters).ScrollY);
                 ResetUI();
 
                 // Sets the search view index to the value saved in settings.
@@ -207,7 +206,7 @@ namespace Chinese.Parts.Dictionary //Dictionnaire
                 if (!string.IsNullOrEmpty(searchBar.Text) && !App.IsDarkTheme)
                     Separator2.IsVisible = false;
 
-                HandleScroll(listViewDictionary, ((ScrollView)SfListViewHelper.GetScrollView(listViewDictionary)).ScrollY);
+                HandleScroll(listViewDictionary, SfListViewHelper.GetScrollView(listViewDictionary).ScrollY);
                 HandleScroll(listViewCharacters, 0);
 
                 // On a tablet, when this view is the page's current tab, there are entries and
@@ -244,7 +243,7 @@ namespace Chinese.Parts.Dictionary //Dictionnaire
 
                 LabelHistoryCount.TextColor = DefaultColor;
                 GridHistory.IsVisible = true;
-                HandleScroll(listViewHistory, ((ScrollView)SfListViewHelper.GetScrollView(listViewHistory)).ScrollY);
+                HandleScroll(listViewHistory, SfListViewHelper.GetScrollView(listViewHistory).ScrollY);
 
                 // A new id is made for each search so that Search can tell this request from
                 // earlier ones that are still running.
@@ -262,7 +261,7 @@ namespace Chinese.Parts.Dictionary //Dictionnaire
 
                 LabelFavoritesCount.TextColor = DefaultColor;
                 GridFavorites.IsVisible = true;
-                HandleScroll(listViewFavorites, ((ScrollView)SfListViewHelper.GetScrollView(listViewFavorites)).ScrollY);
+                HandleScroll(listViewFavorites, SfListViewHelper.GetScrollView(listViewFavorites).ScrollY);
 
                 currentSearchUuid = Guid.NewGuid().ToString();
                 // The favorites list is reloaded with an empty query in the same way.

@@ -114,7 +114,7 @@ public partial class ParametersView : CustomContentView
 
     void SaveScrollY()
     {
-        ScrollY = ((ScrollView) tableView.GetScrollView()).ScrollY;
+        ScrollY = tableView.GetScrollView().ScrollY;
     }
 
     void BindableObject_OnBindingContextChanged(object sender, EventArgs e)

@@ -482,7 +482,7 @@ namespace Chinese.Parts.Reference
                                 RemoveSeparator = true,
                                 Title = selection.Title
                             };
-                            (App.Instance.GetDetailMDP(TabIndex) as FlyoutPage).Detail = newReferenceNavigationPage;
+                            App.Instance.GetDetailMDP(TabIndex).Detail = newReferenceNavigationPage;
                         }
 
                         // Keeps the chosen row scrolled to the top after the detail opens.

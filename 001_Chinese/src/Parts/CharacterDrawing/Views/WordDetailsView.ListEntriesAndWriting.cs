@@ -46,7 +46,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 						strCharacters += c.ToString();
 				}
 
-				var list = (List<DictionaryEntry>)null;
+				List<DictionaryEntry> list = null;
 				await Task.Run(() =>
 				{
 					var dics = App.ADO.GetListAndDictionaryEntries(strCharacters, studying ? -1 : -2, 0, 0, -1, connection);
@@ -54,7 +54,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
 					list = dics;
 				});
 
-				var last = (DictionaryEntry)null;
+				DictionaryEntry last = null;
 				var toRemove = new List<DictionaryEntry>();
 				// Rows arrive ordered so that the same SIMPLIFIED word is adjacent; duplicates are
 				// folded into the first row, and their list names are appended on new lines

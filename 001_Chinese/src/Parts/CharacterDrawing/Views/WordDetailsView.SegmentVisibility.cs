@@ -54,11 +54,11 @@ namespace Chinese.Parts.CharacterDrawing.Views
                 // scroll position was kept while hidden.
                 if (TabViewExamples.SelectedIndex == 0)
                 {
-                    HandleScroll(((ScrollView)listViewListEntries.GetScrollView()).ScrollY);
+                    HandleScroll(listViewListEntries.GetScrollView().ScrollY);
                 }
                 else
                 {
-                    HandleScroll(((ScrollView)listViewExamples.GetScrollView()).ScrollY);
+                    HandleScroll(listViewExamples.GetScrollView().ScrollY);
 
                 }
             }

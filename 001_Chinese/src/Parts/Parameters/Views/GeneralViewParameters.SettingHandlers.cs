@@ -217,17 +217,17 @@ namespace Chinese.Parts.Parameters.Views
 					// Event names and property keys are always built from the French strings,
 					// whatever language the interface shows, so analytics groups the same setting
 					// under one name.
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ajout automatique de nouveaux mots", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.AddNewWordAutomatically).ToString())} });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ajout automatique de nouveaux mots", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.AddNewWordAutomatically.ToString())} });
 				}
 				else if (sender == switchShowPinyin)
 				{
 					App.Settings.ShowPinyin = switchShowPinyin.IsChecked != null && (bool) switchShowPinyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher le pinyin", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowPinyin).ToString())} });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher le pinyin", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowPinyin.ToString())} });
 				}
 				else if (sender == switchHearPinyin)
 				{
 					App.Settings.HearPinyin = switchHearPinyin.IsChecked != null && (bool) switchHearPinyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Prononciation du pinyin", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.HearPinyin).ToString())} });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Prononciation du pinyin", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.HearPinyin.ToString())} });
 				}
 				else if (sender == switchLearnTone)
 				{
@@ -243,12 +243,12 @@ namespace Chinese.Parts.Parameters.Views
 						switchCombineProgression.IsEnabled = false;
 					}
 
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher le ton", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.LearnTone).ToString() )} });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher le ton", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.LearnTone.ToString() )} });
 				}
 				else if (sender == switchHearTone)
 				{
 					App.Settings.HearTone = switchHearTone.IsChecked != null && (bool)switchHearTone.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Prononciation du ton", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.HearTone).ToString() )} });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Prononciation du ton", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.HearTone.ToString() )} });
 				}
 				else if (sender == switchShowWriting)
 				{
@@ -262,47 +262,47 @@ namespace Chinese.Parts.Parameters.Views
 					else
 						switchShowWritingEnd.IsEnabled = true;
 
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la prononciation des mots au début", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowWriting).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la prononciation des mots au début", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowWriting.ToString()) } });
 				}
 				else if (sender == switchShowWritingEnd)
 				{
 					App.Settings.ShowWritingEnd = switchShowWritingEnd.IsChecked != null && (bool) switchShowWritingEnd.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la prononciation des mots à la fin", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowWritingEnd).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la prononciation des mots à la fin", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowWritingEnd.ToString()) } });
 				}
 				else if (sender == switchShowHint)
 				{
 					App.Settings.ShowHint = switchShowHint.IsChecked != null && (bool) switchShowHint.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher les indices", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowHint).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher les indices", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowHint.ToString()) } });
 				}
 				else if (sender == switchShowProgress)
 				{
 					App.Settings.ShowProgressionInWriting = switchShowProgress.IsChecked != null && (bool) switchShowProgress.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher la progression de l'écriture", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowProgressionInWriting).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher la progression de l'écriture", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowProgressionInWriting.ToString()) } });
 				}
 				else if (sender == switchCombineProgression)
 				{
 					App.Settings.CombineProgression = switchCombineProgression.IsChecked != null && (bool) switchCombineProgression.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Combiner tous les éléments de l'écriture", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.CombineProgression).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Combiner tous les éléments de l'écriture", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.CombineProgression.ToString()) } });
 				}
 				else if (sender == switchSortWordsByPinyin)
 				{
 					App.Settings.SortWordsByPinyin = switchSortWordsByPinyin.IsChecked != null && (bool) switchSortWordsByPinyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner les mots par pinyin dans les listes", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.SortWordsByPinyin).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner les mots par pinyin dans les listes", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.SortWordsByPinyin.ToString()) } });
 				}
 				else if (sender == switchSortCharactersByPinyin)
 				{
 					App.Settings.SortCharactersByPinyin = switchSortCharactersByPinyin.IsChecked != null && (bool) switchSortCharactersByPinyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner les caractères par pinyin dans les mots", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.SortCharactersByPinyin).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner les caractères par pinyin dans les mots", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.SortCharactersByPinyin.ToString()) } });
 				}
 				else if (sender == switchSortByDate)
 				{
 					App.Settings.SortByDate = switchSortByDate.IsChecked != null && (bool) switchSortByDate.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Toujours ordonner les listes par date", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.SortByDate).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Toujours ordonner les listes par date", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.SortByDate.ToString()) } });
 				}
 				else if (sender == switchShowOtherCharacter)
 				{
 					App.Settings.ShowDictionaryOtherCharacter = switchShowOtherCharacter.IsChecked != null && (bool) switchShowOtherCharacter.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Affichage des autres caractères traditionnels", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowDictionaryOtherCharacter).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Affichage des autres caractères traditionnels", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowDictionaryOtherCharacter.ToString()) } });
 				}
 				else if (sender == switchShowDictionaryPinyin)
 				{
@@ -311,12 +311,12 @@ namespace Chinese.Parts.Parameters.Views
 					if (appTab == AppTab.Dictionary)
 					{
 						App.Settings.ShowDictionaryPinyin = switchShowDictionaryPinyin.IsChecked != null && (bool) switchShowDictionaryPinyin.IsChecked;
-						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage du pinyin dans le dictionnaire", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowDictionaryPinyin).ToString()) } });
+						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage du pinyin dans le dictionnaire", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowDictionaryPinyin.ToString()) } });
 					}
 					else
 					{
 						App.Settings.ShowListPinyin = switchShowDictionaryPinyin.IsChecked != null && (bool) switchShowDictionaryPinyin.IsChecked;
-						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Affichage du pinyin dans les listes", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowListPinyin).ToString()) } });
+						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Affichage du pinyin dans les listes", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowListPinyin.ToString()) } });
 					}
 				}
 				else if (sender == switchShowTranslation)
@@ -324,58 +324,58 @@ namespace Chinese.Parts.Parameters.Views
 					if (appTab == AppTab.Dictionary)
 					{
 						App.Settings.ShowDictionaryTranslation = switchShowTranslation.IsChecked != null && (bool) switchShowTranslation.IsChecked;
-						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la traduction dans le dictionnaire", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowDictionaryTranslation).ToString()) } });
+						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la traduction dans le dictionnaire", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowDictionaryTranslation.ToString()) } });
 					}
 					else
 					{
 						App.Settings.ShowListTranslation = switchShowTranslation.IsChecked != null && (bool) switchShowTranslation.IsChecked;
-						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la traduction dans les listes", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowListTranslation).ToString()) } });
+						Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Affichage de la traduction dans les listes", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowListTranslation.ToString()) } });
 					}
 				}
 				else if (sender == switchDecompositionExpanded)
 				{
 					App.Settings.DecompositionExpanded = switchDecompositionExpanded.IsChecked != null && (bool) switchDecompositionExpanded.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Déplier la décomposition du mot", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.DecompositionExpanded).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Déplier la décomposition du mot", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.DecompositionExpanded.ToString()) } });
 				}
 				else if (sender == switchReadPinyin)
 				{
 					App.Settings.ReadPinyinDefinition = switchReadPinyin.IsChecked != null && (bool) switchReadPinyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Lire la pinyin à l'apparition d'une nouvelle carte", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ReadPinyinDefinition).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Lire la pinyin à l'apparition d'une nouvelle carte", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ReadPinyinDefinition.ToString()) } });
 				}
 				else if (sender == switchShowHskGrammaticalPoints)
 				{
 					App.Settings.ShowHskGrammaticalPoints = switchShowHskGrammaticalPoints.IsChecked != null && (bool) switchShowHskGrammaticalPoints.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher les points de grammaire HSK", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowHskGrammaticalPoints).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher les points de grammaire HSK", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowHskGrammaticalPoints.ToString()) } });
 				}
 				else if (sender == switchShowHskGrammaticalExamples)
 				{
 					App.Settings.ShowGrammarExamples = switchShowHskGrammaticalExamples.IsChecked != null && (bool) switchShowHskGrammaticalExamples.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher les exemples de grammaire HSK", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.ShowGrammarExamples).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Afficher les exemples de grammaire HSK", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.ShowGrammarExamples.ToString()) } });
 				}
 				else if (sender == switchHearStrokePinyin)
 				{
 					App.Settings.HearStrokePinyin = switchHearStrokePinyin.IsChecked != null && (bool) switchHearStrokePinyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Prononcer la pinyin des traits", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.HearStrokePinyin).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Prononcer la pinyin des traits", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.HearStrokePinyin.ToString()) } });
 				}
 				else if (sender == switchSortDictionaryByPinyin)
 				{
 					App.Settings.SortDictionaryByPinyin = switchSortDictionaryByPinyin.IsChecked != null && (bool) switchSortDictionaryByPinyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner les mots par pinyin dans le dictionnaire", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.SortDictionaryByPinyin).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner les mots par pinyin dans le dictionnaire", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.SortDictionaryByPinyin.ToString()) } });
 				}
 				else if (sender == switchSortFavoritesByDate)
 				{
 					App.Settings.SortFavoritesByDate = switchSortFavoritesByDate.IsChecked != null && (bool) switchSortFavoritesByDate.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Ordonner les favoris par date", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.SortFavoritesByDate).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + " : Ordonner les favoris par date", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.SortFavoritesByDate.ToString()) } });
 				}
 				else if (sender == switchSortHistoryByDate)
 				{
 					App.Settings.SortHistoryByDate = switchSortHistoryByDate.IsChecked != null && (bool) switchSortHistoryByDate.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner l'historique par date", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.SortHistoryByDate).ToString() )} });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Ordonner l'historique par date", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.SortHistoryByDate.ToString() )} });
 				}
 				else if (sender == switchTranscriptionZhuyin)
 				{
 					App.Settings.TranscriptionZhuyin = switchTranscriptionZhuyin.IsChecked != null && (bool) switchTranscriptionZhuyin.IsChecked;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Transcrire uniquement en bopomofo", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.TranscriptionZhuyin).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Transcrire uniquement en bopomofo", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.TranscriptionZhuyin.ToString()) } });
 				}
 				else if (sender == switchAutomaticCardChanging)
 				{
@@ -384,7 +384,7 @@ namespace Chinese.Parts.Parameters.Views
 						nudSAutomaticCardChangingDelay.IsEnabled = false;
 					else
 						nudSAutomaticCardChangingDelay.IsEnabled = true;
-					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Changement de carte automatique", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(((bool)App.Settings.AutomaticCardChanging).ToString()) } });
+					Analytics.TrackEvent(Localization.Language[Languages.French].Parameters + @" : Changement de carte automatique", new Dictionary<string, string> { { Localization.Language[Languages.French].Parameters, Localization.CapitalizeFirstCharacter(App.Settings.AutomaticCardChanging.ToString()) } });
 				}
 
 				// Saved once after whichever branch ran; a sender that matches no branch still
