@@ -399,9 +399,9 @@ namespace Chinese
 
         private void SetLightTitle()
         {
-            // The title colour comes from the "grayTextColor" resource. That key must exist in the
-            // application resources.
-            TitleLabel.TextColor = (Color)Application.Current.Resources["grayTextColor"];
+            // A light title takes the "grayTextColor" resource, any other the XAML's
+            // "defaultTextColor". Both keys must exist in the application resources.
+            TitleLabel.TextColor = (Color)Application.Current.Resources[LightTitle ? "grayTextColor" : "defaultTextColor"];
         }
         private void SetTitleAlignment()
         {
