@@ -222,6 +222,8 @@ namespace Chinese.Tests
                 Ui(() => Click(download));
                 var popup = Ui(() => Forms9Patch.PopupBase.VisiblePopups.Last());
                 var dialog = Ui(() => (DownloadStudyListView)((GroupView)popup.Content).View);
+                // Its title is not a light one.
+                Assert.Equal(Application.Current.Resources["defaultTextColor"], Ui(() => ((GroupView)popup.Content).FindByName<Label>("TitleLabel").TextColor));
                 Ui(() => Click(dialog.FindByName<Button>("okButton")));
                 Wait(() => StoredLists().Any(x => x.UUID == greetings.UUID) && List("HSK 1 — Greetings") != null);
             });
@@ -244,6 +246,11 @@ namespace Chinese.Tests
 
             // The items as a PDF (one page, pinyin and translations drawn) and as a CSV.
             var export = OpenExport(page, Text.ExportItems);
+            // A page shown over the export and closed again leaves it a document to export.
+            var viewer = Ui(() => export.FindByName<Syncfusion.SfPdfViewer.XForms.SfPdfViewer>("pdfViewerControl"));
+            Ui(() => Draw.Navigation.PushModalAsync(new ContentPage(), false));
+            Ui(() => Draw.Navigation.PopModalAsync(false));
+            Wait(() => viewer.InputFileStream != null);
             Subscribed(() =>
             {
                 app.Host.Answers.Enqueue(Text.ExportPDF);

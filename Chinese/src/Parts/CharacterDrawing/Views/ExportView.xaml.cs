@@ -61,8 +61,8 @@ namespace Chinese.Parts.CharacterDrawing.Views
             pdfViewerControl.IsToolbarVisible = false;
             pdfViewerControl.ShowPageNumber = false;
 
-            // Only the first Appearing builds the preview. Later appearances, such as returning
-            // from a popup, keep the existing document.
+            // An Appearing builds the preview once; Disappearing releases it, so the next
+            // appearance, such as returning from a page shown over this one, builds it again.
             ParentContentPage.Appearing += async (s, e) =>
             {
                 if (!loadedOnce)
@@ -90,6 +90,7 @@ namespace Chinese.Parts.CharacterDrawing.Views
             // disposes these again before each rebuild, so the null checks are needed.
             ParentContentPage.Disappearing += (s, e) =>
             {
+                loadedOnce = false;
                 pdfViewerControl.Dispose();
                 document?.Dispose();
 
