@@ -36,17 +36,17 @@ namespace Chinese.Parts.CharacterDrawing
             if (!onlyCharacters)
             {
                 // Building and sorting run off the UI thread. UI properties touched in here are
-                // set from the worker thread.
+                // set through the main thread.
                 await Task.Run(() =>
                 {
                     try
                     {
                         // Every check re-reads currentUuid, so a superseded load returns before it
                         // overwrites characters. Each early return first restores the indicator
-                        // and the grid, otherwise the screen would stay disabled.
-                        if (uuid != currentUuid) { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; return; }
+                        // and the grid on the main thread, otherwise the screen would stay disabled.
+                        if (uuid != currentUuid) { Device.BeginInvokeOnMainThread(() => { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; }); return; }
                         List<DrawingStudy> list = App.ADO.GetDrawingStudies(DrawingList, true, charactersOnly: true);
-                        if (uuid != currentUuid) { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; return; }
+                        if (uuid != currentUuid) { Device.BeginInvokeOnMainThread(() => { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; }); return; }
                         // Rows are grouped by Word because one character can come back as several
                         // rows, one per reading. Each group collapses into a single list entry.
                         Dictionary<string, List<DrawingStudy>> dictionary = new Dictionary<string, List<DrawingStudy>>();
@@ -62,7 +62,7 @@ namespace Chinese.Parts.CharacterDrawing
                             }
                         }
                         characters = new List<DrawingStudy>();
-                        if (uuid != currentUuid) { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; return; }
+                        if (uuid != currentUuid) { Device.BeginInvokeOnMainThread(() => { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; }); return; }
                         foreach (string word in dictionary.Keys)
                         {
                             // Sorting by PINYIN2 decides which row represents the character. For
@@ -97,7 +97,7 @@ namespace Chinese.Parts.CharacterDrawing
                                 }
                             }
                             characters.Add(drawingStudy);
-                            if (uuid != currentUuid) { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; return; }
+                            if (uuid != currentUuid) { Device.BeginInvokeOnMainThread(() => { ActivityIndicator2.IsVisible = false; GridMain.IsEnabled = true; }); return; }
                         }
                     }
                     catch (Exception ex)
