@@ -60,9 +60,10 @@ namespace Chinese.Parts.CharacterDrawing
                             // must mirror `GROUP_NAME`.
                             dl.GroupName = dl.GROUP_NAME;
                             listsServer.Add(dl);
-                            // Server and local lists are matched by UUID alone. If `lists` has not
-                            // been loaded yet, every server entry is treated as not downloaded.
-                            var localContent = lists?.FirstOrDefault((x) => x.UUID == dl.UUID);
+                            // Server and local lists are matched by UUID alone, and a server list
+                            // without one matches none. If `lists` has not been loaded yet, every
+                            // server entry is treated as not downloaded.
+                            var localContent = lists?.FirstOrDefault((x) => x.UUID == dl.UUID && dl.UUID != "");
                             if (localContent != null) {
                                 dl.IsDownloaded = true;
                                 // An update is flagged whenever the server's update timestamp

@@ -83,9 +83,8 @@ namespace Chinese.Parts.CharacterDrawing.Views
             if (lists == null)
                 lists = App.ADO.GetDrawingLists();
 
-            // Match on UUID ignoring case and surrounding spaces; a null UUID on both sides also
-            // counts as a match, so a list without one matches the first stored list without one.
-            return lists.FirstOrDefault(x => x.UUID?.Trim().ToLower() == drawingList.UUID?.Trim().ToLower());
+            // Match on UUID ignoring case and surrounding spaces; a list without one matches none.
+            return string.IsNullOrEmpty(drawingList.UUID?.Trim()) ? null : lists.FirstOrDefault(x => x.UUID?.Trim().ToLower() == drawingList.UUID?.Trim().ToLower());
         }
 
         void Button_Clicked(object sender, System.EventArgs e)
