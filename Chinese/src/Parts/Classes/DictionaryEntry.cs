@@ -2199,9 +2199,9 @@ namespace Chinese.Parts.Classes
                             });
                             if (App.Settings.ShowGrammarExamples)
                             {
-                                // The example needs parts[4] to parts[6]. A line with only four
-                                // parts passes this check and then throws.
-                                if (parts.Length > 3)
+                                // The example needs parts[4] to parts[6], so a line without them
+                                // shows no example.
+                                if (parts.Length > 6)
                                 {
                                     grammarSpans.Spans.Add(new Span
                                     {
@@ -2739,10 +2739,8 @@ namespace Chinese.Parts.Classes
             get
             {
                 string simplified = string.IsNullOrEmpty(SIMPLIFIED) ? "" : SIMPLIFIED;
-                // This tests SIMPLIFIED, not TRADITIONAL. With no simplified form, the traditional
-                // part is also empty. Distinct removes repeated characters, including repeated
-                // spaces.
-                string traditional = string.IsNullOrEmpty(SIMPLIFIED) ? "" : " " + TRADITIONAL;
+                // Distinct removes repeated characters, including repeated spaces.
+                string traditional = string.IsNullOrEmpty(TRADITIONAL) ? "" : " " + TRADITIONAL;
                 return simplified + string.Concat(traditional.Distinct());
             }
         }
