@@ -145,7 +145,7 @@ namespace Chinese.Parts.Reference
             {
             get
                 {
-                if(VisibleEntries != 1)
+                if(VisibleEntries < 1)
                     {
                     VisibleEntries = 1;
                     }
