@@ -331,10 +331,14 @@ namespace Chinese.Parts.CharacterDrawing.Views
                     action2 = actionPrintConfirm;
                 }
 
-                // Files go to the Downloads folder on external storage. Each file is named after
-                // the list.
+                // Files go to the Downloads folder on external storage, or to the app's documents
+                // folder on iOS. Each file is named after the list.
+#if __IOS__
+                string documents = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+#else
                 string documents = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, Android.OS.Environment.DirectoryDownloads);
                 Droid.MainActivity.Instance.RequestPermissions();
+#endif
 
                 try
                 {

@@ -418,11 +418,16 @@ namespace Chinese.Parts.Parameters.Views
                         }
                         else
                         {
+#if __IOS__
+                            // On iOS the app's documents folder is the one the Files app shows.
+                            var downloadsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+#else
                             var downloadsPath = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, Android.OS.Environment.DirectoryDownloads);
 
                             Chinese.Droid.MainActivity.Instance.RequestPermissions();
+#endif
 
-                            // The file save always uses Downloads/data.json and deletes any
+                            // The file save always uses data.json in that folder and deletes any
                             // earlier copy first, so only the latest backup is kept.
                             var filePath = System.IO.Path.Combine(downloadsPath, "data.json");
 
